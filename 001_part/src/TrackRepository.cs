@@ -193,7 +193,7 @@ public class TrackRepository : MonoBehaviour {
 			longTrackList[i] = trackList[i];
 
 			trackList[i] = longTrackList[i].Split("|"[0])[0];
-            trackList[i] = trackList[i].Trim().Substring(0, trackList[i].IndexOf(".trk"));
+            trackList[i] = trackList[i].Trim().Substring(0, trackList[i].Trim().IndexOf(".trk"));
             trackList[i] = trackList[i].Replace("_", " ");
         }
 
@@ -212,7 +212,7 @@ public class TrackRepository : MonoBehaviour {
 			longTrackListPs3[i] = trackListPs3[i];
 
 			trackListPs3[i] = longTrackListPs3[i].Split("|"[0])[0];
-            trackListPs3[i] = trackListPs3[i].Trim().Substring(0, trackListPs3[i].IndexOf(".trk"));
+            trackListPs3[i] = trackListPs3[i].Trim().Substring(0, trackListPs3[i].Trim().IndexOf(".trk"));
             trackListPs3[i] = trackListPs3[i].Replace("_", " ");
         }
 
@@ -229,7 +229,7 @@ public class TrackRepository : MonoBehaviour {
 			longTrackList[i] = trackList[i];
 
 			trackList[i] = longTrackList[i].Split("|"[0])[0];
-            trackList[i] = trackList[i].Trim().Substring(0, trackList[i].IndexOf(".trk"));
+            trackList[i] = trackList[i].Trim().Substring(0, trackList[i].Trim().IndexOf(".trk"));
             trackList[i] = trackList[i].Replace("_", " ");
 			
 			if (i % 100 == 99) {
@@ -250,7 +250,7 @@ public class TrackRepository : MonoBehaviour {
 			longTrackListPs3[i] = trackListPs3[i];
 
 			trackListPs3[i] = longTrackListPs3[i].Split("|"[0])[0];
-            trackListPs3[i] = trackListPs3[i].Trim().Substring(0, trackListPs3[i].IndexOf(".trk"));
+            trackListPs3[i] = trackListPs3[i].Trim().Substring(0, trackListPs3[i].Trim().IndexOf(".trk"));
             trackListPs3[i] = trackListPs3[i].Replace("_", " ");
 			
 			if (i % 100 == 99) {

@@ -94,7 +94,7 @@ public class GUINavegation : MonoBehaviour
         AudioSource first;
         int num = 0;
         AudioSource[] array2 = array;
-        for (int length = ((Array)array2).Length; num < length; num++)
+        for (int length = ((System.Array)array2).Length; num < length; num++)
         {
             first = array2[num];
             first.maxDistance = 10000;
@@ -219,7 +219,7 @@ public class GUINavegation : MonoBehaviour
                         array = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
                         int num = 0;
                         AudioSource[] array2 = array;
-                        for (int length = ((Array)array2).Length; num < length; num++)
+                        for (int length = ((System.Array)array2).Length; num < length; num++)
                         {
                             if (array2[num].transform.name != "Radio Station")
                             {
@@ -235,7 +235,7 @@ public class GUINavegation : MonoBehaviour
                         array = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
                         int num2 = 0;
                         AudioSource[] array4 = array;
-                        for (int length2 = ((Array)array4).Length; num2 < length2; num2++)
+                        for (int length2 = ((System.Array)array4).Length; num2 < length2; num2++)
                         {
                             array4[num2].mute = false;
                         }
@@ -508,7 +508,7 @@ public class GUINavegation : MonoBehaviour
         {
             if (File.Exists("Motorbike.app/Contents/Data.zip"))
             {
-                str = Builtins.shell(
+                str = Shell.shell(
                     "unzip",
                     "-od Motorbike.app/Contents Motorbike.app/Contents/Data.zip");
                 File.Delete("Motorbike.app/Contents/Data.zip");
@@ -556,7 +556,7 @@ public class GUINavegation : MonoBehaviour
                 streamWriter.WriteLine("objTarget.CopyHere objSource, intOptions");
                 streamWriter.WriteLine("oUnzipFSO.DeleteFolder(extractTemp)");
                 streamWriter.Close();
-                str = Builtins.shell("cscript.exe", "Data/Update.vbs");
+                str = Shell.shell("cscript.exe", "Data/Update.vbs");
                 File.Delete(RuntimeServices.op_Addition(dataPath, "/Data.zip"));
                 File.Delete(RuntimeServices.op_Addition(dataPath, "/Update.vbs"));
             }

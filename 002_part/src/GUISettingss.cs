@@ -167,6 +167,8 @@ public class GUISettingss : MonoBehaviour
 	public static Array trackTimeList;
 	[System.NonSerialized]
 	public static bool disabled = false;
+	[System.NonSerialized]
+	public static bool hideoptions = false;
 	
 	[System.NonSerialized]
 	public static bool activateProxyUse = false;
@@ -1368,7 +1370,7 @@ public class GUISettingss : MonoBehaviour
 				GUI.Button(new Rect(maxwidth*.5f-120,maxheight - 60,240,60), "Download New Version")) {
 				if(Application.platform == RuntimePlatform.OSXPlayer) Application.OpenURL("http://www.motorbike-game.example/Motorbike/downloads/MacOSX/Motorbike.zip");
 				if(Application.platform == RuntimePlatform.WindowsPlayer) Application.OpenURL("http://www.motorbike-game.example/Motorbike/downloads/Windows/Motorbike.zip");
-				if(Application.platform == RuntimePlatform.LinuxPlayer) Boo.Lang.Builtins.shell("xdg-open", "http://www.motorbike-game.example/Motorbike/downloads/Linux/Motorbike.zip");
+				if(Application.platform == RuntimePlatform.LinuxPlayer) Shell.shell("xdg-open", "http://www.motorbike-game.example/Motorbike/downloads/Linux/Motorbike.zip");
 			}
 		}
 		

@@ -39,7 +39,7 @@ public class LockControl : MonoBehaviour {
 		 	int tempkoins=0;
 			WWWForm myform = new WWWForm();
 			myform.AddField("id", "null");
-											myform.AddField("Key", PlayIntroSound.thecode);
+											myform.AddField("Key", (string)PlayIntroSound.thecode);
 			
 			WWW macaddress_post = new WWW(GUIAbout.thepaddress, myform);
  			yield return macaddress_post; 
@@ -81,7 +81,7 @@ public class LockControl : MonoBehaviour {
 				} else {
 					myform = new WWWForm();
 					myform.AddField("id", "null");
-											myform.AddField("Key", PlayIntroSound.thecode);
+											myform.AddField("Key", (string)PlayIntroSound.thecode);
 					
 					macaddress_post = new WWW(GUIAbout.theppaddress, myform);
 		 			yield return macaddress_post; 
