@@ -72,6 +72,8 @@ public class TrackRepository : MonoBehaviour {
 			}
 
             resultArrStr = Directory.GetFiles(track.GetDirectoryPath(), "*.trk");
+            // The file system may list them in any order; the list is shown and locked by name order.
+            System.Array.Sort(resultArrStr, System.StringComparer.Ordinal);
         }
 		
         for (int i = 0; i < resultArrStr.Length; i++) {
@@ -135,6 +137,7 @@ public class TrackRepository : MonoBehaviour {
 			}
 			
             resultArrStr = Directory.GetFiles(track.GetCustomDirectoryPath(), "*.trk");
+            System.Array.Sort(resultArrStr, System.StringComparer.Ordinal);
         }
 		
         for (int i = 0; i < resultArrStr.Length; i++) {		
