@@ -2,8 +2,69 @@ using UnityEngine;
 
 public static partial class Scenes
 {
+	/// <summary>The cameras of Game: the main one (player one) and the second one (player two).</summary>
+	static Camera GameCamera(string name, string tag, Vector3 position, GameObject listener, RenderTexture target)
+	{
+		GameObject cam = new GameObject(name);
+		cam.tag = tag;
+		cam.transform.position = position;
+		Camera camera = cam.AddComponent<Camera>();
+		camera.farClipPlane = 20000f;
+		cam.AddComponent<AudioSource>().clip = Art.Clip("Music", 120f);
+		cam.audio.loop = true;
+		cam.audio.playOnAwake = false;
+		GameCamera follow = cam.AddComponent<GameCamera>();
+		follow.transitionDistance = 800f;
+		follow.audioListen = listener;
+		follow.rendTexture = target;
+		return camera;
+	}
+
 	public static void Game()
 	{
-		new GameObject("Main Camera", typeof(Camera), typeof(AudioListener)).tag = "MainCamera";
+		GameObject[] obstacles = ObstaclePrefabs();
+		TerrainControl terrains = Terrains(obstacles);
+		BikePrefabs bikes = Bikes();
+
+		GameObject manager = new GameObject("Manager");
+		LevelControl level = manager.AddComponent<LevelControl>();
+		level.bike = bikes.moto;
+		level.terrainControl = terrains;
+
+		GameObject recorder = new GameObject("Recorder");
+		recorder.AddComponent<Recorder>().bikes = bikes.staticBikes;
+		new GameObject("Fireworks").AddComponent<RecordedFirework>();
+
+		GameObject listener = new GameObject("Listener");
+		listener.AddComponent<AudioListener>();
+		listener.AddComponent<AudioSource>().clip = Art.Clip("Wind", 10f);
+		listener.audio.loop = true;
+		listener.AddComponent<ListenerController>();
+		Camera main = GameCamera("Main Camera", "MainCamera", new Vector3(0f, 600f, -1500f), listener, null);
+		GameObject eye = Art.Child(main.transform, "CenterEyeAnchor", Vector3.zero);
+		eye.AddComponent<AudioSource>().clip = Art.Clip("Ambience", 60f);
+		eye.audio.playOnAwake = false;
+		Camera second = GameCamera("Second Camera", "Untagged", new Vector3(0f, 600f, -1500f), listener, Art.RenderTexture("SecondView"));
+		second.gameObject.SetActive(GUISettingss.multiplayer);
+
+		GameObject gui = new GameObject("GUI");
+		GUINavegation nav = gui.AddComponent<GUINavegation>();
+		foreach (string s in new[] { "skinleft", "skincenter", "skinright", "skinalone", "skinBGletters", "skinleftPS3", "skincenterPS3", "skinrightPS3", "warningPS3" })
+			typeof(GUINavegation).GetField(s).SetValue(nav, Art.Skin(s));
+		nav.rendTexture = Art.RenderTexture("NavBar");
+		GameGUI game = gui.AddComponent<GameGUI>();
+		foreach (System.Reflection.FieldInfo f in typeof(GameGUI).GetFields())
+		{
+			if (f.FieldType == typeof(GUISkin)) f.SetValue(game, Art.Skin(f.Name));
+			else if (f.FieldType == typeof(GUIStyle)) f.SetValue(game, Art.Style(f.Name));
+			else if (f.FieldType == typeof(Texture2D)) f.SetValue(game, Art.Texture(f.Name));
+		}
+		game.playbackImgs = new[] { Art.Texture("Play"), Art.Texture("Pause"), Art.Texture("Stop") };
+		game.stars = new[] { Art.Texture("Star0"), Art.Texture("Star1"), Art.Texture("Star2"), Art.Texture("Star3"), Art.Texture("Star4"), Art.Texture("Star5") };
+		game.capturedGUI = Art.RenderTexture("CapturedGUI");
+		game.guiNav = nav;
+		gui.AddComponent<AudioSource>().playOnAwake = false;
+		gui.AddComponent<LockControl>().koin = Art.Clip("Coin");
+		gui.AddComponent<VideoControl>();
 	}
 }

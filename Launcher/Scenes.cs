@@ -34,8 +34,4 @@ public static partial class Scenes
 
 		new GameObject("Main Camera", typeof(Camera), typeof(AudioListener)).tag = "MainCamera";
 	}
-
-	public static void Settings() { }
-	public static void Editor() { }
-	public static void About() { }
 }

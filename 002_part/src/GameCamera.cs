@@ -57,6 +57,23 @@ public class GameCamera : MonoBehaviour {
 		
 	private Transform myTransformTarget;
 	
+	public void Start() {
+		myTransform = transform;
+		myAudio = audio;
+		listener = audioListen;
+		// The main camera follows player one; the other one is the second player's view, drawn
+		// into rendTexture.
+		secondCam = !gameObject.CompareTag("MainCamera");
+		foreach (GameCamera other in FindObjectsOfType(typeof(GameCamera)))
+			if (other != this) theOtherCam = other.gameObject;
+		if (secondCam && rendTexture != null) camera.targetTexture = rendTexture;
+		myTransformTarget = new GameObject(name + " Target").transform;
+		myTransformTarget.position = myTransform.position;
+		myTransformTarget.rotation = myTransform.rotation;
+		myZLim = -300;
+		myZLim2 = -300;
+	}
+
 	public void LateUpdate() {
 		// During replay only the rider positions and the split-screen flag are updated. The camera
 		// transform is left alone here.

@@ -1,19 +1,244 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
-/// On "Manager" in the Game scene: builds the level from the chosen track and runs it.
+/// On "Manager" in the Game scene: builds the level from the chosen track (terrain, start and end,
+/// obstacles), spawns the bikes, lets play start once the camera is ready, respawns a crashed rider
+/// at the last checkpoint, and sets the level up again for a restart or a replay.
 /// </summary>
 [System.Serializable]
 public class LevelControl : MonoBehaviour
 {
+	public GameObject bike;
+	public TerrainControl terrainControl;
+	// How long a crashed rider lies before the respawn, in game seconds.
+	public float respawnDelay = 3f;
+	// Height above the track at which a bike is put down.
+	public float spawnHeight = 40f;
+
+	private Track track;
+	private List<GameObject> placed = new List<GameObject>();
+	private GameObject moto;
+	private GameObject moto2;
+	private bool respawning;
+	private bool respawning2;
+
+	public virtual IEnumerator Start()
+	{
+		GUISettingss.isOnReplay = false;
+		GUISettingss.isEndReached = false;
+		GUISettingss.isPlayStarted = false;
+		GUISettingss.isPlayStarted2 = false;
+		GUISettingss.canPlay = false;
+		GUISettingss.isCameraReady = false;
+		GUISettingss.isCameraReady2 = false;
+		ClearRiderFlags();
+		EndSensor.winner = 0;
+
+		if (!LoadTrack())
+			yield break;
+
+		GameObject.Find("StartPoint").transform.position = track.trackLine[0];
+		GameObject.Find("EndPoint").transform.position = track.trackLine[track.trackLine.Length - 1];
+		terrainControl.ActivateTerrain(track.terrainIndex);
+		PlaceObstacles();
+		ResetCheckpoints();
+
+		// The terrain and the obstacles take their first frame before a bike is put on them.
+		yield return null;
+		moto = SpawnBike(1, GUISettingss.checkpoint, GUISettingss.checkpointR);
+		if (GUISettingss.multiplayer)
+			moto2 = SpawnBike(2, GUISettingss.checkpoint2, GUISettingss.checkpointR2);
+		Recorder.Instance.StartRecording();
+		GUISettingss.isPlayStarted = true;
+		GUISettingss.isPlayStarted2 = GUISettingss.multiplayer;
+	}
+
+	public virtual void Update()
+	{
+		if (track == null || GUISettingss.isOnReplay)
+			return;
+		// The riders get their controls once their camera has flown in.
+		if (!GUISettingss.canPlay && GUISettingss.isCameraReady && (!GUISettingss.multiplayer || GUISettingss.isCameraReady2))
+			GUISettingss.canPlay = true;
+		if (GUISettingss.isPilotCrashed && !respawning && !GUISettingss.isEndReached)
+			StartCoroutine(Respawn(1));
+		if (GUISettingss.multiplayer && GUISettingss.isPilot2Crashed && !respawning2 && !GUISettingss.isEndReached)
+			StartCoroutine(Respawn(2));
+	}
+
+	/// <summary>
+	/// The track chosen in Settings (GUISettingss.track), or the one named by trackName and
+	/// trackType, as the next-track keys and the first start leave it.
+	/// </summary>
+	private bool LoadTrack()
+	{
+		string name = GUISettingss.trackName.Replace(" ", "_");
+		track = GUISettingss.track;
+		if (track == null || track.trackName != name || track.trackLine == null)
+		{
+			track = new Track(name, GUISettingss.trackType);
+			if (!track.LoadTrackInt())
+			{
+				Debug.Log("The track " + name + " could not be loaded");
+				track = null;
+				return false;
+			}
+			GUISettingss.track = track;
+		}
+		GUISettingss.currentTrackPoints = track.trackLine;
+		return true;
+	}
+
+	private void PlaceObstacles()
+	{
+		foreach (GameObject old in placed)
+			if (old != null)
+				DestroyImmediate(old);
+		placed.Clear();
+		GameObject[] prefabs = terrainControl.GetTerrainObjects();
+		int i = 0;
+		foreach (TrackObstacle obstacle in track.obstacles)
+		{
+			GameObject prefab = System.Array.Find(prefabs, p => p.name == obstacle.name);
+			if (prefab == null)
+			{
+				Debug.Log("No obstacle named " + obstacle.name);
+				continue;
+			}
+			GameObject obj = Instantiate(prefab, new Vector3(obstacle.position[0], obstacle.position[1], obstacle.position[2]),
+				Quaternion.Euler(obstacle.rotation[0], obstacle.rotation[1], obstacle.rotation[2])) as GameObject;
+			// Each placed obstacle gets its own name, as the checkpoints and the recorder tell them apart by name.
+			obj.name = obstacle.name + i++;
+			obj.transform.localScale = Vector3.one * obstacle.scale;
+			(obj.GetComponent(typeof(TrackElementControl)) as TrackElementControl).isDynamic = obstacle.isDynamic;
+			placed.Add(obj);
+		}
+	}
+
+	private void ResetCheckpoints()
+	{
+		GUISettingss.checkpoints = new UnityScript.Lang.Array();
+		GUISettingss.checkpoints2 = new UnityScript.Lang.Array();
+		GUISettingss.checkpoint = track.trackLine[0];
+		GUISettingss.checkpoint2 = track.trackLine[0];
+		GUISettingss.checkpointR = Quaternion.identity;
+		GUISettingss.checkpointR2 = Quaternion.identity;
+	}
+
+	private void ClearRiderFlags()
+	{
+		GUISettingss.isPilotCrashed = false;
+		GUISettingss.isPilot2Crashed = false;
+		Moto2.frontPopped = Moto2.frontPopped2 = Moto2.rearPopped = Moto2.rearPopped2 = false;
+		Moto2.engineOn = Moto2.engineOn2 = true;
+	}
+
+	/// <summary>Puts a bike down at a pose: "Moto(Clone)" for player one, "Moto2" with "Rider2" for player two.</summary>
+	private GameObject SpawnBike(int player, Vector3 position, Quaternion rotation)
+	{
+		GameObject newBike = Instantiate(bike, position + Vector3.up * spawnHeight, rotation) as GameObject;
+		if (player == 2)
+		{
+			newBike.name = "Moto2";
+			newBike.transform.Find("Rider").name = "Rider2";
+		}
+		(newBike.GetComponent(typeof(Moto2)) as Moto2).playerNumber = player;
+		foreach (HandControl hand in newBike.GetComponentsInChildren(typeof(HandControl)))
+			hand.InitScript();
+		if (player == 1)
+			Recorder.Instance.RegisterRecordedObject(newBike.transform, "Moto2", false, true);
+		return newBike;
+	}
+
+	/// <summary>After a crash: the rider lies for a while, then a new bike comes at the last checkpoint passed.</summary>
+	private IEnumerator Respawn(int player)
+	{
+		if (player == 1) respawning = true; else respawning2 = true;
+		yield return new WaitForSeconds(respawnDelay);
+		if (GUISettingss.isEndReached || GUISettingss.isOnReplay)
+		{
+			if (player == 1) respawning = false; else respawning2 = false;
+			yield break;
+		}
+		// One frame without play lets the obstacles and the checkpoints not passed reset.
+		if (player == 1) GUISettingss.isPlayStarted = false; else GUISettingss.isPlayStarted2 = false;
+		yield return null;
+		RemoveCrashed(player);
+		if (player == 1)
+		{
+			Recorder.Instance.KillBike();
+			moto = SpawnBike(1, GUISettingss.checkpoint, GUISettingss.checkpointR);
+			GUISettingss.isPilotCrashed = false;
+			Moto2.frontPopped = Moto2.rearPopped = false;
+			GUISettingss.isCameraReady = false;
+			GUISettingss.isPlayStarted = true;
+			respawning = false;
+		}
+		else
+		{
+			Recorder.Instance.KillBike2();
+			moto2 = SpawnBike(2, GUISettingss.checkpoint2, GUISettingss.checkpointR2);
+			GUISettingss.isPilot2Crashed = false;
+			Moto2.frontPopped2 = Moto2.rearPopped2 = false;
+			GUISettingss.isCameraReady2 = false;
+			GUISettingss.isPlayStarted2 = true;
+			respawning2 = false;
+		}
+		GUISettingss.canPlay = false;
+		if (GUIQuabetix.loggedin)
+			GUIQuabetix.instance.SendBirth();
+	}
+
+	/// <summary>Removes a player's crashed rider, its old bike and the crashed bike left on the track.</summary>
+	private void RemoveCrashed(int player)
+	{
+		string suffix = player == 1 ? "" : "2";
+		foreach (RiderAnimControl rider in FindObjectsOfType(typeof(RiderAnimControl)))
+			if (rider.playerNumber == player && rider.isCrashed)
+				Destroy(rider.gameObject);
+		Destroy(player == 1 ? moto : moto2);
+		Destroy(GameObject.Find("Moto_Static(Clone)" + suffix));
+		Destroy(GameObject.Find("Moto_StaticGH(Clone)" + suffix));
+	}
+
 	public virtual IEnumerator RestartLevel()
 	{
-		yield break;
+		StopAllCoroutines();
+		// The recorder and the recorded objects see the restart while the replay flag is still up.
+		Recorder.Instance.SetRestart();
+		yield return null;
+		GUISettingss.isOnReplay = false;
+		GUISettingss.isEndReached = false;
+		GUISettingss.isPlayStarted = false;
+		GUISettingss.isPlayStarted2 = false;
+		GUISettingss.canPlay = false;
+		GUISettingss.isCameraReady = false;
+		GUISettingss.isCameraReady2 = false;
+		ClearRiderFlags();
+		EndSensor.winner = 0;
+		respawning = respawning2 = false;
+		RemoveCrashed(1);
+		RemoveCrashed(2);
+		Recorder.Instance.StopPlayBack();
+		yield return null;
+		PlaceObstacles();
+		ResetCheckpoints();
+		yield return null;
+		moto = SpawnBike(1, GUISettingss.checkpoint, GUISettingss.checkpointR);
+		if (GUISettingss.multiplayer)
+			moto2 = SpawnBike(2, GUISettingss.checkpoint2, GUISettingss.checkpointR2);
+		Recorder.Instance.StartRecording();
+		GUISettingss.isPlayStarted = true;
+		GUISettingss.isPlayStarted2 = GUISettingss.multiplayer;
 	}
 
 	public virtual IEnumerator PrepareForReplay()
 	{
+		StopAllCoroutines();
+		respawning = respawning2 = false;
+		Recorder.Instance.StopRecording();
 		yield break;
 	}
 }
