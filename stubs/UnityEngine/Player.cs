@@ -127,7 +127,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects.ToArray()) go.destroyed = true;
 			objects.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear(); triggerPairs.Clear();
-			pendingLevel = null; fixedAccumulator = 0; Errors.Clear(); QuitRequested = false;
+			pendingLevel = null; fixedAccumulator = 0; Errors.Clear(); QuitRequested = false; hovered = pressed = null;
 			Time.Reset(); Input.Reset(); GUI.Reset();
 		}
 
@@ -360,6 +360,7 @@ namespace UnityEngine
 				Time.inFixedStep = false;
 				RunCoroutines(2);
 			}
+			MouseMessages();
 			foreach (MonoBehaviour b in Behaviours()) if (b.m_Enabled && b.started && !b.destroyed) Call(b, "Update");
 			foreach (GameObject go in SceneObjects())
 				if (go.activeInHierarchy) foreach (Component c in go.components.ToArray()) if (!(c is MonoBehaviour)) c.EngineUpdate();
@@ -370,6 +371,39 @@ namespace UnityEngine
 			RunCoroutines(1);
 			EndFrame();
 		}
+		// OnMouseEnter/Over/Exit/Down/Drag/Up, picked against collider bounds from the main camera
+		static Collider hovered, pressed;
+		static void MouseMessages()
+		{
+			Camera cam = Camera.main;
+			Collider hit = null;
+			if (cam != null)
+			{
+				Ray ray = cam.ScreenPointToRay(Input.mousePosition);
+				float best = float.MaxValue;
+				foreach (Collider c in Physics.ActiveColliders())
+				{
+					RaycastHit h;
+					if (c.gameObject.layer != 2 && Physics.RaycastCollider(c, ray, float.PositiveInfinity, out h) && h.distance < best) { best = h.distance; hit = c; }
+				}
+			}
+			if (hovered != hit)
+			{
+				if (hovered) Send(hovered.gameObject, "OnMouseExit", null);
+				hovered = hit;
+				if (hit) Send(hit.gameObject, "OnMouseEnter", null);
+			}
+			if (hit) Send(hit.gameObject, "OnMouseOver", null);
+			if (Input.GetMouseButtonDown(0) && hit) { pressed = hit; Send(hit.gameObject, "OnMouseDown", null); }
+			else if (Input.GetMouseButton(0) && pressed) Send(pressed.gameObject, "OnMouseDrag", null);
+			if (Input.GetMouseButtonUp(0) && pressed)
+			{
+				Send(pressed.gameObject, "OnMouseUp", null);
+				if (pressed == hit) Send(hit.gameObject, "OnMouseUpAsButton", null);
+				pressed = null;
+			}
+		}
+
 		static void RunStarts()
 		{
 			foreach (MonoBehaviour b in Behaviours().ToArray())
