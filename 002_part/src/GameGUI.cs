@@ -682,6 +682,12 @@ public class GameGUI : MonoBehaviour
 				GUI.skin = rightSkinPS3;
 				navRef = 2 + GUI.SelectionGrid(new Rect((float)maxwidth * 0.5f + 90f, (float)maxheight * 0.5f + 20f + (float)num, 180f, 96f), navRef - 2, new string[1] { "Next Track" }, 1);
 				GUI.enabled = true;
+				GUI.Label(new Rect((float)maxwidth * 0.5f - 198f, (float)maxheight * 0.5f - 138f + (float)num, 400f, 150f), DisplayMessage(), messageBlackPS3);
+				GUI.Label(new Rect((float)maxwidth * 0.5f - 200f, (float)maxheight * 0.5f - 140f + (float)num, 400f, 150f), DisplayMessage(), messageSTylePS3);
+				if (GUISettingss.gameMode == 0)
+				{
+					StartCoroutine_Auto(UpdateTrackTime());
+				}
 			}
 			else
 			{

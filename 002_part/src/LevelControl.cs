@@ -59,6 +59,8 @@ public class LevelControl : MonoBehaviour
 	{
 		if (track == null || GUISettingss.isOnReplay)
 			return;
+		if (GUISettingss.isEndReached && Recorder.Instance.IsRecording)
+			Recorder.Instance.StopRecording();
 		// The riders get their controls once their camera has flown in.
 		if (!GUISettingss.canPlay && GUISettingss.isCameraReady && (!GUISettingss.multiplayer || GUISettingss.isCameraReady2))
 			GUISettingss.canPlay = true;

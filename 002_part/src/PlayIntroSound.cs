@@ -76,12 +76,12 @@ public class PlayIntroSound : MonoBehaviour
         GUISettingss.pilot[0] = PlayerPrefs.GetInt("Pilot1", 1);
         GUISettingss.pilot[1] = PlayerPrefs.GetInt("Pilot2", 3);
         GUISettingss.bike[0] = PlayerPrefs.GetInt("Bike1", 0);
-        GUISettingss.bike[1] = PlayerPrefs.GetInt("Bike1", 1);
+        GUISettingss.bike[1] = PlayerPrefs.GetInt("Bike2", 1);
         GUISettingss.riderStyle[0] = PlayerPrefs.GetInt("RiderStyle1", 0);
         GUISettingss.riderStyle[1] = PlayerPrefs.GetInt("RiderStyle2", 0);
         GUISettingss.bikeStyle[0] = PlayerPrefs.GetInt("BikeStyle1", 0);
         GUISettingss.bikeStyle[1] = PlayerPrefs.GetInt("BikeStyle2", 0);
-        GUISettingss.trackTimeList = new Array((IEnumerable)PlayerPrefs.GetString("TrackTimes").Split((Char)"�"[0]));
+        GUISettingss.trackTimeList = new Array((IEnumerable)PlayerPrefs.GetString("TrackTimes").Split((Char)"»"[0]));
         GUISettingss.ratedTracks = (Array)(System.Array)PlayerPrefs.GetString("RatedTracks", String.Empty).Split((Char)"\n"[0]);
         GUIQuabetix.username = PlayerPrefs.GetString("Username", "Username");
         GUIQuabetix.password = PlayerPrefs.GetString("Password", "Password");

@@ -43,7 +43,7 @@ public class cj : MonoBehaviour {
 		GUISettingss.riderStyle[1]=PlayerPrefs.GetInt("RiderStyle2", 0);
 		GUISettingss.bikeStyle[0]=PlayerPrefs.GetInt("BikeStyle1", 0);
 		GUISettingss.bikeStyle[1]=PlayerPrefs.GetInt("BikeStyle2", 0);
-		GUISettingss.trackTimeList=new UnityScript.Lang.Array(PlayerPrefs.GetString("TrackTimes").Split("¿"[0]));
+		GUISettingss.trackTimeList=new UnityScript.Lang.Array(PlayerPrefs.GetString("TrackTimes").Split("»"[0]));
 		GUISettingss.ratedTracks=(UnityScript.Lang.Array)(System.Array)PlayerPrefs.GetString("RatedTracks", String.Empty).Split("\n"[0]);
 
 		GUIQuabetix.username=PlayerPrefs.GetString("Username", "Username");
