@@ -147,6 +147,11 @@ public class LevelControl : MonoBehaviour
 			newBike.transform.Find("Rider").name = "Rider2";
 		}
 		(newBike.GetComponent(typeof(Moto2)) as Moto2).playerNumber = player;
+		// The crashed bike left on a crash is the male or female one the player chose (Recorder.bikes order).
+		RiderAnimControl rider = newBike.GetComponentInChildren(typeof(RiderAnimControl)) as RiderAnimControl;
+		int chosen = GUISettingss.bike[player - 1] == 0 ? 0 : 1;
+		rider.staticBike = Recorder.Instance.bikes[chosen];
+		rider.staticGhostBike = Recorder.Instance.bikes[chosen + 2];
 		foreach (HandControl hand in newBike.GetComponentsInChildren(typeof(HandControl)))
 			hand.InitScript();
 		if (player == 1)
