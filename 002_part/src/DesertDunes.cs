@@ -209,10 +209,10 @@ public class DesertDunes: MonoBehaviour {
 		}
 		
 		float sum=0;
-		// pondHeight averages the 20 track heights around the middle of the smoothed line, so the
+		// pondHeight averages the 20 (21 for an odd length) track heights around the middle of the smoothed line, so the
 		// line needs at least 20 points or the index leaves the array.
 		for(i=(int)(innerArray.Length*0.5f-10);i<innerArray.Length*0.5f+10;i++) sum+=innerArray[i].y;
-		pondHeight = sum/20f;
+		pondHeight = sum/(i-(int)(innerArray.Length*0.5f-10));
 		
 		mountainData = tempArray;
 	}

@@ -160,15 +160,15 @@ public class MountainChain : MonoBehaviour
             }
         }
         float pondAvg=0;
-        // This averages the 20 track points centred on the middle of the line. The track must
+        // This averages the 20 (21 for an odd length) track points centred on the middle of the line. The track must
         // therefore have at least 20 smoothed points, or the index goes out of range.
         for(i=((int) (innerArray.Length*0.5f-10)); i<(innerArray.Length*0.5f+10); i++)
         
         {
             pondAvg=pondAvg+innerArray[i].y;
         }
-        // The divisor is fixed at 20 to match the 20-point window above.
-        pondHeight=pondAvg/20;
+        // The divisor is the number of points summed above.
+        pondHeight=pondAvg/(i-(int) (innerArray.Length*0.5f-10));
         //Field Mountain which will there after contain the mountain mesh's data
         mountainData=s;
     }

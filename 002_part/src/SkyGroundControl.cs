@@ -11,6 +11,7 @@ public class SkyGroundControl : MonoBehaviour {
 	private int currentIndex;
 	
 	public virtual void ActivateSkyGround (int index){
+		if(index >= grounds.Length) return; // past the list (the editor's Reset): sky and ground stay as they are
 		if(index == 3)skyCone.SetActive(false);
 		else skyCone.SetActive(true);
 		

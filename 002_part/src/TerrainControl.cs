@@ -70,7 +70,7 @@ public class TerrainControl : MonoBehaviour
         if ((Application.loadedLevelName == "Game") && (GUISettingss.firstTime) && (GUISettingss.selectedTerrain < terrains.Length)) index = GUISettingss.selectedTerrain;
         skyGroundCtrl.ActivateSkyGround(index);
 
-        // An index past the terrain list still sets sky and ground but skips everything else.
+        // An index past the terrain list keeps the sky and ground as they are and skips everything else.
         if(index < terrains.Length)
         {
         	// Obstacles tagged Tree from the previous terrain are destroyed before the new terrain

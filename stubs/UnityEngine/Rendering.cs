@@ -294,7 +294,8 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (sharedMesh == null) return null;
+				// As in Unity: with no mesh assigned a new one is created and assigned.
+				if (sharedMesh == null) { sharedMesh = new Mesh(); instanced = sharedMesh; }
 				if (instanced != sharedMesh) { sharedMesh = sharedMesh.Copy(); instanced = sharedMesh; }
 				return sharedMesh;
 			}
