@@ -2,7 +2,8 @@
 // velocities, forces change them by mass and ForceMode, and non-kinematic bodies move by their
 // velocity (with drag) at each fixed step; there is no gravity and no contact response. Colliders
 // have world bounds; triggers fire OnTriggerEnter/Stay/Exit when bounds overlap; Physics.Raycast
-// and OverlapSphere test against collider bounds. Joints keep their settings.
+// and OverlapSphere test against collider bounds. Joints keep their settings; a ConfigurableJoint
+// also holds its body within its linear limits.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -264,15 +265,45 @@ namespace UnityEngine
 		public Vector3 swingAxis = Vector3.up;
 		public SoftJointLimit lowTwistLimit, highTwistLimit, swing1Limit, swing2Limit;
 	}
+	/// <summary>Holds its body on its locked linear axes and within linearLimit on its limited ones (axis, secondaryAxis and
+	/// their cross product), measured from where the body was when the joint woke, in the connected body's space.</summary>
 	public class ConfigurableJoint : Joint
 	{
 		public Vector3 secondaryAxis = Vector3.up;
-		public ConfigurableJointMotion xMotion, yMotion, zMotion, angularXMotion, angularYMotion, angularZMotion;
+		public ConfigurableJointMotion xMotion = ConfigurableJointMotion.Free, yMotion = ConfigurableJointMotion.Free, zMotion = ConfigurableJointMotion.Free,
+			angularXMotion = ConfigurableJointMotion.Free, angularYMotion = ConfigurableJointMotion.Free, angularZMotion = ConfigurableJointMotion.Free;
 		public SoftJointLimit linearLimit, lowAngularXLimit, highAngularXLimit, angularYLimit, angularZLimit;
 		public JointDrive xDrive, yDrive, zDrive, angularXDrive, angularYZDrive, slerpDrive;
 		public Vector3 targetPosition, targetVelocity, targetAngularVelocity;
 		public Quaternion targetRotation = Quaternion.identity;
 		public bool configuredInWorldSpace, swapBodies;
+		[NonSerialized] Vector3 rest;
+
+		Vector3 Frame(Vector3 p, bool toWorld)
+		{
+			if (connectedBody == null) return p;
+			return toWorld ? connectedBody.transform.TransformPoint(p) : connectedBody.transform.InverseTransformPoint(p);
+		}
+		internal override void EngineAwake() { rest = Frame(transform.position, false); }
+		internal override void EngineFixedUpdate()
+		{
+			Rigidbody body = GetComponent<Rigidbody>();
+			if (body == null || body.isKinematic) return;
+			Vector3 origin = Frame(rest, true), offset = transform.position - origin;
+			Vector3[] axes = { transform.rotation * axis.normalized, transform.rotation * secondaryAxis.normalized, Vector3.zero };
+			axes[2] = Vector3.Cross(axes[0], axes[1]).normalized;
+			ConfigurableJointMotion[] motions = { xMotion, yMotion, zMotion };
+			for (int i = 0; i < 3; i++)
+			{
+				if (motions[i] == ConfigurableJointMotion.Free) continue;
+				float along = Vector3.Dot(offset, axes[i]);
+				float held = motions[i] == ConfigurableJointMotion.Locked ? 0 : Mathf.Clamp(along, -linearLimit.limit, linearLimit.limit);
+				if (held == along) continue;
+				offset += axes[i] * (held - along);
+				if (Vector3.Dot(body.velocity, axes[i]) * (along - held) > 0) body.velocity -= axes[i] * Vector3.Dot(body.velocity, axes[i]);
+			}
+			transform.position = origin + offset;
+		}
 	}
 
 	public static class Physics
