@@ -429,6 +429,12 @@ public class GameGUI : MonoBehaviour
 			return;
 		}
 		GUI.skin = normalSkin;
+		GUI.Label(new Rect((float)maxwidth * 0.5f - 200f, 40f, 400f, 60f), titlestate, trackStyleHD);
+		GUI.Label(new Rect((float)maxwidth * 0.5f - 100f, 100f, 200f, 50f), FormatTime(timer), timerStyleHD);
+		if (bestTime < 6000f)
+		{
+			GUI.Label(new Rect((float)maxwidth * 0.5f - 100f, 150f, 200f, 40f), FormatTime(bestTime), timerStyle2HD);
+		}
 		if (VideoControl.saveVideo)
 		{
 			GUI.Label(new Rect(10f, (float)maxheight - 60f, 168f, 60f), logoMini);
@@ -544,7 +550,6 @@ public class GameGUI : MonoBehaviour
 						Application.LoadLevel("Game");
 					}
 				}
-			}
 			else if (!GUISettingss.ps3)
 			{
 				GUI.Box(new Rect((float)maxwidth * 0.5f - 250f, (float)maxheight - 150f, 500f, 160f), string.Empty);
@@ -888,6 +893,7 @@ public class GameGUI : MonoBehaviour
 					}
 				}
 			}
+		}
 		}
 		RenderTexture.active = null;
 	}

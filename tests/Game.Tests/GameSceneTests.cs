@@ -1,0 +1,31 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GameSceneTests
+{
+	[Fact]
+	public void DefaultTrackLevelIsBuiltAndTimed()
+	{
+		using (GameRun run = new GameRun())
+		{
+			run.RunUntil(() => GUISettingss.isCameraReady, 90, "camera at the bike");
+			Track track = GUISettingss.track;
+			Assert.Equal("01_-_Basics_Bumps", track.trackName);
+			Assert.Equal(track.trackLine, GUISettingss.currentTrackPoints);
+			for (int i = 0; i < track.obstacles.Count; i++)
+			{
+				GameObject placed = GameObject.Find(track.obstacles[i].name + i);
+				Assert.Equal(new Vector3(track.obstacles[i].position[0], track.obstacles[i].position[1], track.obstacles[i].position[2]), placed.transform.position);
+			}
+			Vector3 bike = GameObject.Find("Moto(Clone)").transform.position;
+			Assert.Equal(track.trackLine[0].x, bike.x, 1);
+			Assert.True(GameObject.Find("Main Camera").transform.position.z <= -300f);
+
+			run.Run(3);
+			string timer = GUI.LastFrame.Select(d => d.text).First(t => t.StartsWith("00:"));
+			Assert.NotEqual("00:00:00", timer);
+			Assert.Empty(UnityPlayer.Errors);
+		}
+	}
+}
