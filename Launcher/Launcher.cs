@@ -28,6 +28,10 @@ public static class Launcher
 		// they exist.
 		Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create);
 		Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory, Environment.SpecialFolderOption.Create);
+		// The game opens addresses on Linux with xdg-open (AdLoader, GUISettingss); the stand-in in
+		// bin/ (stubs/Desktop) prints them.
+		string bin = Path.Combine(AppContext.BaseDirectory, "bin"), path = Environment.GetEnvironmentVariable("PATH") ?? "";
+		if (!path.StartsWith(bin + Path.PathSeparator)) Environment.SetEnvironmentVariable("PATH", bin + Path.PathSeparator + path);
 		UnityPlayer.Reset();
 		RegisterScenes();
 		UnityPlayer.LoadScene(firstScene);

@@ -1366,7 +1366,7 @@ public class GUISettingss : MonoBehaviour
 			}
 
 			GUI.skin = skinrest;
-			if(PlayIntroSound.publmayorversion != PlayIntroSound.mayorversion && !GUIAbout.macappstore &&
+			if(!object.Equals(PlayIntroSound.publmayorversion, PlayIntroSound.mayorversion) && !GUIAbout.macappstore &&
 				GUI.Button(new Rect(maxwidth*.5f-120,maxheight - 60,240,60), "Download New Version")) {
 				if(Application.platform == RuntimePlatform.OSXPlayer) Application.OpenURL("http://www.motorbike-game.example/Motorbike/downloads/MacOSX/Motorbike.zip");
 				if(Application.platform == RuntimePlatform.WindowsPlayer) Application.OpenURL("http://www.motorbike-game.example/Motorbike/downloads/Windows/Motorbike.zip");

@@ -194,7 +194,7 @@ namespace UnityEngine
 				if (b.destroyed || !b.m_Enabled || !b.gameObject.activeInHierarchy) continue;
 				Event.current = e;
 				m_Skin = null; enabled = true; matrix = Matrix4x4.identity; color = backgroundColor = contentColor = Color.white;
-				groups.Clear(); controlCounter = 0;
+				groups.Clear(); controlCounter = unchecked(b.GetInstanceID() * 1000); // ids differ between scripts, as in Unity
 				UnityPlayer.Call(b, "OnGUI");
 			}
 			Event.current = null;

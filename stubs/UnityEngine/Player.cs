@@ -128,7 +128,7 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToArray()) go.destroyed = true;
 			objects.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear(); triggerPairs.Clear();
 			pendingLevel = null; fixedAccumulator = 0; Errors.Clear(); QuitRequested = false; hovered = pressed = null;
-			Time.Reset(); Input.Reset(); GUI.Reset();
+			Time.Reset(); Input.Reset(); GUI.Reset(); PlayerPrefs.Reset();
 		}
 
 		internal static void Register(GameObject go) { objects.Add(go); }

@@ -135,6 +135,8 @@ namespace UnityEngine
 			Values[key] = value;
 			Save();
 		}
+		/// <summary>Forgets what was read, so the next read is from the file, as at a fresh start.</summary>
+		internal static void Reset() { values = null; }
 		public static void Save()
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
