@@ -15,7 +15,6 @@ public class EndSensor : MonoBehaviour
 			return;
 		// The riders are told apart by the root of the bike, as the checkpoints do.
 		string root = other.transform.root.name;
-		Debug.Log("DEBUG end by " + other.name + " of " + root + " at " + other.bounds + " sensor " + collider.bounds);
 		if (root.Contains("Moto2") && !GUISettingss.isPilot2Crashed)
 			winner = 2;
 		else if (root.Contains("Moto(Clone)") && !GUISettingss.isPilotCrashed)

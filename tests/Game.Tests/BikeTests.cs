@@ -4,28 +4,13 @@ using Xunit;
 
 public class BikeTests
 {
-	/// <summary>A small Game scene (the Recorder, a camera, the bike "Moto(Clone)" at the origin) with the play started.</summary>
-	static GameObject Ride(GameRun run)
-	{
-		UnityPlayer.RegisterScene("Game", () =>
-		{
-			BikePrefabs bikes = Scenes.Bikes();
-			new GameObject("Recorder").AddComponent<Recorder>().bikes = bikes.staticBikes;
-			new GameObject("Main Camera", typeof(Camera), typeof(AudioListener)).tag = "MainCamera";
-			Object.Instantiate(bikes.moto, Vector3.zero, Quaternion.identity);
-		});
-		UnityPlayer.LoadScene("Game");
-		GUISettingss.canPlay = GUISettingss.isPlayStarted = true;
-		run.Run(1f);
-		return GameObject.Find("Moto(Clone)");
-	}
-
 	[Fact]
 	public void TheRiderLeansAlwaysAndTheThrottleDrivesOnlyWithTheEngineOn()
 	{
-		using (GameRun run = new GameRun(withServer: false, firstScene: "About"))
+		using (GameRun run = new GameRun())
 		{
-			GameObject moto = Ride(run);
+			GameObject moto = run.Ride();
+			float start = moto.transform.position.x;
 			Transform hip = moto.transform.Find("Rider/CADERA");
 			Rigidbody rearWheel = moto.transform.Find("TRIAL/RearWheel").rigidbody;
 
@@ -47,7 +32,7 @@ public class BikeTests
 			Assert.Equal(-1f, Moto2.balance1);
 			Assert.True(Vector3.Dot(hip.up, Vector3.right) < forward, "the rider leans back");
 			Assert.True(rearWheel.angularVelocity.z < -5f, "the rear wheel rolls ahead: " + rearWheel.angularVelocity);
-			Assert.True(moto.rigidbody.velocity.x > 50f && moto.transform.position.x > 20f, "the bike goes ahead: " + moto.rigidbody.velocity);
+			Assert.True(moto.rigidbody.velocity.x > 50f && moto.transform.position.x > start + 20f, "the bike goes ahead: " + moto.rigidbody.velocity);
 			Assert.True(moto.audio.isPlaying && moto.audio.pitch > 1f);
 			Assert.Empty(UnityPlayer.Errors);
 		}
@@ -58,9 +43,9 @@ public class BikeTests
 	[InlineData(false)]
 	public void ACrashLeavesTheStaticBikeWhichSoundsTheCrashUnlessTheRiderRetired(bool retire)
 	{
-		using (GameRun run = new GameRun(withServer: false, firstScene: "About"))
+		using (GameRun run = new GameRun())
 		{
-			GameObject moto = Ride(run);
+			GameObject moto = run.Ride();
 			RiderAnimControl rider = moto.GetComponentInChildren<RiderAnimControl>();
 			Input.PressKey("up");
 			run.Run(1f);

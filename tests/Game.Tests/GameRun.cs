@@ -59,6 +59,20 @@ public sealed class GameRun : IDisposable
 
 	public void Run(float seconds) { Launcher.Run(seconds); }
 
+	/// <summary>Runs the intro into Game until player one can ride; returns the bike.</summary>
+	public GameObject Ride()
+	{
+		RunUntil(() => GUISettingss.canPlay, 120, "player one riding");
+		return GameObject.Find("Moto(Clone)");
+	}
+
+	/// <summary>Carries the bike to a place, as the physics would have.</summary>
+	public static void Carry(GameObject bike, Vector3 position)
+	{
+		bike.transform.position = position;
+		bike.rigidbody.velocity = Vector3.zero;
+	}
+
 	public string Do(string command)
 	{
 		System.IO.StringWriter w = new System.IO.StringWriter();
