@@ -1,0 +1,101 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>The obstacles that act on the rider, ridden into on the default track.</summary>
+public class ObstacleRiderTests
+{
+	/// <summary>Places an obstacle of the track's terrain on the track, as the level does.</summary>
+	static GameObject Place(string name, Vector3 position, bool dynamic)
+	{
+		TerrainControl terrain = (TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl));
+		GameObject prefab = System.Array.Find(terrain.GetTerrainObjects(), p => p.name == name);
+		GameObject obstacle = (GameObject)Object.Instantiate(prefab, position, Quaternion.identity);
+		obstacle.transform.localScale = Vector3.one * 50;
+		obstacle.GetComponent<TrackElementControl>().isDynamic = dynamic;
+		return obstacle;
+	}
+
+	[Fact]
+	public void SpikesPopTheTyresTheyTouch()
+	{
+		using (GameRun run = new GameRun())
+		{
+			GameObject bike = run.Ride();
+			Transform front = bike.transform.Find("TRIAL/Manubrio/FrontWheel");
+			Place("Spikes", front.position - Vector3.up * 20, false);
+			run.Run(1);
+			Assert.True(Moto2.frontPopped);
+			Assert.True(bike.transform.Find("TRIAL/Manubrio/FrontWheel/Pinchazo Delantero").renderer.enabled);
+			Assert.Empty(UnityPlayer.Errors);
+		}
+	}
+
+	[Fact]
+	public void TeslaCoilSwitchesTheEngineOffAndOn()
+	{
+		using (GameRun run = new GameRun())
+		{
+			GameObject bike = run.Ride();
+			Place("TeslaCoil", bike.transform.position + Vector3.right * 150, false);
+			run.RunUntil(() => !Moto2.engineOn, 20, "the zap");
+			Input.PressKey("up");
+			run.Run(1);
+			Assert.Equal(Vector3.zero, bike.transform.Find("TRIAL/RearWheel").rigidbody.angularVelocity);
+			run.RunUntil(() => Moto2.engineOn, 20, "the next zap");
+			Assert.Empty(UnityPlayer.Errors);
+		}
+	}
+
+	[Theory]
+	[InlineData("Barrel")]
+	[InlineData("Gas")]
+	public void ExplosivesAndKillerGasCrashTheRider(string obstacle)
+	{
+		using (GameRun run = new GameRun())
+		{
+			GameObject bike = run.Ride();
+			Transform head = bike.transform.Find("Rider/CADERA/TORSO/HOMBROS/CABEZA");
+			Place(obstacle, (obstacle == "Gas" ? head.position : bike.transform.position) - Vector3.up * 10, false);
+			run.RunUntil(() => GUISettingss.isPilotCrashed, 5, "the crash");
+			run.Run(0.5f);
+			Assert.NotNull(GameObject.Find("Moto_Static(Clone)"));
+			Assert.Empty(UnityPlayer.Errors);
+		}
+	}
+
+	[Fact]
+	public void DynamiteGoesOffUnderBothWheels()
+	{
+		using (GameRun run = new GameRun())
+		{
+			GameObject bike = run.Ride();
+			GameObject dynamite = Place("Dynamite", bike.transform.position + Vector3.right * 100, true);
+			Collider bar = dynamite.GetComponentInChildren<BarDetonator>().transform.Find("Collider/Part2").collider;
+			UnityPlayer.Collide(bike.transform.Find("TRIAL/Manubrio/FrontWheel").collider, bar, bar.bounds.center, Vector3.right * 20);
+			run.Run(0.2f);
+			Assert.False(GUISettingss.isPilotCrashed);
+			UnityPlayer.Collide(bike.transform.Find("TRIAL/RearWheel").collider, bar, bar.bounds.center, Vector3.right * 20);
+			run.Run(0.5f);
+			Assert.True(GUISettingss.isPilotCrashed);
+			Assert.False(dynamite.GetComponentInChildren<BarDetonator>().renderer.enabled);
+			Assert.Empty(UnityPlayer.Errors);
+		}
+	}
+
+	[Fact]
+	public void ThreadmillHoldsTheRearWheel()
+	{
+		using (GameRun run = new GameRun())
+		{
+			GameObject bike = run.Ride();
+			Rigidbody rear = bike.transform.Find("TRIAL/RearWheel").rigidbody;
+			Place("Threadmill", rear.position - Vector3.up * 20, false);
+			run.Run(0.5f);
+			UnityPlayer.Collide(rear.collider, Object.FindObjectOfType<ThreadmillControl>().collider, rear.position, Vector3.down * 5);
+			Assert.Equal(1f, rear.angularDrag);
+			UnityPlayer.Collide(rear.collider, Object.FindObjectOfType<ThreadmillControl>().collider, rear.position, Vector3.down * 5, "OnCollisionExit");
+			Assert.Equal(0f, rear.angularDrag);
+			Assert.Empty(UnityPlayer.Errors);
+		}
+	}
+}
