@@ -151,6 +151,8 @@ namespace UnityEngine
 		{
 			public string kind, text;
 			public Rect rect;
+			/// <summary>The texture drawn by DrawTexture.</summary>
+			public Texture image;
 			public bool enabled;
 			public override string ToString()
 			{
@@ -211,9 +213,9 @@ namespace UnityEngine
 		}
 		static Event Ev { get { return Event.current ?? new Event { type = EventType.Ignore }; } }
 		static bool Inside(Rect r) { return r.Contains(ToLocal(Ev.mousePosition)); }
-		static void Record(string kind, Rect r, string text)
+		static void Record(string kind, Rect r, string text, Texture image = null)
 		{
-			if (Ev.type == EventType.Repaint) recording.Add(new DrawCommand { kind = kind, rect = ScreenRect(r), text = text, enabled = enabled });
+			if (Ev.type == EventType.Repaint) recording.Add(new DrawCommand { kind = kind, rect = ScreenRect(r), text = text, enabled = enabled, image = image });
 		}
 		static string Text(GUIContent c) { return c == null ? "" : c.Describe(); }
 		static GUIContent C(string s) { return new GUIContent(s); }
@@ -246,7 +248,7 @@ namespace UnityEngine
 		public static void Box(Rect position, string text, GUIStyle style) { Record("Box", position, text); }
 		public static void Box(Rect position, Texture image, GUIStyle style) { Record("Box", position, Text(C(image))); }
 		public static void Box(Rect position, GUIContent content, GUIStyle style) { Record("Box", position, Text(content)); }
-		public static void DrawTexture(Rect position, Texture image) { Record("Texture", position, image == null ? "" : image.name); }
+		public static void DrawTexture(Rect position, Texture image) { Record("Texture", position, image == null ? "" : image.name, image); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { DrawTexture(position, image); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { DrawTexture(position, image); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) { DrawTexture(position, image); }

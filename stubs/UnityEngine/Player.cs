@@ -517,8 +517,10 @@ namespace UnityEngine
 		{
 			if (original is Material) return new Material((Material)original) { m_Name = original.name + "(Clone)" };
 			if (original is Mesh) { Mesh m = ((Mesh)original).Copy(); m.m_Name = original.name + "(Clone)"; return m; }
-			Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
+			Texture2D texture = original as Texture2D;
+			Object copy = texture != null ? new Texture2D(texture.width, texture.height) : (Object)Activator.CreateInstance(original.GetType(), true);
 			CopyFields(original, copy, new Dictionary<object, object>());
+			if (texture != null) ((Texture2D)copy).SetPixels(texture.GetPixels());
 			copy.name = original.name + "(Clone)";
 			return copy;
 		}
