@@ -213,7 +213,9 @@ public class LevelControl : MonoBehaviour
 	public virtual IEnumerator RestartLevel()
 	{
 		StopAllCoroutines();
-		// The recorder and the recorded objects see the restart while the replay flag is still up.
+		// The crashed bikes a replay put back go; the recorder and the recorded objects see the
+		// restart while the replay flag is still up.
+		Recorder.Instance.StopPlayBack();
 		Recorder.Instance.SetRestart();
 		yield return null;
 		GUISettingss.isOnReplay = false;
@@ -228,7 +230,6 @@ public class LevelControl : MonoBehaviour
 		respawning = respawning2 = false;
 		RemoveCrashed(1);
 		RemoveCrashed(2);
-		Recorder.Instance.StopPlayBack();
 		yield return null;
 		PlaceObstacles();
 		ResetCheckpoints();

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's runtime services (Unity itself is not available here): Time (a fixed
-// 1/30 s step per frame, scaled by timeScale), Application (scenes, platform LinuxPlayer, dataPath,
+// 1/60 s step per frame, as Unity's player at 60 Hz, scaled by timeScale), Application (scenes, platform LinuxPlayer, dataPath,
 // OpenURL prints), Debug (to standard output), PlayerPrefs (kept in a file under
 // $GAME_PREFS_DIR, default ~/.config/unity3d), Screen, TextAsset, and WWW/WWWForm doing real HTTP:
 // every http address the game names goes to the stand-in game server at $GAME_SERVER
@@ -16,7 +16,7 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public const float FrameStep = 1f / 30f;
+		public const float FrameStep = 1f / 60f;
 		static float m_Time, m_DeltaTime, m_Real;
 		internal static bool inFixedStep;
 		internal static float levelLoadTime;

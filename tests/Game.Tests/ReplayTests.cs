@@ -19,6 +19,7 @@ public class ReplayTests
 				ridden.Add(new KeyValuePair<float, Vector3>(Time.time - Recorder.Instance.StartTime, bike.transform.position));
 			}
 			Input.ReleaseKey("up");
+			run.Run(1);
 			run.Do("tap r");
 			float crashTime = Time.time - Recorder.Instance.StartTime;
 			run.RunUntil(() => !GUISettingss.isPilotCrashed, 10, "respawn");
@@ -37,7 +38,6 @@ public class ReplayTests
 			foreach (KeyValuePair<float, Vector3> sample in ridden)
 			{
 				run.RunUntil(() => Time.time - start >= sample.Key, 30, "sample time");
-				System.Console.WriteLine("DEBUG " + sample.Key + " " + sample.Value + " " + bike.transform.position + " " + (Time.time - start) + " moto2 enabled " + bike.GetComponent<Moto2>().enabled + " pb " + Recorder.Instance.IsPlayback + " " + bike.GetComponents<RecordedObject>().Length + " frames " + Recorder.Instance.MainTable["Moto(Clone)"].Count + " first " + Recorder.Instance.MainTable["Moto(Clone)"][0].timefr + "," + Recorder.Instance.MainTable["Moto(Clone)"][0].dataPos[0] + " at60 " + Recorder.Instance.MainTable["Moto(Clone)"][60].timefr + "," + Recorder.Instance.MainTable["Moto(Clone)"][60].dataPos[0] + " dest " + typeof(RecordedObject).GetField("destPos", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(bike.GetComponent<RecordedObject>())+ " t " + typeof(RecordedObject).GetField("t", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(bike.GetComponent<RecordedObject>()) + " latest " + typeof(RecordedObject).GetField("latestFrame", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(bike.GetComponent<RecordedObject>()));
 				Assert.True(Vector3.Distance(sample.Value, bike.transform.position) < 40f, sample.Key + ": " + sample.Value + " vs " + bike.transform.position);
 				crashedBikeSeen |= GameObject.Find("Moto_Static(Clone)") != null;
 			}
