@@ -73,7 +73,7 @@ public class PointControl : MonoBehaviour {
 			// at the nearer limit.
 			if((pointVect.y <= GUISettingss.maxCubeHeight && pointVect.y >=0)
 			   || (pointVect.y >= -GUISettingss.maxCubeHeight && pointVect.y <0))
-				myTransform.position = pointVect;
+				myTransform.position = new Vector3(myTransform.position.x, pointVect.y, myTransform.position.z);
 			else if(pointVect.y > GUISettingss.maxCubeHeight && pointVect.y >=0)
 			{
 				Vector3 vect = myTransform.position;
