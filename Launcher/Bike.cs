@@ -57,13 +57,17 @@ public static partial class Scenes
 		swingArm.backWheel = rear.transform;
 		swingArm.compSound = Art.Clip("Compress");
 		swingArm.decompSound = Art.Clip("Decompress");
-		GameObject bar = Part(trial.transform, "Manubrio", 24, 70);
+		// The handlebar keeps the model's units (scale 20): ForkFront reads the front fork's travel in
+		// them (compressed above -0.55).
+		GameObject bar = Part(trial.transform, "Manubrio", 24, 32);
+		bar.transform.localScale = Vector3.one * WheelRadius;
 		Recorded(bar);
-		GameObject front = Tyre(Wheel(bar.transform, "FrontWheel", 8, -50), true);
+		GameObject front = Tyre(Wheel(bar.transform, "FrontWheel", 0.4f, -0.6f), true);
+		front.transform.localScale = Vector3.one;
 		front.AddComponent<FrontWheel>();
 		Recorded(front);
 		Flat(front, "Pinchazo Delantero");
-		GameObject frontFork = Part(bar.transform, "ForkFront", 8, -50);
+		GameObject frontFork = Part(bar.transform, "ForkFront", 0.4f, -0.6f);
 		Recorded(frontFork);
 		ForkFront fork = frontFork.AddComponent<ForkFront>();
 		fork.frontWheel = front.transform;

@@ -33,7 +33,8 @@ public static partial class Scenes
 
 		GameObject recorder = new GameObject("Recorder");
 		recorder.AddComponent<Recorder>().bikes = bikes.staticBikes;
-		new GameObject("Fireworks").AddComponent<RecordedFirework>();
+		// what a replay sets off again: the rocket of the firework obstacle (FireworkControl.myIndex 0)
+		new GameObject("Fireworks").AddComponent<RecordedFirework>().fireworks = new[] { System.Array.Find(obstacles, o => o.name == "Firework").transform.Find("Mortar/Rocket").gameObject };
 
 		GameObject listener = new GameObject("Listener");
 		listener.AddComponent<AudioListener>();

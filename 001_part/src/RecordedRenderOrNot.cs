@@ -31,11 +31,10 @@ public class RecordedRenderOrNot : MonoBehaviour {
 			return;
 		} else if(Recorder.Instance.IsStopping) {
 			latestFrame = 0;
-			// Stopping and playback both hide the renderer; the recorded state is stepped through
-			// but not applied.
+			// Stopping hides the renderer; playback shows the recorded state.
 			myRenderer.enabled = false;
 		} else if(Recorder.Instance.IsPlayback) {
-			myRenderer.enabled = false;
+			myRenderer.enabled = frameData[latestFrame].state;
 			PlayFrameData(Time.time - Recorder.Instance.StartTime);
 		}
 	}
@@ -55,7 +54,7 @@ public class RecordedRenderOrNot : MonoBehaviour {
 	private void PlayFrameData(float timefr) {
 		if(frameData.Count > latestFrame + 1 && timefr >= frameData[latestFrame + 1].timefr) {
 			latestFrame++;
-			myRenderer.enabled = false;
+			myRenderer.enabled = frameData[latestFrame].state;
 		}
 	}
 }

@@ -411,7 +411,7 @@ public class ForkFront : UnityEngine.MonoBehaviour {
                 myAudio.pitch = newPitch;
                 myAudio.PlayOneShot(compSound, newVolume);
                 if (isInGame) {
-                    this.recorder.RecordSoundData(UnityEngine.Time.time - Recorder.Instance.StartTime, 0, newPitch, newVolume);
+                    this.recorder.RecordSoundData(UnityEngine.Time.time - Recorder.Instance.StartTime, 0, newVolume, newPitch);
                 }
             }
         }
@@ -423,7 +423,7 @@ public class ForkFront : UnityEngine.MonoBehaviour {
             myAudio.pitch = newPitch;
             myAudio.PlayOneShot(decompSound, newVolume);
             if (isInGame) {
-                this.recorder.RecordSoundData(UnityEngine.Time.time - Recorder.Instance.StartTime, 1, newPitch, newVolume);
+                this.recorder.RecordSoundData(UnityEngine.Time.time - Recorder.Instance.StartTime, 1, newVolume, newPitch);
             }
         }
         prevpos = myTransform.localPosition.y;
@@ -490,7 +490,7 @@ public class ForkRear : UnityEngine.MonoBehaviour {
             newVolume = GUISettingss.volumeFX * speed * 0.8f;
             myAudio.PlayOneShot(compSound, newVolume);
             if (isInGame) {
-                this.recorder.RecordSoundData(UnityEngine.Time.time - Recorder.Instance.StartTime, 0, newPitch, newVolume);
+                this.recorder.RecordSoundData(UnityEngine.Time.time - Recorder.Instance.StartTime, 0, newVolume, newPitch);
             }
         }
         else if ((isSuspension && !(myAngle < 352) && !(speed >= 0))) {
@@ -500,7 +500,7 @@ public class ForkRear : UnityEngine.MonoBehaviour {
             newVolume = GUISettingss.volumeFX * speed * -1.2f;
             myAudio.PlayOneShot(decompSound, newVolume);
             if (isInGame) {
-                this.recorder.RecordSoundData(UnityEngine.Time.time - Recorder.Instance.StartTime, 1, newPitch, newVolume);
+                this.recorder.RecordSoundData(UnityEngine.Time.time - Recorder.Instance.StartTime, 1, newVolume, newPitch);
             }
         }
         prevangle = myAngle;

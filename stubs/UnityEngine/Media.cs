@@ -52,22 +52,23 @@ namespace UnityEngine
 		public AudioRolloffMode rolloffMode;
 		public AudioVelocityUpdateMode velocityUpdateMode;
 		[NonSerialized] float startedAt = float.NaN, pausedAt = float.NaN, oneShotUntil = float.MinValue;
-		/// <summary>Every clip started, with the time: for tests and the host, which cannot hear it.</summary>
-		[NonSerialized] public List<KeyValuePair<float, AudioClip>> played = new List<KeyValuePair<float, AudioClip>>();
+		/// <summary>What was started (time, clip, volume, pitch): for tests and the host, which cannot hear it.</summary>
+		public struct Played { public float time, volume, pitch; public AudioClip clip; }
+		[NonSerialized] public List<Played> played = new List<Played>();
 
 		internal override void EngineAwake() { if (playOnAwake && clip != null && enabled) Play(); }
 		public void Play() { Play(0UL); }
 		public void Play(ulong delay)
 		{
 			startedAt = Time.time; pausedAt = float.NaN;
-			if (clip != null) played.Add(new KeyValuePair<float, AudioClip>(Time.time, clip));
+			if (clip != null) played.Add(new Played { time = Time.time, clip = clip, volume = volume, pitch = pitch });
 		}
 		public void PlayDelayed(float delay) { Play(); startedAt += delay; }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
 		public void PlayOneShot(AudioClip c, float volumeScale)
 		{
 			if (c == null) return;
-			played.Add(new KeyValuePair<float, AudioClip>(Time.time, c));
+			played.Add(new Played { time = Time.time, clip = c, volume = volume * volumeScale, pitch = pitch });
 			oneShotUntil = Mathf.Max(oneShotUntil, Time.time + c.length / Mathf.Max(0.01f, Mathf.Abs(pitch)));
 		}
 		public void Stop() { startedAt = float.NaN; pausedAt = float.NaN; oneShotUntil = float.MinValue; }

@@ -60,7 +60,7 @@ public class BikeTests
 			Assert.True(GUISettingss.isPilotCrashed);
 			Assert.True(moto.transform.position.y < -9000f, "the bike is hidden under the level");
 			Assert.False(moto.audio.isPlaying);
-			Assert.Equal(retire ? new[] { "EngineFade" } : new[] { "Crash", "EngineFade" }, crashed.audio.played.Select(p => p.Value.name));
+			Assert.Equal(retire ? new[] { "EngineFade" } : new[] { "Crash", "EngineFade" }, crashed.audio.played.Select(p => p.clip.name));
 			Assert.Empty(UnityPlayer.Errors);
 		}
 	}

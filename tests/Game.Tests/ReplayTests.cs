@@ -56,4 +56,44 @@ public class ReplayTests
 			Assert.Empty(UnityPlayer.Errors);
 		}
 	}
+
+	[Fact]
+	public void FlatTyreForkSoundAndFireworkReplayAsTheyHappened()
+	{
+		using (GameRun run = new GameRun())
+		{
+			GameObject bike = run.Ride();
+			TerrainControl terrain = (TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl));
+			GameObject firework = (GameObject)Object.Instantiate(System.Array.Find(terrain.GetTerrainObjects(), p => p.name == "Firework"), bike.transform.position + Vector3.right * 500, Quaternion.identity);
+			Transform front = bike.transform.Find("TRIAL/Manubrio/FrontWheel");
+			Object.Instantiate(System.Array.Find(terrain.GetTerrainObjects(), p => p.name == "Spikes"), front.position - Vector3.up * 20, Quaternion.identity);
+			run.Run(2);
+			Renderer flat = front.Find("Pinchazo Delantero").renderer;
+			Assert.True(flat.enabled);
+			float popped = Time.time - Recorder.Instance.StartTime;
+
+			AudioSource fork = bike.transform.Find("TRIAL/Manubrio/ForkFront").audio;
+			front.localPosition += Vector3.up * 0.06f; // the suspension compressed, as the physics would
+			run.Run(0.5f);
+			AudioSource.Played compression = fork.played.Last();
+			run.RunUntil(() => firework.GetComponentInChildren<ParticleEmitter>().emit, 70, "the firework");
+			Vector3 shot = firework.transform.Find("Mortar/Rocket").position;
+
+			GameRun.Carry(bike, GameObject.Find("EndGoal/FinishLine").transform.position);
+			run.Run(1);
+			run.Do("tap right");
+			run.Do("tap left");
+			run.Do("tap space"); // Replay
+			run.RunUntil(() => Recorder.Instance.IsPlayback, 3, "playback");
+			float start = Recorder.Instance.StartTime;
+			run.Run(1);
+			Assert.False(flat.enabled);
+			run.RunUntil(() => fork.played.Count > 0 && fork.played.Last().time > start, popped + 5, "the fork sound");
+			Assert.Equal(compression.pitch, fork.played.Last().pitch, 1); // kept in hundredths
+			Assert.True(flat.enabled);
+			run.RunUntil(() => GameObject.Find("Rocket(Clone)") != null, 80, "the firework again");
+			Assert.Equal(shot, GameObject.Find("Rocket(Clone)").transform.position);
+			Assert.Empty(UnityPlayer.Errors);
+		}
+	}
 }
