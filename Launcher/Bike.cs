@@ -77,6 +77,7 @@ public static partial class Scenes
 		fork.decompSound = swingArm.decompSound;
 
 		Rider(moto, statics);
+		GhostRider(moto.transform.Find("Rider"), moto.transform, "RiderGH").SetActive(false);
 		return new BikePrefabs { moto = UnityPlayer.MakePrefab(moto), staticBikes = statics };
 	}
 
@@ -138,6 +139,22 @@ public static partial class Scenes
 			moto.AddComponent<ConfigurableJoint>().connectedBody = hand.rigidbody;
 			moto.AddComponent<ConfigurableJoint>().connectedBody = foot.rigidbody;
 		}
+	}
+
+	/// <summary>
+	/// The rider's ghost "RiderGH" (shown in competitive mode): drawn parts only, each copying the pose
+	/// of the rider's part of the same name through Replicator.
+	/// </summary>
+	static GameObject GhostRider(Transform real, Transform parent, string name)
+	{
+		GameObject ghost = Part(parent, name, 0, 0);
+		ghost.transform.localPosition = real.localPosition;
+		ghost.layer = 18;
+		ghost.AddComponent<Replicator>();
+		foreach (Transform part in real)
+			if (part.GetComponent<Collider>() != null)
+				GhostRider(part, ghost.transform, part.name);
+		return ghost;
 	}
 
 	/// <summary>The crashed bike (or its ghost), "Moto_Static"/"Moto_StaticGH"; the variant only names its materials.</summary>

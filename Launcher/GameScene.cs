@@ -45,14 +45,15 @@ public static partial class Scenes
 		GameObject eye = Art.Child(main.transform, "CenterEyeAnchor", Vector3.zero);
 		eye.AddComponent<AudioSource>().clip = Art.Clip("Ambience", 60f);
 		eye.audio.playOnAwake = false;
-		Camera second = GameCamera("Second Camera", "Untagged", new Vector3(0f, 600f, -1500f), listener, Art.RenderTexture("SecondView"));
+		RenderTexture secondView = Art.RenderTexture("SecondView");
+		Camera second = GameCamera("Second Camera", "Untagged", new Vector3(0f, 600f, -1500f), listener, secondView);
 		second.gameObject.SetActive(GUISettingss.multiplayer);
 
 		GameObject gui = new GameObject("GUI");
 		GUINavegation nav = gui.AddComponent<GUINavegation>();
 		foreach (string s in new[] { "skinleft", "skincenter", "skinright", "skinalone", "skinBGletters", "skinleftPS3", "skincenterPS3", "skinrightPS3", "warningPS3" })
 			typeof(GUINavegation).GetField(s).SetValue(nav, Art.Skin(s));
-		nav.rendTexture = Art.RenderTexture("NavBar");
+		nav.rendTexture = secondView;
 		GameGUI game = gui.AddComponent<GameGUI>();
 		foreach (System.Reflection.FieldInfo f in typeof(GameGUI).GetFields())
 		{

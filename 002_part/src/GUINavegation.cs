@@ -301,6 +301,12 @@ public class GUINavegation : MonoBehaviour
                 maxheight = 1024;
             }
 
+            // The second rider's view, when the two are shown apart.
+            if (showSecondCamera && Application.loadedLevelName == "Game")
+            {
+                GUI.DrawTexture(new Rect(maxwidth * 0.5f, maxheight * 0.5f, maxwidth * 0.5f, maxheight * 0.5f), rendTexture);
+            }
+
             if (paused)
             {
                 GUI.enabled = GUISettingss.isOnlineTrackLoaded;

@@ -429,7 +429,8 @@ public class GameCamera : MonoBehaviour {
 						tempCamPos.z = Mathf.Lerp(tempCamPos.z,extraz,0.3f*Time.deltaTime);
 						
 						tempCamPos.y = Mathf.Clamp(tempCamPos.y, -1200, 1900);
-						tempCamPos.z = Mathf.Clamp(tempCamPos.z, -1000,myZLim);
+						// Each view takes its own player's zoom limit (myZLim2 follows player one's keys).
+						tempCamPos.z = Mathf.Clamp(tempCamPos.z, -1000,secondCam ? myZLim : myZLim2);
 						
 						targetPos = tempMidPoint;
 						
@@ -678,6 +679,8 @@ public class GameCamera : MonoBehaviour {
 			pos.z = GUISettingss.maxCamPosZ;
 			myTransform.position = pos;
 		}
+		// The second view is drawn only when the riders are shown apart.
+		if (secondCam) camera.enabled = GUINavegation.showSecondCamera;
 		// Pausing mutes all audio through the global listener volume.
 		if (GUINavegation.paused)
 		{AudioListener.volume = 0;

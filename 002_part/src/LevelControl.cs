@@ -145,6 +145,14 @@ public class LevelControl : MonoBehaviour
 		{
 			newBike.name = "Moto2";
 			newBike.transform.Find("Rider").name = "Rider2";
+			newBike.transform.Find("RiderGH").name = "RiderGH2";
+		}
+		// In competitive mode each rider has a ghost, on the layer the crashed ghosts take (RiderAnimControl).
+		if (GUISettingss.gameMode == 2)
+		{
+			GameObject ghost = newBike.transform.Find(player == 1 ? "RiderGH" : "RiderGH2").gameObject;
+			ghost.SetActive(true);
+			Recorder.Instance.SetLayerRecursively(ghost, player == 2 ? 9 : 18);
 		}
 		(newBike.GetComponent(typeof(Moto2)) as Moto2).playerNumber = player;
 		// The crashed bike left on a crash is the male or female one the player chose (Recorder.bikes order).

@@ -316,8 +316,8 @@ public class FlatTireControl : UnityEngine.MonoBehaviour {
                 playerNumber = (origin.name.Contains("2") ? 2 : 1);
                 origin = null;
             }
-            // A flat belonging to the other player must not show this player's tyre.
-            if ((playerNumber == 1 && (Moto2.frontPopped2 || Moto2.rearPopped2)) || (playerNumber == 2 && (Moto2.frontPopped || Moto2.rearPopped))) {
+            // Only this player's own popped tyre is shown, not one the other player's flat set off.
+            if ((playerNumber == 1 && !(isBackWheel ? Moto2.rearPopped : Moto2.frontPopped)) || (playerNumber == 2 && !(isBackWheel ? Moto2.rearPopped2 : Moto2.frontPopped2))) {
                 return;
             }
             hasShown = true;

@@ -217,6 +217,7 @@ namespace UnityEngine
 		// finding
 		public static GameObject Find(string name)
 		{
+			if (name == null) return null;
 			string[] parts = name.Split('/');
 			bool fromRoot = name.StartsWith("/");
 			foreach (GameObject go in UnityPlayer.SceneObjects())
