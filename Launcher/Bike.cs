@@ -16,7 +16,7 @@ public class BikePrefabs
 /// its z axis, and its origin is where it stands on the ground. Layers: the bike 9 and the rider 13
 /// (RiderAnimControl keeps 0 and 9 off 13 while riding; crashed parts go to 11), ghosts 18.
 ///
-/// Moto: Rigidbody, body collider, Moto2, the engine AudioSource, the ConfigurableJoints holding the
+/// Moto: Rigidbody, body collider, Moto2, the ConfigurableJoints holding the
 ///   rider's hands and feet (MANO/PIE IZQ/DER, broken on a crash)
 ///   Colliders (the bash plate the camera follows), COM (the centre of mass)
 ///   TRIAL (the bike styles): RearWheel/Pinchazo Trasero, ForkRear, Manubrio/FrontWheel/Pinchazo Delantero,
@@ -40,10 +40,6 @@ public static partial class Scenes
 		Body(moto, 100f, 0.05f);
 		Box(moto, new Vector3(0, 40, 0), new Vector3(70, 30, 16));
 		moto.AddComponent<Moto2>();
-		AudioSource engine = moto.AddComponent<AudioSource>();
-		engine.playOnAwake = false;
-		engine.loop = true;
-		engine.clip = Art.Clip("Engine", 2f);
 		Box(Part(moto.transform, "Colliders", 0, 28), Vector3.zero, new Vector3(40, 10, 14));
 		Art.Child(moto.transform, "COM", new Vector3(0, 30, 0));
 
@@ -51,6 +47,17 @@ public static partial class Scenes
 		Styles(trial, "Bike", 5);
 		GameObject rear = Tyre(Wheel(trial.transform, "RearWheel", -32, WheelRadius), false);
 		rear.AddComponent<BackWheel>();
+		// the engine sounds at the rear wheel, where RecordedParticle looks for it
+		AudioSource engine = rear.AddComponent<AudioSource>();
+		engine.playOnAwake = false;
+		engine.loop = true;
+		engine.clip = Art.Clip("Engine", 2f);
+		GameObject exhaust = Part(trial.transform, "Exhaust", -40, 30);
+		ParticleEmitter smoke = exhaust.AddComponent<ParticleEmitter>();
+		smoke.emit = false;
+		smoke.minEnergy = smoke.maxEnergy = 1f;
+		smoke.minEmission = smoke.maxEmission = 20f;
+		exhaust.AddComponent<RecordedParticle>().bikeParticleEmitter = smoke;
 		Recorded(rear);
 		Flat(rear, "Pinchazo Trasero");
 		ForkRear swingArm = Part(trial.transform, "ForkRear", -4, 18).AddComponent<ForkRear>();

@@ -30,6 +30,7 @@ public static partial class Scenes
 		LevelControl level = manager.AddComponent<LevelControl>();
 		level.bike = bikes.moto;
 		level.terrainControl = terrains;
+		manager.AddComponent<Spawner>();
 
 		GameObject recorder = new GameObject("Recorder");
 		recorder.AddComponent<Recorder>().bikes = bikes.staticBikes;
@@ -68,5 +69,11 @@ public static partial class Scenes
 		gui.AddComponent<AudioSource>().playOnAwake = false;
 		gui.AddComponent<LockControl>().koin = Art.Clip("Coin");
 		gui.AddComponent<VideoControl>();
+		// the VR screen: the GUI drawn into capturedGUI, on a quad that follows the camera
+		GameObject screen = GameObject.CreatePrimitive(PrimitiveType.Plane);
+		screen.name = "GUIScreen";
+		screen.renderer.material.mainTexture = game.capturedGUI;
+		screen.collider.enabled = false;
+		screen.AddComponent<FollowOVRCamera>().OVRCamera = main.transform;
 	}
 }

@@ -34,6 +34,7 @@ public static partial class Scenes
 		chain.grassParent2 = Shape("GrassMesh2", chain.transform, Vector3.zero, Vector3.one).transform;
 		// Column 20 of the far field, where SmoothMore digs the pond, in the middle of the line.
 		chain.pond = Prop("Pond", "Tree", new Vector3(0f, 0f, 1000f));
+		chain.pond.gameObject.AddComponent<CubemapGenerator>(); // the water's reflection
 
 		DesertDunes dunes = Generator<DesertDunes>(root, "DesertDunes");
 		dunes.cubeCol = cubeCol;
@@ -109,6 +110,10 @@ public static partial class Scenes
 			sky.grounds[i] = Shape("Ground" + names[i], sky.transform, new Vector3(0f, i == 3 ? -800f : -1200f, 0f), new Vector3(60000f, 1f, 30000f));
 			sky.grounds[i].SetActive(false);
 			control.winds[i] = Art.Child(root.transform, "Wind" + names[i], Vector3.zero);
+			control.winds[i].AddComponent<ParticleSystem>();
+			control.winds[i].AddComponent<AudioSource>().clip = Art.Clip("Wind" + names[i], 10f);
+			control.winds[i].audio.loop = true;
+			control.winds[i].AddComponent<PauseScript>();
 			control.winds[i].SetActive(false);
 			control.birds[i] = Bird("Bird" + names[i]);
 			control.obstacleSounds[i] = Art.Clip("Hit" + names[i]);

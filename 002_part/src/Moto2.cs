@@ -5,7 +5,7 @@ using UnityEngine;
 /// "2" is player two). It reads its player's lean, throttle and brake, publishes the lean in
 /// balance1/balance2 for the rider's Hip/Knee/ShoulderControl, drives the rear wheel
 /// (TRIAL/RearWheel) and brakes while the engine is on, and plays the engine sound (the AudioSource on
-/// the root). The bike rolls along its x axis (the track runs along world x) and its wheels turn
+/// the rear wheel) and its exhaust (TRIAL/Exhaust). The bike rolls along its x axis (the track runs along world x) and its wheels turn
 /// about its z axis; the stand-in physics has no friction, so the bike is also pushed along its x axis
 /// while the rear wheel is on the ground.
 ///
@@ -65,6 +65,7 @@ public class Moto2 : MonoBehaviour
 	private Rigidbody rearWheel;
 	private Rigidbody frontWheel;
 	private AudioSource myAudio;
+	private ParticleEmitter exhaust;
 	private RiderAnimControl rider;
 	private float throttle;
 	private float brake;
@@ -76,10 +77,11 @@ public class Moto2 : MonoBehaviour
 		myRigidbody.centerOfMass = transform.Find("COM").localPosition;
 		rearWheel = transform.Find("TRIAL/RearWheel").rigidbody;
 		frontWheel = transform.Find("TRIAL/Manubrio/FrontWheel").rigidbody;
-		myAudio = audio;
+		myAudio = rearWheel.audio;
+		exhaust = transform.Find("TRIAL/Exhaust").particleEmitter;
 		rider = GetComponentInChildren(typeof(RiderAnimControl)) as RiderAnimControl;
 		if (Application.loadedLevelName.Equals("Game"))
-			(gameObject.AddComponent(typeof(RecorderRollerSound)) as RecorderRollerSound).InitScript(GUISettingss.volumeFX);
+			(rearWheel.gameObject.AddComponent(typeof(RecorderRollerSound)) as RecorderRollerSound).InitScript(GUISettingss.volumeFX);
 	}
 
 	/// <summary>The player rides: the play is on and this bike's rider has not crashed.</summary>
@@ -127,6 +129,9 @@ public class Moto2 : MonoBehaviour
 		else
 			balance2 = lean;
 
+		// The exhaust smokes while the throttle is open, blown back as the bike goes.
+		exhaust.emit = throttle > 0f;
+		exhaust.localVelocity = new Vector3(-0.1f * Vector3.Dot(myRigidbody.velocity, transform.right), 15f, 0f);
 		if (Driving())
 		{
 			if (!myAudio.isPlaying)

@@ -23,7 +23,7 @@ public class BikeTests
 			Assert.True(forward > 0.1f, "the rider leans forward: " + forward);
 			Assert.Equal(Vector3.zero, moto.rigidbody.velocity);
 			Assert.Equal(Vector3.zero, rearWheel.angularVelocity);
-			Assert.False(moto.audio.isPlaying);
+			Assert.False(rearWheel.audio.isPlaying);
 
 			Moto2.engineOn = true;
 			Input.ReleaseKey("right");
@@ -33,7 +33,7 @@ public class BikeTests
 			Assert.True(Vector3.Dot(hip.up, Vector3.right) < forward, "the rider leans back");
 			Assert.True(rearWheel.angularVelocity.z < -5f, "the rear wheel rolls ahead: " + rearWheel.angularVelocity);
 			Assert.True(moto.rigidbody.velocity.x > 50f && moto.transform.position.x > start + 20f, "the bike goes ahead: " + moto.rigidbody.velocity);
-			Assert.True(moto.audio.isPlaying && moto.audio.pitch > 1f);
+			Assert.True(rearWheel.audio.isPlaying && rearWheel.audio.pitch > 1f);
 			Assert.Empty(UnityPlayer.Errors);
 		}
 	}
@@ -59,7 +59,7 @@ public class BikeTests
 			Assert.Null(rider.transform.parent);
 			Assert.True(GUISettingss.isPilotCrashed);
 			Assert.True(moto.transform.position.y < -9000f, "the bike is hidden under the level");
-			Assert.False(moto.audio.isPlaying);
+			Assert.False(moto.transform.Find("TRIAL/RearWheel").audio.isPlaying);
 			Assert.Equal(retire ? new[] { "EngineFade" } : new[] { "Crash", "EngineFade" }, crashed.audio.played.Select(p => p.clip.name));
 			Assert.Empty(UnityPlayer.Errors);
 		}

@@ -34,14 +34,16 @@ public class ReplayTests
 			Assert.True(GUISettingss.isOnReplay);
 			run.RunUntil(() => Recorder.Instance.IsPlayback, 3, "playback");
 			float start = Recorder.Instance.StartTime;
-			bool crashedBikeSeen = false;
+			bool crashedBikeSeen = false, smoked = false;
 			foreach (KeyValuePair<float, Vector3> sample in ridden)
 			{
 				run.RunUntil(() => Time.time - start >= sample.Key, 30, "sample time");
 				Assert.True(Vector3.Distance(sample.Value, bike.transform.position) < 40f, sample.Key + ": " + sample.Value + " vs " + bike.transform.position);
 				crashedBikeSeen |= GameObject.Find("Moto_Static(Clone)") != null;
+				smoked |= bike.transform.Find("TRIAL/Exhaust").particleEmitter.emit;
 			}
 			Assert.False(crashedBikeSeen);
+			Assert.True(smoked, "the exhaust smokes as it did");
 			run.RunUntil(() => GameObject.Find("Moto_Static(Clone)") != null, 10, "the crashed bike at the crash time");
 			Assert.InRange(Time.time - start, crashTime - 1, crashTime + 1);
 			run.RunUntil(() => Recorder.Instance.IsPlaybackEnded, 60, "the end of the replay");
