@@ -164,7 +164,18 @@ public class LevelControl : MonoBehaviour
 			hand.InitScript();
 		if (player == 1)
 			Recorder.Instance.RegisterRecordedObject(newBike.transform, "Moto2", false, true);
+		StartCoroutine(Dress(newBike, player));
 		return newBike;
+	}
+
+	/// <summary>The player's liveries for the rider and the bike, once their StyleControlPilot has started.</summary>
+	private IEnumerator Dress(GameObject newBike, int player)
+	{
+		yield return null;
+		if (newBike == null)
+			yield break;
+		newBike.transform.Find("TRIAL").gameObject.SendMessage("ChangeStyle", GUISettingss.bikeStyle[player - 1]);
+		newBike.transform.Find(player == 1 ? "Rider" : "Rider2").gameObject.SendMessage("ChangeStyle", GUISettingss.riderStyle[player - 1]);
 	}
 
 	/// <summary>After a crash: the rider lies for a while, then a new bike comes at the last checkpoint passed.</summary>

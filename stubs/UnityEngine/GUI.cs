@@ -115,10 +115,16 @@ namespace UnityEngine
 		public GUIStyle scrollView = new GUIStyle { name = "scrollview" };
 		public GUIStyle[] customStyles = new GUIStyle[0];
 		public GUISettings settings = new GUISettings();
+		static readonly HashSet<string> missing = new HashSet<string>();
 		public GUIStyle GetStyle(string styleName)
 		{
 			GUIStyle s = FindStyle(styleName);
-			if (s == null) { Debug.LogWarning("Unable to find style '" + styleName + "' in skin '" + name + "'"); s = GUIStyle.none; }
+			if (s == null)
+			{
+				// Unity warns at each call; once a skin and name is enough for a console.
+				if (missing.Add(name + "/" + styleName)) Debug.LogWarning("Unable to find style '" + styleName + "' in skin '" + name + "'");
+				s = GUIStyle.none;
+			}
 			return s;
 		}
 		public GUIStyle FindStyle(string styleName)

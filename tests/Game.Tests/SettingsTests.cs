@@ -48,12 +48,12 @@ public class SettingsTests
 		using (GameRun run = new GameRun())
 		{
 			GoToSettings(run);
-			// Rider, Outfit, Bike and Color once each: the turntable turns to Zoe and the Enduro, liveries 2.
-			Keys(run, "space", "down", "space", "down", "space", "down", "space");
+			// Rider, Outfit and Bike once each, Color twice: the turntable turns to Zoe and the Enduro, liveries 2 and 3.
+			Keys(run, "space", "down", "space", "down", "space", "down", "space", "space");
 			Assert.Equal(180f, GameObject.Find("Selector1/Pilots").transform.localEulerAngles.y, 2);
 			Assert.Equal(180f, GameObject.Find("Selector1/Motos").transform.localEulerAngles.y, 2);
 			Assert.Equal("Zoe Style 2", Material("Selector1/Pilots/Zoe/Helmet"));
-			Assert.Equal("Enduro Style 2", Material("Selector1/Motos/Enduro/Wheels"));
+			Assert.Equal("Enduro Style 3", Material("Selector1/Motos/Enduro/Wheels"));
 			ChooseOnline(run);
 			Keys(run, "right", "down"); // Dune Jumper
 			run.RunUntil(() => GUISettingss.isOnlineTrackLoaded, 30, "Dune Jumper downloaded");
@@ -66,6 +66,7 @@ public class SettingsTests
 			Assert.True(GameObject.Find("WindPath").activeSelf); // terrain 2, Fall (the track's is 1); faster render off
 			Assert.Equal(4, Object.FindObjectsOfType(typeof(Transform)).Count(t => t.name == "LightPost(Clone)")); // night mode
 			Assert.Equal("Rider Style 2", Material("Moto(Clone)/Rider/CADERA"));
+			Assert.Equal("Bike Style 3", Material("Moto(Clone)/TRIAL"));
 			Assert.True(GameObject.Find("Moto(Clone)/Rider").animation.IsPlaying("HandFem"));
 			Assert.Same(Recorder.Instance.bikes[1], GameObject.Find("Moto(Clone)/Rider").GetComponent<RiderAnimControl>().staticBike);
 			Assert.Equal(0.95f * 0.2f, Camera.main.audio.volume, 3);
@@ -80,7 +81,7 @@ public class SettingsTests
 			Assert.Equal(new[] { 2, 3 }, GUISettingss.pilot);
 			Assert.Equal(new[] { 1, 1 }, GUISettingss.bike);
 			Assert.Equal(new[] { 1, 0 }, GUISettingss.riderStyle);
-			Assert.Equal(new[] { 1, 0 }, GUISettingss.bikeStyle);
+			Assert.Equal(new[] { 2, 0 }, GUISettingss.bikeStyle);
 			Assert.Equal(2, GUISettingss.selectedTerrain);
 			Assert.Equal(0.95f, GUISettingss.volumeFX, 3);
 			Assert.Equal(0.475f, GUISettingss.volumeBG, 3);
