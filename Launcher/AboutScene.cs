@@ -10,10 +10,7 @@ public static partial class Scenes
 	public static void About()
 	{
 		GameObject gui = new GameObject("GUI");
-		GUINavegation nav = gui.AddComponent<GUINavegation>();
-		foreach (string s in new[] { "skinleft", "skincenter", "skinright", "skinalone", "skinBGletters", "skinleftPS3", "skincenterPS3", "skinrightPS3", "warningPS3" })
-			typeof(GUINavegation).GetField(s).SetValue(nav, Art.Skin(s));
-		nav.rendTexture = Art.RenderTexture("NavBar");
+		GUINavegation nav = Art.Blanks(gui.AddComponent<GUINavegation>());
 		gui.AddComponent<GUIAbout>().skinrest = Art.Skin("skinrest");
 
 		GameObject ad = new GameObject("Ad");

@@ -13,6 +13,19 @@ public static class Art
 	public static RenderTexture RenderTexture(string name, int size = 1024) { return new RenderTexture(size, size, 24) { name = name }; }
 	public static MovieTexture Movie(string name, float seconds) { return new MovieTexture(name, seconds); }
 
+	/// <summary>Gives a script blank art in every skin, style, texture and render texture field, named after the field.</summary>
+	public static T Blanks<T>(T script) where T : Component
+	{
+		foreach (System.Reflection.FieldInfo f in typeof(T).GetFields())
+		{
+			if (f.FieldType == typeof(GUISkin)) f.SetValue(script, Skin(f.Name));
+			else if (f.FieldType == typeof(GUIStyle)) f.SetValue(script, Style(f.Name));
+			else if (f.FieldType == typeof(Texture2D)) f.SetValue(script, Texture(f.Name));
+			else if (f.FieldType == typeof(RenderTexture)) f.SetValue(script, RenderTexture(f.Name));
+		}
+		return script;
+	}
+
 	/// <summary>An object with a component, under a parent.</summary>
 	public static T Add<T>(string name, Transform parent = null) where T : Component
 	{

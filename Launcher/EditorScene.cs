@@ -55,10 +55,7 @@ public static partial class Scenes
 		tracer.movAvgLength = 2;
 
 		GameObject gui = new GameObject("GUI");
-		GUINavegation nav = gui.AddComponent<GUINavegation>();
-		foreach (string s in new[] { "skinleft", "skincenter", "skinright", "skinalone", "skinBGletters", "skinleftPS3", "skincenterPS3", "skinrightPS3", "warningPS3" })
-			typeof(GUINavegation).GetField(s).SetValue(nav, Art.Skin(s));
-		nav.rendTexture = Art.RenderTexture("NavBar");
+		GUINavegation nav = Art.Blanks(gui.AddComponent<GUINavegation>());
 		gui.AddComponent<GUIMouse>().cursor = Art.Texture("Cursor");
 		GUIEditor editor = gui.AddComponent<GUIEditor>();
 		editor.skinrest = Art.Skin("skinrest");

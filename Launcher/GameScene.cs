@@ -51,20 +51,11 @@ public static partial class Scenes
 		second.gameObject.SetActive(GUISettingss.multiplayer);
 
 		GameObject gui = new GameObject("GUI");
-		GUINavegation nav = gui.AddComponent<GUINavegation>();
-		foreach (string s in new[] { "skinleft", "skincenter", "skinright", "skinalone", "skinBGletters", "skinleftPS3", "skincenterPS3", "skinrightPS3", "warningPS3" })
-			typeof(GUINavegation).GetField(s).SetValue(nav, Art.Skin(s));
+		GUINavegation nav = Art.Blanks(gui.AddComponent<GUINavegation>());
 		nav.rendTexture = secondView;
-		GameGUI game = gui.AddComponent<GameGUI>();
-		foreach (System.Reflection.FieldInfo f in typeof(GameGUI).GetFields())
-		{
-			if (f.FieldType == typeof(GUISkin)) f.SetValue(game, Art.Skin(f.Name));
-			else if (f.FieldType == typeof(GUIStyle)) f.SetValue(game, Art.Style(f.Name));
-			else if (f.FieldType == typeof(Texture2D)) f.SetValue(game, Art.Texture(f.Name));
-		}
+		GameGUI game = Art.Blanks(gui.AddComponent<GameGUI>());
 		game.playbackImgs = new[] { Art.Texture("Play"), Art.Texture("Pause"), Art.Texture("Stop") };
 		game.stars = new[] { Art.Texture("Star0"), Art.Texture("Star1"), Art.Texture("Star2"), Art.Texture("Star3"), Art.Texture("Star4"), Art.Texture("Star5") };
-		game.capturedGUI = Art.RenderTexture("CapturedGUI");
 		game.guiNav = nav;
 		gui.AddComponent<AudioSource>().playOnAwake = false;
 		gui.AddComponent<LockControl>().koin = Art.Clip("Coin");

@@ -13,15 +13,8 @@ public static partial class Scenes
 	public static void Settings()
 	{
 		GameObject gui = new GameObject("GUI");
-		GUINavegation nav = gui.AddComponent<GUINavegation>();
-		GUISettingss settings = gui.AddComponent<GUISettingss>();
-		foreach (object o in new object[] { nav, settings })
-			foreach (System.Reflection.FieldInfo f in o.GetType().GetFields())
-			{
-				if (f.FieldType == typeof(GUISkin)) f.SetValue(o, Art.Skin(f.Name));
-				else if (f.FieldType == typeof(Texture2D)) f.SetValue(o, Art.Texture(f.Name));
-				else if (f.FieldType == typeof(RenderTexture)) f.SetValue(o, Art.RenderTexture(f.Name));
-			}
+		GUINavegation nav = Art.Blanks(gui.AddComponent<GUINavegation>());
+		GUISettingss settings = Art.Blanks(gui.AddComponent<GUISettingss>());
 		settings.checkedImage = new Texture2D(20, 20) { name = "checkedImage" }; // stamped into the thumbnail as 20x20
 		settings.stars = new[] { settings.emptystar, settings.emptystar, settings.emptystar, settings.emptystar, settings.emptystar };
 		settings.guiNav = nav;

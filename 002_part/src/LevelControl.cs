@@ -26,16 +26,7 @@ public class LevelControl : MonoBehaviour
 
 	public virtual IEnumerator Start()
 	{
-		GUISettingss.isOnReplay = false;
-		GUISettingss.isEndReached = false;
-		GUISettingss.isPlayStarted = false;
-		GUISettingss.isPlayStarted2 = false;
-		GUISettingss.canPlay = false;
-		GUISettingss.isCameraReady = false;
-		GUISettingss.isCameraReady2 = false;
-		ClearRiderFlags();
-		EndSensor.winner = 0;
-
+		ClearPlayFlags();
 		if (!LoadTrack())
 			yield break;
 
@@ -47,12 +38,31 @@ public class LevelControl : MonoBehaviour
 
 		// The terrain and the obstacles take their first frame before a bike is put on them.
 		yield return null;
+		StartPlay();
+	}
+
+	/// <summary>The bikes at the start and the play on, recorded.</summary>
+	private void StartPlay()
+	{
 		moto = SpawnBike(1, GUISettingss.checkpoint, GUISettingss.checkpointR);
 		if (GUISettingss.multiplayer)
 			moto2 = SpawnBike(2, GUISettingss.checkpoint2, GUISettingss.checkpointR2);
 		Recorder.Instance.StartRecording();
 		GUISettingss.isPlayStarted = true;
 		GUISettingss.isPlayStarted2 = GUISettingss.multiplayer;
+	}
+
+	private void ClearPlayFlags()
+	{
+		GUISettingss.isOnReplay = false;
+		GUISettingss.isEndReached = false;
+		GUISettingss.isPlayStarted = false;
+		GUISettingss.isPlayStarted2 = false;
+		GUISettingss.canPlay = false;
+		GUISettingss.isCameraReady = false;
+		GUISettingss.isCameraReady2 = false;
+		ClearRiderFlags();
+		EndSensor.winner = 0;
 	}
 
 	public virtual void Update()
@@ -237,15 +247,7 @@ public class LevelControl : MonoBehaviour
 		Recorder.Instance.StopPlayBack();
 		Recorder.Instance.SetRestart();
 		yield return null;
-		GUISettingss.isOnReplay = false;
-		GUISettingss.isEndReached = false;
-		GUISettingss.isPlayStarted = false;
-		GUISettingss.isPlayStarted2 = false;
-		GUISettingss.canPlay = false;
-		GUISettingss.isCameraReady = false;
-		GUISettingss.isCameraReady2 = false;
-		ClearRiderFlags();
-		EndSensor.winner = 0;
+		ClearPlayFlags();
 		respawning = respawning2 = false;
 		RemoveCrashed(1);
 		RemoveCrashed(2);
@@ -253,12 +255,7 @@ public class LevelControl : MonoBehaviour
 		PlaceObstacles();
 		ResetCheckpoints();
 		yield return null;
-		moto = SpawnBike(1, GUISettingss.checkpoint, GUISettingss.checkpointR);
-		if (GUISettingss.multiplayer)
-			moto2 = SpawnBike(2, GUISettingss.checkpoint2, GUISettingss.checkpointR2);
-		Recorder.Instance.StartRecording();
-		GUISettingss.isPlayStarted = true;
-		GUISettingss.isPlayStarted2 = GUISettingss.multiplayer;
+		StartPlay();
 	}
 
 	public virtual IEnumerator PrepareForReplay()

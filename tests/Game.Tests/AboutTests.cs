@@ -87,15 +87,8 @@ public class AboutTests
 		UnityPlayer.RegisterScene("SettingsOutsideVR", () =>
 		{
 			GameObject gui = new GameObject("GUI");
-			GUINavegation nav = gui.AddComponent<GUINavegation>();
-			GUISettingss settings = gui.AddComponent<GUISettingss>();
-			foreach (object o in new object[] { nav, settings })
-				foreach (System.Reflection.FieldInfo f in o.GetType().GetFields())
-				{
-					if (f.FieldType == typeof(GUISkin)) f.SetValue(o, Art.Skin(f.Name));
-					else if (f.FieldType == typeof(Texture2D)) f.SetValue(o, Art.Texture(f.Name));
-					else if (f.FieldType == typeof(RenderTexture)) f.SetValue(o, Art.RenderTexture(f.Name));
-				}
+			GUINavegation nav = Art.Blanks(gui.AddComponent<GUINavegation>());
+			GUISettingss settings = Art.Blanks(gui.AddComponent<GUISettingss>());
 			settings.guiNav = nav;
 		});
 		using (GameRun run = new GameRun())
