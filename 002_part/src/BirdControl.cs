@@ -107,13 +107,12 @@ public class BirdControl : UnityEngine.MonoBehaviour
 			if (currPath == 1f)
 			{
 				currAngle += angleSpeed * UnityEngine.Time.deltaTime;
-				// Eulers run from 0 to 360, so 340 means -20. With "||" this test is true for
-				// every angle, so the tilt flips every frame.
-				if (myTransform.rotation.eulerAngles.x > 20f || myTransform.rotation.eulerAngles.x < 340f)
+				// Eulers run from 0 to 360, so 340 means -20: the tilt turns back past 20 either way.
+				if (myTransform.rotation.eulerAngles.x > 20f && myTransform.rotation.eulerAngles.x < 340f)
 				{
 					rotationVect.x = 0f - rotationVect.x;
 				}
-				if (myTransform.rotation.eulerAngles.z > 20f || myTransform.rotation.eulerAngles.z < 340f)
+				if (myTransform.rotation.eulerAngles.z > 20f && myTransform.rotation.eulerAngles.z < 340f)
 				{
 					rotationVect.z = 0f - rotationVect.z;
 				}
