@@ -99,7 +99,7 @@ public class Elevator : MonoBehaviour
 			// Pitch fades to 0.2 within one unit of either end; between y 1 and 5 it stays
 			// unchanged.
 			if(myTransform.localPosition.y <= 1)
-				myAudio.pitch = Mathf.Lerp(0.2f, 1, 1 - myTransform.localPosition.y);
+				myAudio.pitch = Mathf.Lerp(1, 0.2f, 1 - myTransform.localPosition.y);
 			else if(myTransform.localPosition.y >= 5)
 				myAudio.pitch = Mathf.Lerp(1, 0.2f, myTransform.localPosition.y - 5f);	
 			
@@ -117,7 +117,7 @@ public class Elevator : MonoBehaviour
 			if(myTransform.localPosition.y <= 1)
 				myAudio.pitch = Mathf.Lerp(1, 0.2f, 1 - myTransform.localPosition.y);
 			else if(myTransform.localPosition.y >= 5)
-				myAudio.pitch = Mathf.Lerp(0.2f, 1, myTransform.localPosition.y - 5f);	
+				myAudio.pitch = Mathf.Lerp(1, 0.2f, myTransform.localPosition.y - 5f);	
 			if(myTransform.localPosition.y >= 5.9f){
 				myTransform.localPosition = new Vector3(myTransform.localPosition.x, 6, myTransform.localPosition.z);
 				if(myAudio.isPlaying)	myAudio.Stop();

@@ -98,4 +98,25 @@ public class ObstacleRiderTests
 			Assert.Empty(UnityPlayer.Errors);
 		}
 	}
+
+	[Fact]
+	public void ElevatorMotorSlowsDownNearEachEnd()
+	{
+		using (GameRun run = new GameRun())
+		{
+			GameObject bike = run.Ride();
+			Transform cabin = Place("Elevator", bike.transform.position + Vector3.right * 600, false).transform.Find("Shaft/Cabin");
+			float top = 0, bottom = 0;
+			for (int i = 0; i < 1200 && (top == 0 || bottom == 0); i++)
+			{
+				run.Do("frames 1");
+				float y = cabin.localPosition.y, up = cabin.rigidbody.velocity.y;
+				if (cabin.audio.isPlaying && y > 5.7f && y < 5.9f && up > 0) top = cabin.audio.pitch;
+				if (cabin.audio.isPlaying && y > 0.1f && y < 0.3f && up < 0) bottom = cabin.audio.pitch;
+			}
+			Assert.InRange(top, 0.2f, 0.5f);
+			Assert.InRange(bottom, 0.2f, 0.5f);
+			Assert.Empty(UnityPlayer.Errors);
+		}
+	}
 }
