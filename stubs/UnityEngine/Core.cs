@@ -318,7 +318,7 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		[NonSerialized] internal bool m_Enabled = true;
+		internal bool m_Enabled = true;
 		public bool enabled
 		{
 			get { return m_Enabled; }

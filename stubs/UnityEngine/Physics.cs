@@ -118,7 +118,7 @@ namespace UnityEngine
 		static readonly Dictionary<int, WeakReference<Collider>> byId = new Dictionary<int, WeakReference<Collider>>();
 		public bool isTrigger;
 		public PhysicMaterial material, sharedMaterial;
-		[NonSerialized] internal bool m_Enabled = true;
+		internal bool m_Enabled = true;
 		public Collider() { byId[GetInstanceID()] = new WeakReference<Collider>(this); }
 		internal static Collider ById(long id)
 		{
@@ -341,7 +341,7 @@ namespace UnityEngine
 					if (c is Collider && ((Collider)c).m_Enabled) colliders.Add((Collider)c);
 				}
 			}
-			UnityPlayer.UpdateTriggers(colliders.Where(c => !GetIgnoreLayerCollision(c.gameObject.layer, c.gameObject.layer) || true).ToList());
+			UnityPlayer.UpdateTriggers(colliders);
 		}
 
 		internal static bool RaycastCollider(Collider c, Ray ray, float maxDistance, out RaycastHit hit)

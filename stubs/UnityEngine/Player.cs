@@ -504,9 +504,6 @@ namespace UnityEngine
 				if (c is Transform) continue;
 				Component n = (Component)Activator.CreateInstance(c.GetType(), true);
 				n.gameObject = go;
-				if (c is Behaviour) ((Behaviour)n).m_Enabled = ((Behaviour)c).m_Enabled;
-				if (c is Renderer) ((Renderer)n).m_Enabled = ((Renderer)c).m_Enabled;
-				if (c is Collider) ((Collider)n).m_Enabled = ((Collider)c).m_Enabled;
 				go.components.Add(n);
 				map[c] = n;
 			}

@@ -305,7 +305,7 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		[NonSerialized] internal bool m_Enabled = true;
+		internal bool m_Enabled = true;
 		public Material[] sharedMaterials = new Material[0];
 		[NonSerialized] bool instanced;
 		public bool castShadows = true, receiveShadows = true;
