@@ -1410,8 +1410,8 @@ public class GUISettingss : MonoBehaviour
 		
 		StartCoroutine(GetIndexFromName());
 
-		// The image refresh starts right away and may use listIndex before GetIndexFromName
-		// resolves it for online lists.
+		// The image refresh starts right away, before GetIndexFromName resolves listIndex for
+		// online lists; it uses the index the intro found for the kept track (Splash).
 		StartCoroutine(UpdateTrackImage());
 		if(! isDownloadingRating && trackType == 1) StartCoroutine(GetRating());
 	}

@@ -99,6 +99,9 @@ public class Splash : MonoBehaviour
         // тут переделываем для массива из строк чтоб удобнее было читать
         for (var i = 0; (i < str.Length); i++)
             GUISettingss.trackList[i] = str[i].Replace("_", " ");
+        // The kept track's place in its list, as GUISettingss.GetIndexFromName finds it (no match keeps 0).
+        var keptList = GUISettingss.trackType == 0 ? GUISettingss.trackList : GUISettingss.trackType == 1 ? GUISettingss.onlineTrackList : GUISettingss.trackType == 3 ? GUISettingss.ps3TrackList : GUISettingss.customTrackList;
+        GUISettingss.listIndex = Math.Max(0, System.Array.IndexOf(keptList, GUISettingss.trackName));
         // This is set only after every list is filled. If the coroutine stops earlier, the next
         // Start repeats the whole step.
         copyDone = true;

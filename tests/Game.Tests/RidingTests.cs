@@ -76,4 +76,19 @@ public class RidingTests
 			Assert.False(GUIAbout.unlocked);
 		}
 	}
+
+	[Fact]
+	public void TheKeptEleventhTrackIsLockedAtTheNextStart()
+	{
+		TestHome.Fresh();
+		PlayerPrefs.SetString("Track", "11 - Tesla Towers");
+		PlayerPrefs.SetInt("TrackType", 0);
+		using (GameRun run = new GameRun(keepHome: true))
+		{
+			GameRun.Carry(run.Ride(), GUISettingss.currentTrackPoints[22] + Vector3.up * 40);
+			Assert.Equal("11_-_Tesla_Towers", GUISettingss.track.trackName);
+			run.RunUntil(() => Application.loadedLevelName == "About", 10, "the lock");
+			Assert.False(GUIAbout.unlocked);
+		}
+	}
 }
