@@ -17,6 +17,7 @@ public static partial class Scenes
 		follow.transitionDistance = 800f;
 		follow.audioListen = listener;
 		follow.rendTexture = target;
+		cam.AddComponent<ObjectRecorder>();
 		return camera;
 	}
 

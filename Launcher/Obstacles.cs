@@ -299,13 +299,13 @@ public static partial class Scenes
 		return Prefab(root);
 	}
 
-	/// <summary>Two pillars (their rigidbodies hold the end hinges) with the points the planks run between; "PillarB" is turned over as BridgeBuilder turns it.</summary>
+	/// <summary>Two pillars (their rigidbodies hold the end hinges) with the points the planks run between, 3.2 apart (the span of 160 at scale 50 that BridgeBuilder's planks cover); "PillarB" is turned over as BridgeBuilder turns it.</summary>
 	static GameObject Bridge()
 	{
 		GameObject root = Root("Bridge");
-		GameObject pillarA = Solid(root.transform, "PillarA", new Vector3(-2, 0, 0), new Vector3(1, 1, 1), new Vector3(0, 0.5f, 0), 100);
+		GameObject pillarA = Solid(root.transform, "PillarA", new Vector3(-1.6f, 0, 0), new Vector3(1, 1, 1), new Vector3(0, 0.5f, 0), 100);
 		pillarA.transform.localRotation = Quaternion.Euler(0, 90, 0);
-		GameObject pillarB = Solid(root.transform, "PillarB", new Vector3(2, 0, 0), new Vector3(1, 1, 1), new Vector3(0, -0.5f, 0), 100);
+		GameObject pillarB = Solid(root.transform, "PillarB", new Vector3(1.6f, 0, 0), new Vector3(1, 1, 1), new Vector3(0, -0.5f, 0), 100);
 		pillarB.transform.localRotation = Quaternion.Euler(0, 270, 180);
 		GameObject pointA = Art.Child(pillarA.transform, "PointA", new Vector3(0, 1, 0));
 		pointA.transform.localRotation = Quaternion.Euler(0, -90, 0);
@@ -315,8 +315,8 @@ public static partial class Scenes
 		BridgeBuilder builder = root.AddComponent<BridgeBuilder>();
 		builder.pointA = pointA.transform;
 		builder.pointB = pointB.transform;
-		builder.anchorA = Visual(root.transform, "AnchorA", new Vector3(-2, 1, 0), new Vector3(0.2f, 0.2f, 1.4f), Vector3.zero).transform;
-		builder.anchorB = Visual(root.transform, "AnchorB", new Vector3(2, 1, 0), new Vector3(0.2f, 0.2f, 1.4f), Vector3.zero).transform;
+		builder.anchorA = Visual(root.transform, "AnchorA", new Vector3(-1.6f, 1, 0), new Vector3(0.2f, 0.2f, 1.4f), Vector3.zero).transform;
+		builder.anchorB = Visual(root.transform, "AnchorB", new Vector3(1.6f, 1, 0), new Vector3(0.2f, 0.2f, 1.4f), Vector3.zero).transform;
 		builder.refPlank = UnityPlayer.MakePrefab(plank);
 		return Prefab(root);
 	}

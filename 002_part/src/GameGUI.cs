@@ -310,22 +310,8 @@ public class GameGUI : MonoBehaviour
 				}
 				if (navRef == 2)
 				{
-					if (GUISettingss.isOnReplay)
-					{
-						if (Recorder.Instance.IsPause || Recorder.Instance.IsStopping)
-						{
-							Recorder.Instance.StartPlayback(true);
-						}
-						else
-						{
-							Recorder.Instance.PausePlayBack();
-						}
-					}
-					else
-					{
-						GoToNextTrack();
-						return;
-					}
+					GoToNextTrack();
+					return;
 				}
 				if (navRef == 3 && GUISettingss.isOnReplay)
 				{

@@ -172,8 +172,7 @@ public class LevelControl : MonoBehaviour
 		rider.staticGhostBike = Recorder.Instance.bikes[chosen + 2];
 		foreach (HandControl hand in newBike.GetComponentsInChildren(typeof(HandControl)))
 			hand.InitScript();
-		if (player == 1)
-			Recorder.Instance.RegisterRecordedObject(newBike.transform, "Moto2", false, true);
+		Recorder.Instance.RegisterRecordedObject(newBike.transform, "Moto2", false, true);
 		StartCoroutine(Dress(newBike, player));
 		return newBike;
 	}
@@ -227,14 +226,15 @@ public class LevelControl : MonoBehaviour
 			GUIQuabetix.instance.SendBirth();
 	}
 
-	/// <summary>Removes a player's crashed rider, its old bike and the crashed bike left on the track.</summary>
+	/// <summary>Removes a player's crashed rider, its old bike and the crashed bike left on the track; the rider
+	/// and the bike go at once, so that the camera looks for the new ones in this frame.</summary>
 	private void RemoveCrashed(int player)
 	{
 		string suffix = player == 1 ? "" : "2";
 		foreach (RiderAnimControl rider in FindObjectsOfType(typeof(RiderAnimControl)))
 			if (rider.playerNumber == player && rider.isCrashed)
-				Destroy(rider.gameObject);
-		Destroy(player == 1 ? moto : moto2);
+				DestroyImmediate(rider.gameObject);
+		DestroyImmediate(player == 1 ? moto : moto2);
 		Destroy(GameObject.Find("Moto_Static(Clone)" + suffix));
 		Destroy(GameObject.Find("Moto_StaticGH(Clone)" + suffix));
 	}

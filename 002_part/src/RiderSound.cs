@@ -93,16 +93,6 @@ public class RiderSound : MonoBehaviour
 		}
 	}
 
-	public virtual void DieFromGas()
-	{
-		// The killer gas (GasControl) crashes the rider whose head breathed it.
-		Transform rider = transform;
-		while (rider != null && rider.GetComponent(typeof(RiderAnimControl)) == null)
-			rider = rider.parent;
-		if (rider != null)
-			(rider.GetComponent(typeof(RiderAnimControl)) as RiderAnimControl).isCrashed = true;
-	}
-
 	public virtual void PlayCough2()
 	{
 		// Picks the pitch from pilot[1], where PlayCough uses pilot[0].

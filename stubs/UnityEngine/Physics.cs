@@ -203,12 +203,12 @@ namespace UnityEngine
 		public Vector3 relativeVelocity;
 		public ContactPoint[] contacts;
 		public Collision() { contacts = new ContactPoint[0]; }
-		/// <summary>A contact with the other collider at a point (the normal points from the other towards this side).</summary>
+		/// <summary>A contact with the other collider at a point (the normal points along the relative velocity, so its dot product is the speed of the impact).</summary>
 		public Collision(Collider other, Vector3 point, Vector3 relativeVelocity)
 		{
 			collider = other;
 			this.relativeVelocity = relativeVelocity;
-			Vector3 n = relativeVelocity.sqrMagnitude > 0 ? -relativeVelocity.normalized : Vector3.up;
+			Vector3 n = relativeVelocity.sqrMagnitude > 0 ? relativeVelocity.normalized : Vector3.up;
 			contacts = new[] { new ContactPoint { point = point, normal = n, otherCollider = other } };
 		}
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }

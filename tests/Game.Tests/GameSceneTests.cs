@@ -22,9 +22,18 @@ public class GameSceneTests
 			Assert.Equal(track.trackLine[0].x, bike.x, 1);
 			Assert.True(GameObject.Find("Main Camera").transform.position.z <= -300f);
 
+			Input.PressKey("up");
 			run.Run(3);
+			Input.ReleaseKey("up");
 			string timer = GUI.LastFrame.Select(d => d.text).First(t => t.StartsWith("00:"));
 			Assert.NotEqual("00:00:00", timer);
+
+			Assert.Equal(0, GUISettingss.checkpoints.length);
+			Assert.True(GameObject.Find("Moto(Clone)").transform.position.x > bike.x + 100);
+			run.Do("tap r"); // a crash before any checkpoint: the camera flies back to the start and the time starts again
+			run.RunUntil(() => !GUISettingss.isPilotCrashed, 10, "respawn");
+			Assert.False(GUISettingss.isCameraReady);
+			run.RunUntil(() => GUI.LastFrame.Any(d => d.text == "00:00:00"), 10, "the timer reset");
 			Assert.Empty(UnityPlayer.Errors);
 		}
 	}

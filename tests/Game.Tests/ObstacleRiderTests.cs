@@ -55,10 +55,13 @@ public class ObstacleRiderTests
 		{
 			GameObject bike = run.Ride();
 			Transform head = bike.transform.Find("Rider/CADERA/TORSO/HOMBROS/CABEZA");
+			RiderAnimControl rider = bike.GetComponentInChildren<RiderAnimControl>();
 			Place(obstacle, (obstacle == "Gas" ? head.position : bike.transform.position) - Vector3.up * 10, false);
 			run.RunUntil(() => GUISettingss.isPilotCrashed, 5, "the crash");
 			run.Run(0.5f);
 			Assert.NotNull(GameObject.Find("Moto_Static(Clone)"));
+			// the gas death: the rider is thrown off and his own voice, not the bike's crash, is heard
+			Assert.Equal(obstacle == "Gas", rider.isSuicide && rider.wasPilotTouched);
 			Assert.Empty(UnityPlayer.Errors);
 		}
 	}
@@ -71,9 +74,11 @@ public class ObstacleRiderTests
 			GameObject bike = run.Ride();
 			GameObject dynamite = Place("Dynamite", bike.transform.position + Vector3.right * 100, true);
 			Collider bar = dynamite.GetComponentInChildren<BarDetonator>().transform.Find("Collider/Part2").collider;
+			run.Do("frames 1");
 			UnityPlayer.Collide(bike.transform.Find("TRIAL/Manubrio/FrontWheel").collider, bar, bar.bounds.center, Vector3.right * 20);
 			run.Run(0.2f);
 			Assert.False(GUISettingss.isPilotCrashed);
+			Assert.Single(dynamite.GetComponentInChildren<BarDetonator>().audio.played); // the knock of the wheel hitting it at 20
 			UnityPlayer.Collide(bike.transform.Find("TRIAL/RearWheel").collider, bar, bar.bounds.center, Vector3.right * 20);
 			run.Run(0.5f);
 			Assert.True(GUISettingss.isPilotCrashed);
@@ -91,9 +96,9 @@ public class ObstacleRiderTests
 			Rigidbody rear = bike.transform.Find("TRIAL/RearWheel").rigidbody;
 			Place("Threadmill", rear.position - Vector3.up * 20, false);
 			run.Run(0.5f);
-			UnityPlayer.Collide(rear.collider, Object.FindObjectOfType<ThreadmillControl>().collider, rear.position, Vector3.down * 5);
+			UnityPlayer.Collide(rear.collider, Object.FindObjectOfType<ThreadmillControl>().collider, rear.position, Vector3.up * 5);
 			Assert.Equal(1f, rear.angularDrag);
-			UnityPlayer.Collide(rear.collider, Object.FindObjectOfType<ThreadmillControl>().collider, rear.position, Vector3.down * 5, "OnCollisionExit");
+			UnityPlayer.Collide(rear.collider, Object.FindObjectOfType<ThreadmillControl>().collider, rear.position, Vector3.up * 5, "OnCollisionExit");
 			Assert.Equal(0f, rear.angularDrag);
 			Assert.Empty(UnityPlayer.Errors);
 		}

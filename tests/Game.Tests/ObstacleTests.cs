@@ -61,4 +61,19 @@ public class ObstacleTests
 			UnityPlayer.Reset();
 		}
 	}
+
+	[Fact]
+	public void TheBridgeReachesItsFarPillar()
+	{
+		TestHome.Fresh();
+		PlayerPrefs.SetString("Track", "04 - Wood Coaster");
+		using (GameRun run = new GameRun(keepHome: true))
+		{
+			run.Ride();
+			Transform pointB = GameObject.Find("Bridge1/PillarB/PointB").transform;
+			Transform last = GameObject.Find("Bridge1/PillarA/PointA").GetComponentsInChildren<Transform>().Where(t => t.name == "Plank(Clone)").OrderBy(t => t.position.x).Last();
+			Assert.True(Vector3.Distance(last.TransformPoint(0, 0, 1), pointB.position) < 5, "the last plank ends at " + last.TransformPoint(0, 0, 1) + ", PointB is at " + pointB.position);
+			Assert.Empty(UnityPlayer.Errors);
+		}
+	}
 }

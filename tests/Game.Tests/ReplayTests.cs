@@ -13,10 +13,12 @@ public class ReplayTests
 			GameObject bike = run.Ride();
 			Input.PressKey("up");
 			var ridden = new List<KeyValuePair<float, Vector3>>();
+			var filmed = new List<Vector3>();
 			for (int i = 0; i < 20; i++)
 			{
 				run.Run(0.5f);
 				ridden.Add(new KeyValuePair<float, Vector3>(Time.time - Recorder.Instance.StartTime, bike.transform.position));
+				filmed.Add(Camera.main.transform.position);
 			}
 			Input.ReleaseKey("up");
 			run.Run(1);
@@ -35,10 +37,12 @@ public class ReplayTests
 			run.RunUntil(() => Recorder.Instance.IsPlayback, 3, "playback");
 			float start = Recorder.Instance.StartTime;
 			bool crashedBikeSeen = false, smoked = false;
-			foreach (KeyValuePair<float, Vector3> sample in ridden)
+			for (int i = 0; i < ridden.Count; i++)
 			{
+				KeyValuePair<float, Vector3> sample = ridden[i];
 				run.RunUntil(() => Time.time - start >= sample.Key, 30, "sample time");
 				Assert.True(Vector3.Distance(sample.Value, bike.transform.position) < 40f, sample.Key + ": " + sample.Value + " vs " + bike.transform.position);
+				Assert.True(Vector3.Distance(filmed[i], Camera.main.transform.position) < 40f, "the camera follows: " + filmed[i] + " vs " + Camera.main.transform.position);
 				crashedBikeSeen |= GameObject.Find("Moto_Static(Clone)") != null;
 				smoked |= bike.transform.Find("TRIAL/Exhaust").particleEmitter.emit;
 			}
@@ -95,6 +99,12 @@ public class ReplayTests
 			Assert.True(flat.enabled);
 			run.RunUntil(() => GameObject.Find("Rocket(Clone)") != null, 80, "the firework again");
 			Assert.Equal(shot, GameObject.Find("Rocket(Clone)").transform.position);
+
+			run.Do("tap right");
+			run.Do("tap space"); // Next Track
+			run.RunUntil(() => GUISettingss.isCameraReady, 90, "the next track");
+			Assert.Equal("02_-_Desert_Steps", GUISettingss.track.trackName);
+			Assert.False(GUISettingss.isOnReplay);
 			Assert.Empty(UnityPlayer.Errors);
 		}
 	}

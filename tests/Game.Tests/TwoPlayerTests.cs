@@ -29,6 +29,20 @@ public class TwoPlayerTests
 			Assert.True(two.transform.position.x > x2 + 20);
 			Assert.Equal(1f, Moto2.balance2);
 			Assert.Equal(0f, Moto2.balance1);
+
+			// the replay moves player two's whole bike, body and rider, as ridden
+			Input.ReleaseKey("i");
+			Input.ReleaseKey("l");
+			GameRun.Carry(one, GameObject.Find("EndGoal/FinishLine").transform.position);
+			run.Run(1);
+			float rode = Time.time - Recorder.Instance.StartTime;
+			run.Do("tap right");
+			run.Do("tap left");
+			run.Do("tap space"); // Replay
+			run.RunUntil(() => Recorder.Instance.IsPlayback, 3, "playback");
+			run.Run(0.2f);
+			Assert.True(two.transform.position.x < x2 + 10, "player two's bike back at its start: " + two.transform.position);
+			run.RunUntil(() => two.transform.position.x > x2 + 20, rode, "player two's bike ridden again");
 			Assert.Empty(UnityPlayer.Errors);
 		}
 	}
