@@ -64,6 +64,7 @@ public class RecordedObject : MonoBehaviour {
 	public void Update() {
 		if(Recorder.Instance.IsRestart) {
 			isRecording = false;
+			wasDone = false;
 			if (!canRespawn) {
 				framesData.Clear();
 			}

@@ -106,7 +106,7 @@ public class RecorderRollerSound : MonoBehaviour
     if (!Recorder.Instance.WillPlaySound)
       return;
 
-    if (framesData.Count > (latestFrame + 1) &&
+    while (framesData.Count > (latestFrame + 1) &&
       timefr >= framesData[latestFrame + 1].timefr)
     {
       latestFrame++;

@@ -121,9 +121,9 @@ public class AdLoader : UnityEngine.MonoBehaviour
 		}
 		string adsText = www.text;
 		// Empty lines are dropped, so a trailing newline cannot be picked. A list with no lines
-		// throws when indexing.
+		// falls back to the local image below.
 		string[] lines = adsText.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
-		string line = lines[UnityEngine.Random.Range(0, lines.Length)];
+		string line = lines.Length > 0 ? lines[UnityEngine.Random.Range(0, lines.Length)] : string.Empty;
 		string[] parts = line.Split('|');
 		if (parts.Length < 2)
 		{

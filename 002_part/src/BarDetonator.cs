@@ -200,9 +200,9 @@ public class BarDetonator : MonoBehaviour
 	}
 	
 	public virtual byte FloatToByte(float thePitch){
-		// Values above 1 are capped, so stored pitch loses anything over 1; e.g. 1.4 replays as
-		// 1.0, 0.73 as 0.73.
-		float value = (thePitch <= 1)? thePitch : 1;
+		// Values above 2.55, what a byte holds in hundredths, are capped; e.g. 1.4 replays as 1.4,
+		// 0.73 as 0.73.
+		float value = (thePitch <= 2.55f)? thePitch : 2.55f;
 		return (byte)(value*100);
 	}
 	

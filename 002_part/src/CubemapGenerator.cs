@@ -54,8 +54,8 @@ public class CubemapGenerator : UnityEngine.MonoBehaviour
 		cam.transform.position = this.transform.position;
 		// Mask 63 renders all six faces.
 		cam.RenderToCubemap(rtex, 63);
-		// Destroys the Camera component only; the hidden GameObject stays.
-		UnityEngine.Object.DestroyImmediate(cam);
+		// The hidden camera's object goes with it, as it is made again at the next snapshot.
+		UnityEngine.Object.DestroyImmediate(cam.gameObject);
 	}
 
 	public virtual void OnDisable()

@@ -165,6 +165,9 @@ public class ElementDetonator : MonoBehaviour
 		if (Recorder.Instance.WillPlaySound)
 			myAudio.PlayOneShot(sndExplosion, ((GUISettingss.isOnReplay) && !(Recorder.Instance.WillPlaySound)) ? 0 : GUISettingss.volumeFX);
 		gameObject.renderer.enabled = false;
+		for (j=0; j<otherRenderers.Length; j++)
+			if (otherRenderers[j] != null)
+				otherRenderers[j].enabled = false;
 		gameObject.layer = 8;
 		hasDetonated = true;
 	}

@@ -61,9 +61,11 @@ public class FireworkControl : UnityEngine.MonoBehaviour
 			{
 				fireworkRecorder.RecordData((sbyte)myIndex, this.transform.position);
 				bikeParticleEmitter.emit = true;
-				// Unlike Start, there is no null check on myAudio here.
-				myAudio.volume = GUISettingss.volumeFX;
-				myAudio.Play();
+				if ((bool)myAudio)
+				{
+					myAudio.volume = GUISettingss.volumeFX;
+					myAudio.Play();
+				}
 				// Pushing the offset 100000 s ahead makes the timer negative, so the firework
 				// effectively never fires again.
 				offsetTime = UnityEngine.Time.time + 100000f;

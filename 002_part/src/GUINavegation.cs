@@ -475,7 +475,7 @@ public class GUINavegation : MonoBehaviour
         PlayerPrefs.SetInt("BikeStyle1", GUISettingss.bikeStyle[0]);
         PlayerPrefs.SetInt("BikeStyle2", GUISettingss.bikeStyle[1]);
         PlayerPrefs.SetString("Username", GUIQuabetix.username);
-        PlayerPrefs.SetString("Password", GUIQuabetix.password);
+        PlayerPrefs.DeleteKey("Password"); // the password is typed at each login, never stored
         string str = string.Empty;
         int num = 0;
         while (num < GUISettingss.trackTimeList.length)

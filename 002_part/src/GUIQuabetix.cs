@@ -497,7 +497,7 @@ public class GUIQuabetix : MonoBehaviour
 			WWWForm form = new WWWForm();
 			form.AddField("req_username", username);
 			form.AddField("req_password", password);
-			WWW hs_post = new WWW("http://www.game-host.example/forum/GameLogin.php", form);
+			WWW hs_post = new WWW("https://www.game-host.example/forum/GameLogin.php", form);
 			errorstring = "Connecting. Please wait...";
 			yield return hs_post;
 			if (!string.IsNullOrEmpty(hs_post.error))
@@ -549,7 +549,7 @@ public class GUIQuabetix : MonoBehaviour
 				while (num < friends.length)
 				{
 					user = friends[num] as string;
-					if (user.IndexOf(username) > -1)
+					if (user.Substring(user.IndexOf("#") + 1) == username)
 					{
 						connected = true;
 					}
@@ -596,7 +596,7 @@ public class GUIQuabetix : MonoBehaviour
 					int num = 0;
 					while (num < friends.length)
 					{
-						if ((friends[num] as string).IndexOf(username) > -1)
+						if ((friends[num] as string).Substring((friends[num] as string).IndexOf("#") + 1) == username)
 						{
 							connected = true;
 						}
@@ -609,7 +609,7 @@ public class GUIQuabetix : MonoBehaviour
 		}
 		if (!connected)
 		{
-			WWW hs_blab = new WWW(servername + "blab.php?blab_name=" + status + username);
+			WWW hs_blab = new WWW(servername + "blab.php?blab_name=" + WWW.EscapeURL(status + username));
 			yield return hs_blab;
 			if (!string.IsNullOrEmpty(hs_blab.error))
 			{
@@ -776,13 +776,13 @@ public class GUIQuabetix : MonoBehaviour
 				hidesome = true;
 				StartCoroutine_Auto(Gotoplay(1));
 			}
-			if (invited == user && message.Substring(0, 3) == protocol && message.IndexOf("invitation to " + username) > -1)
+			if (invited == user && message.StartsWith(protocol) && message.IndexOf("invitation to " + username) > -1)
 			{
 				errorstring = "Simultaneous invitations. Please try again.";
-				invitedby = string.Empty;
+				invited = string.Empty;
 				StartCoroutine_Auto(FadeMessage());
 			}
-			if (invited == string.Empty && invitedby == string.Empty && message.Substring(0, 3) == protocol && message.IndexOf("invitation to " + username) > -1)
+			if (invited == string.Empty && invitedby == string.Empty && message.StartsWith(protocol) && message.IndexOf("invitation to " + username) > -1)
 			{
 				invitedby = user;
 				int startindex = message.IndexOf(" withpublicip ", 8) + 14;
@@ -812,7 +812,7 @@ public class GUIQuabetix : MonoBehaviour
 				}
 				msgstring = "You have been invited to race " + templist + " track " + temptrack + " by " + user + ".\n\nDo you want to accept this invitation?";
 			}
-			if (invited == user && message.Substring(0, 3) == protocol && message.IndexOf("invitation to " + username) > -1)
+			if (invited == user && message.StartsWith(protocol) && message.IndexOf("invitation to " + username) > -1)
 			{
 				errorstring = invited + " sent you an invitation to play a different game. Please try again.";
 				StartCoroutine_Auto(SendMsg(protocol + " Invitation denied from " + username + " to " + user));
@@ -821,12 +821,12 @@ public class GUIQuabetix : MonoBehaviour
 			}
 			if ((invited != user && invited != string.Empty) || (invitedby != user && invitedby != string.Empty))
 			{
-				if (message.Substring(0, 3) == protocol && message.IndexOf("invitation to " + username) > -1)
+				if (message.StartsWith(protocol) && message.IndexOf("invitation to " + username) > -1)
 				{
 					StartCoroutine_Auto(SendMsg(protocol + " Invitation denied from " + username + " to " + user));
 				}
 			}
-			if (message.Substring(0, 3) != protocol && message.IndexOf("invitation to " + username) > -1)
+			if (!message.StartsWith(protocol) && message.IndexOf("invitation to " + username) > -1)
 			{
 				StartCoroutine_Auto(SendMsg(message.Substring(0, 3) + " Different protocols from " + username + " to " + user));
 				if (invited == string.Empty && invitedby == string.Empty)

@@ -412,6 +412,7 @@ public class GameGUI : MonoBehaviour
 		{
 			GUI.skin = windowSkin;
 			loadErrorRect = GUI.Window(50, loadErrorRect, DisplayLoadingErrorWindow, "New Version Required");
+			RenderTexture.active = null;
 			return;
 		}
 		GUI.skin = normalSkin;
@@ -988,13 +989,14 @@ public class GameGUI : MonoBehaviour
 		if ((double)timer < (double)bestTime)
 		{
 			bestTime = timer;
+			if (iter == GUISettingss.trackTimeList.length) GUISettingss.trackTimeList.Push(string.Empty); // a track's first time
 			GUISettingss.trackTimeList[iter] = GUISettingss.trackName + "|" + timer.ToString();
 			isTimeBeaten = true;
 		}
 		if (GUISettingss.trackType != 2)
 		{
 			string hash = Md5.Md5Sum(timer.ToString() + "HASH_SALT_PLACEHOLDER");
-			WWW gettime = new WWW("http://www.trackserver.example/Motorbike/GetTime.php?Track=" + GUISettingss.trackName.Replace(" ", "_") + "&Time=" + timer + "&Hash=" + hash);
+			WWW gettime = new WWW("http://www.trackserver.example/Motorbike/GetTime.php?Track=" + WWW.EscapeURL(GUISettingss.trackName.Replace(" ", "_")) + "&Time=" + timer + "&Hash=" + hash);
 			yield return gettime;
 			bestonline = ((!(gettime.error != null)) ? ("\n\nAll Players Best: " + FormatTime(UnityBuiltins.parseFloat(gettime.text))) : string.Empty);
 		}

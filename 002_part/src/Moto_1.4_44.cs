@@ -538,7 +538,7 @@ public class FrontWheel : UnityEngine.MonoBehaviour {
         if (playerNumber == 1) {
             Moto2.isFrontOnAir = false;
         }
-        else {
+        else if (playerNumber == 2) {
             Moto2.isFrontOnAir2 = false;
         }
     }
@@ -563,7 +563,7 @@ public class FrontWheel : UnityEngine.MonoBehaviour {
         if (playerNumber == 1) {
             Moto2.isFrontOnAir = true;
         }
-        else {
+        else if (playerNumber == 2) {
             Moto2.isFrontOnAir2 = true;
         }
     }

@@ -547,10 +547,10 @@ public class MountainChain : MonoBehaviour
         int jj=0;
         int decCount=0;
         float totalCount=this.arrayLength-(this.sideDownOffset*2);
-        // The planting area is divided into a coarse grid of about 10 by 10 cells. If the area is
-        // smaller than 10 in either direction, the step becomes 0 and the loop never advances.
-        ii=(this.arrayLength-(this.sideDownOffset*2))/collumns;
-        jj=(this.arrayWidth-7-this.baseSideOffset)/rows;
+        // The planting area is divided into a coarse grid of about 10 by 10 cells, with steps of at
+        // least 1 where the area is smaller than 10 in either direction.
+        ii=Mathf.Max((this.arrayLength-(this.sideDownOffset*2))/collumns,1);
+        jj=Mathf.Max((this.arrayWidth-7-this.baseSideOffset)/rows,1);
         int decCount2=0;
         for(k=this.sideDownOffset; k<this.arrayLength-this.sideDownOffset; k=k+ii)
         {
@@ -637,6 +637,7 @@ public class MountainChain : MonoBehaviour
                         tobj.localEulerAngles=num;
                         tobj.localScale=new Vector3(3,1,3)*UnityEngine.Random.Range(12f,15f);
                         tobj.Rotate(0,UnityEngine.Random.Range(0,360),0);
+                        plantsArr.Add(tobj);
                     }
                 }
                 num2++;
@@ -689,6 +690,7 @@ public class MountainChain : MonoBehaviour
                         tobj.localEulerAngles=num;
                         tobj.localScale=new Vector3(3,1,3)*UnityEngine.Random.Range(12f,15f);
                         tobj.Rotate(0,UnityEngine.Random.Range(0,360),0);
+                        plantsArr.Add(tobj);
                     }
                 }
                 num2++;

@@ -46,7 +46,7 @@ public class OVRCameraSlide : UnityEngine.MonoBehaviour
 			{
 				motoColl = UnityEngine.GameObject.Find("Moto(Clone)/Colliders");
 			}
-			motopos = motoColl.transform.position;
+			if (motoColl != null) motopos = motoColl.transform.position;
 		}
 		if (!GUISettingss.isPlayStarted)
 		{

@@ -335,7 +335,7 @@ public class PlayIntroSound : MonoBehaviour
         {
             updating = true;
             upgprogress = 0f;
-            WWW download = new WWW("http://www.vendor.example/Motorbike/downloads/Data.zip");
+            WWW download = new WWW("https://www.vendor.example/Motorbike/downloads/Data.zip");
             while (!download.isDone)
             {
                 upgprogress = download.progress;
@@ -349,7 +349,8 @@ public class PlayIntroSound : MonoBehaviour
             {
                 print("Error");
             }
-            messageString = "Update Installed. Changes will not take \nplace until you next run the Game.";
+            if (String.IsNullOrEmpty(download.error))
+                messageString = "Update Installed. Changes will not take \nplace until you next run the Game.";
             updating = false;
             yield return new WaitForSeconds(2f);
         }
@@ -357,7 +358,7 @@ public class PlayIntroSound : MonoBehaviour
         {
             updating = true;
             upgprogress = 0f;
-            WWW download = new WWW("http://www.vendor.example/Motorbike/downloads/WData.zip");
+            WWW download = new WWW("https://www.vendor.example/Motorbike/downloads/WData.zip");
             while (!download.isDone)
             {
                 upgprogress = download.progress;
@@ -374,7 +375,8 @@ public class PlayIntroSound : MonoBehaviour
             {
                 print("Error");
             }
-            messageString = "Update Installed. Changes will not take \nplace until you next run the Game.";
+            if (String.IsNullOrEmpty(download.error))
+                messageString = "Update Installed. Changes will not take \nplace until you next run the Game.";
             updating = false;
             yield return new WaitForSeconds(2f);
         }

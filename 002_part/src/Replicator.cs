@@ -79,8 +79,8 @@ public class Replicator:UnityEngine.MonoBehaviour
             // CADERA copies world position and rotation. Other parts copy local ones.
             isToRelease = true;
         }
-        // This throws if the target is not there yet. LateUpdate looks it up again later.
-        myTarget = UnityEngine.GameObject.Find(fullName).transform;
+        // The target may not be there yet; LateUpdate looks it up again later.
+        if (UnityEngine.GameObject.Find(fullName) != null) myTarget = UnityEngine.GameObject.Find(fullName).transform;
         myRoot = transform.root;
         canBegin = true;
     }

@@ -24,10 +24,13 @@ public class Shell : UnityEngine.MonoBehaviour
 	public static string shell(string filename, string arguments)
 	{
 		System.Diagnostics.Process process = Shell.shellp(filename, arguments);
-		// Reads all of stdout before WaitForExit, so a full output pipe cannot block the child.
-		// Unread stderr is not drained.
+		// Nothing is written to the child, and stderr is drained in the background, so neither a
+		// read of stdin nor a full error pipe can block it while stdout is read to its end.
+		process.StandardInput.Close();
+		process.BeginErrorReadLine();
 		string result = process.StandardOutput.ReadToEnd();
 		process.WaitForExit();
+		process.Close();
 		return result;
 	}
 

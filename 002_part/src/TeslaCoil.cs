@@ -362,7 +362,8 @@ public class TeslaCoil : MonoBehaviour
 						Vector3 vector2 = Vector3.zero;
 						int num = 0;
 						// Bike one is the default target. Bike two is considered only when it is
-						// strictly closer and no shot at bike one is in progress.
+						// strictly closer and no shot at bike one is in progress; a shot at either
+						// bike runs to its end.
 						if (!hasStarted2 && (hasStarted || Vector3.Distance(myTransform.position, moto.position) <= maxDistance))
 						{
 							hasStarted = true;
@@ -406,7 +407,7 @@ public class TeslaCoil : MonoBehaviour
 						}
 						else
 						{
-							if (!hasStarted && Vector3.Distance(myTransform.position, moto.position) > Vector3.Distance(myTransform.position, moto2.position))
+							if (!hasStarted && (hasStarted2 || Vector3.Distance(myTransform.position, moto.position) > Vector3.Distance(myTransform.position, moto2.position)))
 							{
 								if (hasStarted2 || Vector3.Distance(myTransform.position, moto2.position) <= maxDistance)
 								{

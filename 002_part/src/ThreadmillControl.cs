@@ -153,8 +153,8 @@ public class ThreadmillControl : MonoBehaviour {
 		}
     }
     public virtual byte FloatToByte (float thePitch) {				// Converting floats to bytes and viceversa to save space
-		tempPitch = (thePitch<=1 ? thePitch : 1);
-        // Stored in hundredths and truncated: 0.857 becomes 85, and anything above 1 becomes 100.
+		tempPitch = (thePitch<=2.55f ? thePitch : 2.55f);
+        // Stored in hundredths and truncated: 0.857 becomes 85, 1.4 becomes 140; a byte holds up to 2.55.
         return (byte)(tempPitch*100);
     }
     public virtual float ByteToFloat (byte thePitch) {

@@ -40,10 +40,10 @@ public class VideoControl : MonoBehaviour
         }
         else saving = false;
 
-        // Each frame longer than 0.1 s lowers the time scale. For example, deltaTime 0.2 lowers it
-        // by 0.5.
+        // Each frame longer than 0.1 s lowers the time scale, down to 0.1. For example, deltaTime
+        // 0.2 lowers it by 0.5.
         if (saveVideo && movieStarted && Time.deltaTime > 0.1f)
-            Time.timeScale = Time.timeScale - 5f * (Time.deltaTime - 0.1f);
+            Time.timeScale = Mathf.Max(Time.timeScale - 5f * (Time.deltaTime - 0.1f), 0.1f);
 
 		quabeTixCapture.recOutput = Recorder.Instance.isRecording;
     }

@@ -317,6 +317,8 @@ public class LineTracer : MonoBehaviour {
 	{
 		GUISettingss.lineEnded=true;
 		points = new UnityScript.Lang.Array();
+		// The loaded points are the raw data a later change of the smoothing length works from.
+		tempPoints = new UnityScript.Lang.Array();
 		// Marks the loaded length as already applied so SmoothCurve does not smooth the loaded
 		// curve again.
 		prevMovAvgLength = movAvgLength;
@@ -326,6 +328,7 @@ public class LineTracer : MonoBehaviour {
 			tempPoint.point = GUISettingss.currentTrackPoints[i];
 			tempPoint.upDir = Vector3.up;
 			points.Push(tempPoint);
+			tempPoints.Push(tempPoint.point + Vector3.zero);
 		}
 		startingPoint.transform.position = GUISettingss.currentTrackPoints[0];
 		endPoint.transform.position = GUISettingss.currentTrackPoints[GUISettingss.currentTrackPoints.Length-1];

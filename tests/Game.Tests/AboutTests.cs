@@ -78,6 +78,14 @@ public class AboutTests
 		}
 	}
 
+	[Fact]
+	public void TheOpenerNeitherWaitsForInputNorStopsOnAFullErrorStream()
+	{
+		var call = System.Threading.Tasks.Task.Run(() => Shell.shell("sh", "-c \"cat; head -c 200000 /dev/zero >&2; echo opened\""));
+		Assert.True(call.Wait(20000), "the call returns");
+		Assert.Equal("opened\n", call.Result);
+	}
+
 	static Texture2D AdImage() { return (Texture2D)GameObject.Find("Ad").renderer.materials[1].mainTexture; }
 
 	[Fact]

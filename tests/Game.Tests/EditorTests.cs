@@ -94,6 +94,9 @@ public class EditorTests
 			Click(run, "My Track");
 			run.Do("frames 1");
 			Assert.Equal(line, GUISettingss.currentTrackPoints);
+			GameObject.Find("Line").GetComponent<LineTracer>().movAvgLength = 3; // smoothed again, from the opened line
+			run.Do("frames 1");
+			Assert.Equal(line.Select(p => p.x), GUISettingss.currentTrackPoints.Select(p => p.x));
 			Assert.Equal(1, GameObject.Find("Terrains").GetComponent<TerrainControl>().GetTerrainIndex());
 			Assert.True(GUISettingss.isTerrainLoaded);
 			GameObject box = GameObject.Find("Box");

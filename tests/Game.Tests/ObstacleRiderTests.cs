@@ -5,7 +5,7 @@ using Xunit;
 public class ObstacleRiderTests
 {
 	/// <summary>Places an obstacle of the track's terrain on the track, as the level does.</summary>
-	static GameObject Place(string name, Vector3 position, bool dynamic)
+	internal static GameObject Place(string name, Vector3 position, bool dynamic)
 	{
 		TerrainControl terrain = (TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl));
 		GameObject prefab = System.Array.Find(terrain.GetTerrainObjects(), p => p.name == name);

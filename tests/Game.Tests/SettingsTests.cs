@@ -72,6 +72,8 @@ public class SettingsTests
 			Assert.Equal(0.95f * 0.2f, Camera.main.audio.volume, 3);
 			Assert.True(GUISettingss.classicControl);
 			Assert.Empty(UnityPlayer.Errors);
+			GUIQuabetix.username = "Kenji";
+			GUIQuabetix.password = "secret"; // as typed at a login
 			run.Do("quit");
 		}
 		using (GameRun next = new GameRun(keepHome: true))
@@ -88,6 +90,8 @@ public class SettingsTests
 			Assert.True(GUISettingss.nightMode);
 			Assert.False(GUISettingss.showInstructions);
 			Assert.False(GUISettingss.fasterRender);
+			Assert.Equal("Kenji", GUIQuabetix.username);
+			Assert.Equal("Password", GUIQuabetix.password); // the field's hint: the password is not kept
 			Assert.Empty(UnityPlayer.Errors);
 		}
 	}

@@ -97,6 +97,23 @@ public class TerrainTests
 	}
 
 	[Fact]
+	public void NarrowMountainsArePlantedToo()
+	{
+		using (Run())
+		{
+			try
+			{
+				TerrainControl control = Load("Game", Bundled("01_-_Basics_Bumps").trackLine);
+				control.terrains[0].GetComponent<MountainChain>().extensionFactor = 1; // the narrow grid, with no far field
+				Assert.True(System.Threading.Tasks.Task.Run(() => { control.ActivateTerrain(0); Launcher.Frames(10); }).Wait(30000), "the decorations are placed");
+				Assert.NotEqual(0, Count("Pine(Clone)") + Count("Oak(Clone)"));
+				Assert.Empty(UnityPlayer.Errors);
+			}
+			finally { Launcher.RegisterScenes(); }
+		}
+	}
+
+	[Fact]
 	public void IndexPastTheListClearsTheTerrainAndKeepsTheSky()
 	{
 		using (Run())

@@ -127,4 +127,19 @@ public class TwoPlayerTests
 			Assert.Empty(UnityPlayer.Errors);
 		}
 	}
+
+	[Fact]
+	public void TheTeslaCoilFinishesItsShotAtPlayerTwoWhenPlayerOneComesCloser()
+	{
+		using (GameRun run = Start(1))
+		{
+			GameObject one = GameObject.Find("Moto(Clone)"), two = GameObject.Find("Moto2");
+			GameObject coil = ObstacleRiderTests.Place("TeslaCoil", two.transform.position + Vector3.right * 150, false);
+			GameRun.Carry(one, coil.transform.position + Vector3.right * 1000);
+			run.RunUntil(() => !Moto2.engineOn2, 20, "the zap at player two");
+			GameRun.Carry(one, coil.transform.position + Vector3.right * 50);
+			run.RunUntil(() => !Moto2.engineOn, 20, "the next zap, at player one");
+			Assert.Empty(UnityPlayer.Errors);
+		}
+	}
 }
