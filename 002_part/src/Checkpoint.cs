@@ -97,7 +97,8 @@ public class Checkpoint : MonoBehaviour
 						if (state != 0)
 					{
 						state = 0;
-						obstacleRenderer.material.mainTexture = offTexture;
+						if (state2 == 0)
+							obstacleRenderer.material.mainTexture = offTexture;
 						frame = -1.0f;
 					}
 				}

@@ -408,6 +408,7 @@ public class GameCamera : MonoBehaviour {
 					else if (GUISettingss.gameMode==2) //Sticky camera mode
 					{
 						GUINavegation.showSecondCamera = true;
+						motosDist = (motopos-moto2pos).magnitude;
 						
 						if (secondCam)
 							tempTarget = moto2;
