@@ -32,7 +32,7 @@ public class Recorder : MonoBehaviour
   private bool withGhosts = false;
 
   /// <summary>
-  /// Counts ticks of myTimeScale seconds while recording; RecorderRollerSound samples only when its
+  /// Counts ticks of sampleInterval seconds while recording; RecorderRollerSound samples only when its
   /// own count lags this one, so with 0.2 it samples about five times a second.
   /// </summary>
   private int currentFrame = 0;
@@ -79,7 +79,7 @@ public class Recorder : MonoBehaviour
   /// Sampling interval in seconds for currentFrame; a smaller value makes more samples and longer
   /// lists.
   /// </summary>
-  private float myTimeScale = 0.2f;
+  private float sampleInterval = 0.2f;
 
   /// <summary>
   /// Set in Awake, so other scripts must not read Instance before this object has woken.
@@ -243,7 +243,7 @@ public class Recorder : MonoBehaviour
   /// </summary>
   public void Update()
   {
-    if (isRecording && Time.time - currLatestTime > myTimeScale)
+    if (isRecording && Time.time - currLatestTime > sampleInterval)
     {
       currLatestTime = Time.time;
       currentFrame++;

@@ -11,7 +11,7 @@ public class Track {
 	public const int PS3_TYPE = 3;
 	
 	private string trackDirectory;
-	private string secondTrackDirectory;
+	private string onlineTrackDirectory;
 	private string customTrackDirectory;
 	private string ps3TrackDirectory;
 	
@@ -38,7 +38,7 @@ public class Track {
 	
 	public Track() {
 		customTrackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Custom Tracks";
-		secondTrackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Online Tracks";
+		onlineTrackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Online Tracks";
 		trackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Original Tracks";
 		ps3TrackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/PS3 Tracks";
 
@@ -49,7 +49,7 @@ public class Track {
 	
 	public Track(string trackName, int trackType) {
 		customTrackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Custom Tracks";
-		secondTrackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Online Tracks";
+		onlineTrackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Online Tracks";
 		trackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Original Tracks";
 		ps3TrackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/PS3 Tracks";
 		
@@ -62,7 +62,7 @@ public class Track {
 	
 	public Track(string trackName, byte[] trackData) {
 		customTrackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Custom Tracks";
-		secondTrackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Online Tracks";
+		onlineTrackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Online Tracks";
 		trackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Original Tracks";
 		ps3TrackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/PS3 Tracks";
 		
@@ -76,7 +76,7 @@ public class Track {
 	
 	public Track(string trackName, byte[] trackData, bool isPS3) {
 		customTrackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Custom Tracks";
-		secondTrackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Online Tracks";
+		onlineTrackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Online Tracks";
 		trackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Original Tracks";
 		ps3TrackDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/PS3 Tracks";
 		
@@ -136,7 +136,7 @@ public class Track {
 	}
 	
 	public void SaveOnlineTrack() {
-		path = secondTrackDirectory;
+		path = onlineTrackDirectory;
 		SaveTrackData();
 	}
 	
@@ -256,7 +256,7 @@ public class Track {
 		return LoadTrackData();
 	}
 	public bool LoadOfflineTrack() {
-		path = secondTrackDirectory;
+		path = onlineTrackDirectory;
 		
 		if (!OnlineTrackExists()) {
 			return false;
@@ -486,7 +486,7 @@ public class Track {
 	}
 	
 	public bool OnlineTrackExists() {
-		path = secondTrackDirectory;
+		path = onlineTrackDirectory;
 		string trackFile = GetTrackFilePath(path);
 		return trackFile != null && File.Exists(trackFile);
 	}
@@ -506,7 +506,7 @@ public class Track {
 	}
 	
 	public string GetOfflineDirectoryPath() {
-		return secondTrackDirectory;
+		return onlineTrackDirectory;
 	}
 	
 	public string GetCustomDirectoryPath() {

@@ -222,7 +222,7 @@ public class TrackRepository : MonoBehaviour {
         taskPs3Complete = true;
     }
 
-    System.Collections.IEnumerator ProcessList_2() {
+    System.Collections.IEnumerator ProcessListCoroutine() {
         longTrackList = new string[trackList.Length];
         for (int i = 0; i < longTrackList.Length; i++) {
 			if (trackList[i].IndexOf(".trk") < 0) {
@@ -243,7 +243,7 @@ public class TrackRepository : MonoBehaviour {
         taskComplete = true;
     }
 
-    System.Collections.IEnumerator ProcessListPs3_2() {
+    System.Collections.IEnumerator ProcessListPs3Coroutine() {
         longTrackListPs3 = new string[trackListPs3.Length];
         for (int i = 0; i < longTrackListPs3.Length; i++) {
         	if (trackListPs3[i].IndexOf (".trk") < 0) {
