@@ -31,7 +31,6 @@ public class AnimatedSoundData
 public class RecordedAnimatedObject  : MonoBehaviour
 {
   List<AnimatedSoundData> frameData;
-  AnimatedSoundData tempData;
 
   int latestFrame = 0;
 
@@ -108,16 +107,13 @@ public class RecordedAnimatedObject  : MonoBehaviour
 
   public void RecordSoundData(float timefr, int soundIndex)
   {
-    tempData = new AnimatedSoundData(timefr, soundIndex);
-    frameData.Add(tempData);
+    frameData.Add(new AnimatedSoundData(timefr, soundIndex));
   }
 
   public void RecordSoundData(float timefr, int soundIndex, float volume, float pitch)
   {
-    tempData = new AnimatedSoundData(timefr, soundIndex, 
-    FloatToByte(volume), FloatToByte(pitch));
-
-    frameData.Add(tempData);
+    frameData.Add(new AnimatedSoundData(timefr, soundIndex,
+    FloatToByte(volume), FloatToByte(pitch)));
   }
 
   private void PlayFrameData(float timefr)

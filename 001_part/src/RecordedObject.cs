@@ -15,8 +15,8 @@ public class RecordedObject : MonoBehaviour {
 
 	private Vector3 destPos;
 	private Quaternion destRot;
-	private float v1;
-	private float v2;
+	private float elapsed;
+	private float gap;
 	private float t;
 
 	private MonoBehaviour theScript;
@@ -167,16 +167,16 @@ public class RecordedObject : MonoBehaviour {
 		
 		if(framesData.Count > latestFrame && obj != null) {
 			if(latestFrame == 0) {
-				v1 = timefr;
-				v2 = framesData[latestFrame].timefr;
+				elapsed = timefr;
+				gap = framesData[latestFrame].timefr;
 			} else {
-				v1 = timefr - framesData[latestFrame - 1].timefr;
-				v2 = framesData[latestFrame].timefr - framesData[latestFrame - 1].timefr;
+				elapsed = timefr - framesData[latestFrame - 1].timefr;
+				gap = framesData[latestFrame].timefr - framesData[latestFrame - 1].timefr;
 			}
 			// t is the fraction of the current frame gap that has passed, scaled by factor.
 			// Example: frames at 1.0 and 1.2, time 1.1, factor 0.9 gives t = 0.45. Equal time
-			// stamps make v2 zero.
-			t = (v1 / v2) * factor;
+			// stamps make gap zero.
+			t = (elapsed / gap) * factor;
 			destPos = new Vector3(framesData[latestFrame].dataPos[0], framesData[latestFrame].dataPos[1], framesData[latestFrame].dataPos[2]);
 			destRot = new Quaternion(framesData[latestFrame].dataRot[0], framesData[latestFrame].dataRot[1], framesData[latestFrame].dataRot[2], framesData[latestFrame].dataRot[3]);
 			// A jump over 300 units snaps straight to the frame rather than sliding across the

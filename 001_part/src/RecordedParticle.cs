@@ -23,8 +23,8 @@ public class RecordedParticle : MonoBehaviour {
 	private ParticleRecordData tempData;
 	private int latestFrame;
 
-	private float v1;
-	private float v2;
+	private float elapsed;
+	private float gap;
 	private float t;
 	private Vector3 newVel;
 	private float tempVel;
@@ -115,14 +115,14 @@ public class RecordedParticle : MonoBehaviour {
 
 		if(framesData.Count > latestFrame) {
 			if(latestFrame == 0) {
-				v1 = timefr;
-				v2 = framesData[latestFrame].timefr;
+				elapsed = timefr;
+				gap = framesData[latestFrame].timefr;
 			} else {
-				v1 = timefr - framesData[latestFrame - 1].timefr;
-				v2 = framesData[latestFrame].timefr - framesData[latestFrame - 1].timefr;
+				elapsed = timefr - framesData[latestFrame - 1].timefr;
+				gap = framesData[latestFrame].timefr - framesData[latestFrame - 1].timefr;
 			}
 			// Same frame-gap fraction as object playback, with a fixed 0.9 scale.
-			t = (v1 / v2) * 0.9f;
+			t = (elapsed / gap) * 0.9f;
 			bikeParticleEmitter.emit = framesData[latestFrame].isEmitting;
 			
 			// Sound restarts only when the shared WillPlaySound switch is on; stopping is always

@@ -16,7 +16,6 @@ public class BooleanData {
 /// </summary>
 public class RecordedRenderOrNot : MonoBehaviour {
 	private List<BooleanData> frameData;
-	private BooleanData tempData;
 	private int latestFrame;
 	private Renderer myRenderer;
 
@@ -47,8 +46,7 @@ public class RecordedRenderOrNot : MonoBehaviour {
 	}
 
 	public void RecordShowData(float timefr, bool state) {
-		tempData = new BooleanData(timefr, state);
-		frameData.Add(tempData);
+		frameData.Add(new BooleanData(timefr, state));
 	}
 
 	private void PlayFrameData(float timefr) {

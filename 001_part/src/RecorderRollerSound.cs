@@ -6,7 +6,6 @@ public class RecorderRollerSound : MonoBehaviour
   private bool isRecording = false;
 
   private List<RollerSoundData> framesData;
-  private RollerSoundData tempData;
 
   private AudioSource mySource;
 
@@ -15,10 +14,9 @@ public class RecorderRollerSound : MonoBehaviour
 
   private bool isPlayback = false;
 
-  private float v1;
-  private float v2;
+  private float elapsed;
+  private float gap;
   private float t;
-  private float tempPitch;
 
   /// <summary>
   /// Must be called before Update runs, since Update uses framesData and mySource without checks.
@@ -92,11 +90,9 @@ public class RecorderRollerSound : MonoBehaviour
     }
     else if (isRecording)
     {
-      tempData = new RollerSoundData(timefr,
+      framesData.Add(new RollerSoundData(timefr,
                  mySource.isPlaying,
-                 FloatToByte(mySource.pitch));
-
-      framesData.Add(tempData);
+                 FloatToByte(mySource.pitch)));
       latestFrame++;
     }
   }
@@ -124,21 +120,21 @@ public class RecorderRollerSound : MonoBehaviour
         mySource.Play();
       }
 
-      // v1 over v2 is the fraction of the gap between the previous and current sample already
+      // elapsed over gap is the fraction of the gap between the previous and current sample already
       // passed; at index 0 the gap is from time zero, and since entry 0 is not playing this path
       // is reached only after a later sample.
       if (latestFrame == 0)
       {
-        v1 = timefr;
-        v2 = framesData[latestFrame].timefr;
+        elapsed = timefr;
+        gap = framesData[latestFrame].timefr;
       }
       else
       {
-        v1 = timefr - framesData[latestFrame - 1].timefr;
-        v2 = framesData[latestFrame].timefr - framesData[latestFrame - 1].timefr;
+        elapsed = timefr - framesData[latestFrame - 1].timefr;
+        gap = framesData[latestFrame].timefr - framesData[latestFrame - 1].timefr;
       }
 
-      t = v1 / v2;
+      t = elapsed / gap;
 
       mySource.volume = mVolume;
       // Lerp clamps t to 0..1, so pitch eases toward the stored value and holds there once t
@@ -158,8 +154,6 @@ public class RecorderRollerSound : MonoBehaviour
 
   private float ByteToFloat(byte thePitch)
   {
-    tempPitch = (float)thePitch;
-
-    return (tempPitch * 0.01f);
+    return (thePitch * 0.01f);
   }
 }
