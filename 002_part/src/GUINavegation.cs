@@ -90,14 +90,11 @@ public class GUINavegation : MonoBehaviour
 
         paused = false;
         Time.timeScale = 6f;
-        var array = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
-        AudioSource first;
-        int num = 0;
-        AudioSource[] array2 = array;
-        for (int length = ((System.Array)array2).Length; num < length; num++)
+        var audioSources = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
+        int i = 0;
+        for (int count = audioSources.Length; i < count; i++)
         {
-            first = array2[num];
-            first.maxDistance = 10000;
+            audioSources[i].maxDistance = 10000;
         }
 
         if (Application.loadedLevelName == "Game")
@@ -127,7 +124,7 @@ public class GUINavegation : MonoBehaviour
             }
         }
 
-        AudioSource[] array;
+        AudioSource[] audioSources;
         if (GUISettingss.ps3)
         {
             if (paused)
@@ -216,28 +213,26 @@ public class GUINavegation : MonoBehaviour
                     if (Time.timeScale == 6f)
                     {
                         Time.timeScale = 0.5f;
-                        array = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
-                        int num = 0;
-                        AudioSource[] array2 = array;
-                        for (int length = ((System.Array)array2).Length; num < length; num++)
+                        audioSources = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
+                        int i = 0;
+                        for (int count = audioSources.Length; i < count; i++)
                         {
-                            if (array2[num].transform.name != "Radio Station")
+                            if (audioSources[i].transform.name != "Radio Station")
                             {
-                                array2[num].mute = true;
+                                audioSources[i].mute = true;
                             }
 
-                            Debug.Log(array2[num].transform.name);
+                            Debug.Log(audioSources[i].transform.name);
                         }
                     }
                     else
                     {
                         Time.timeScale = 6f;
-                        array = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
-                        int num2 = 0;
-                        AudioSource[] array4 = array;
-                        for (int length2 = ((System.Array)array4).Length; num2 < length2; num2++)
+                        audioSources = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
+                        int i = 0;
+                        for (int count = audioSources.Length; i < count; i++)
                         {
-                            array4[num2].mute = false;
+                            audioSources[i].mute = false;
                         }
                     }
                 }
@@ -310,18 +305,18 @@ public class GUINavegation : MonoBehaviour
             if (paused)
             {
                 GUI.enabled = GUISettingss.isOnlineTrackLoaded;
-                string empty;
+                string gameButtonText;
                 if (Application.loadedLevelName == "Game")
                 {
-                    empty = "New Game";
+                    gameButtonText = "New Game";
                 }
                 else
                 {
-                    empty = "Game";
+                    gameButtonText = "Game";
                 }
 
                 GUI.skin = skinleftPS3;
-                GUI.SelectionGrid(new Rect(maxwidth * 0.5f - 320, offy, 160, 96), navRef, new[] { empty }, 1);
+                GUI.SelectionGrid(new Rect(maxwidth * 0.5f - 320, offy, 160, 96), navRef, new[] { gameButtonText }, 1);
                 GUI.skin = skincenterPS3;
                 GUI.SelectionGrid(new Rect(maxwidth * 0.5f - 160, offy, 160, 96), navRef - 1, new[] { "Settings" }, 1);
                 GUI.SelectionGrid(new Rect(maxwidth * 0.5f, offy, 160, 96), navRef - 2, new[] { "Editor" }, 1);
@@ -349,14 +344,14 @@ public class GUINavegation : MonoBehaviour
                     }
                 }
 
-                string empty;
+                string gameButtonText;
                 if (Application.loadedLevelName == "Game")
                 {
-                    empty = "New Game";
+                    gameButtonText = "New Game";
                 }
                 else
                 {
-                    empty = "Game";
+                    gameButtonText = "Game";
                 }
 
                 if (Application.loadedLevelName == "Game" && GUIQuabetix.loggedin)
@@ -376,13 +371,13 @@ public class GUINavegation : MonoBehaviour
                         if (Application.loadedLevelName == "Game" || Application.loadedLevelName == "Editor")
                         {
                             GUI.skin = skinBGletters;
-                            GUI.Label(new Rect(maxwidth * 0.5f - 241, 1, 120, 60), empty);
+                            GUI.Label(new Rect(maxwidth * 0.5f - 241, 1, 120, 60), gameButtonText);
                         }
 
                         GUI.skin = skinleft;
-                        if (GUI.Button(new Rect(maxwidth * 0.5f - 240, 0, 120, 60), empty))
+                        if (GUI.Button(new Rect(maxwidth * 0.5f - 240, 0, 120, 60), gameButtonText))
                         {
-                            if (empty == "New Game")
+                            if (gameButtonText == "New Game")
                             {
                                 GUISettingss.startNewGame = true;
                             }
@@ -476,45 +471,44 @@ public class GUINavegation : MonoBehaviour
         PlayerPrefs.SetInt("BikeStyle2", GUISettingss.bikeStyle[1]);
         PlayerPrefs.SetString("Username", GUIQuabetix.username);
         PlayerPrefs.DeleteKey("Password"); // the password is typed at each login, never stored
-        string str = string.Empty;
-        int num = 0;
-        while (num < GUISettingss.trackTimeList.length)
+        string trackTimes = string.Empty;
+        int i = 0;
+        while (i < GUISettingss.trackTimeList.length)
         {
-            str = RuntimeServices.op_Addition(str, GUISettingss.trackTimeList[num]);
-            if (num < GUISettingss.trackTimeList.length - 1)
+            trackTimes = RuntimeServices.op_Addition(trackTimes, GUISettingss.trackTimeList[i]);
+            if (i < GUISettingss.trackTimeList.length - 1)
             {
-                str = RuntimeServices.op_Addition(str, "»");
+                trackTimes = RuntimeServices.op_Addition(trackTimes, "»");
             }
 
-            num++;
+            i++;
         }
 
-        PlayerPrefs.SetString("TrackTimes", str);
-        string str2 = string.Empty;
-        int num2 = 0;
-        while (num2 < GUISettingss.ratedTracks.length)
+        PlayerPrefs.SetString("TrackTimes", trackTimes);
+        string ratedTracks = string.Empty;
+        int j = 0;
+        while (j < GUISettingss.ratedTracks.length)
         {
-            str2 = RuntimeServices.op_Addition(str2, GUISettingss.ratedTracks[num2]);
-            if (num2 < GUISettingss.ratedTracks.length - 1)
+            ratedTracks = RuntimeServices.op_Addition(ratedTracks, GUISettingss.ratedTracks[j]);
+            if (j < GUISettingss.ratedTracks.length - 1)
             {
-                str2 = RuntimeServices.op_Addition(str2, "\n");
+                ratedTracks = RuntimeServices.op_Addition(ratedTracks, "\n");
             }
 
-            num2++;
+            j++;
         }
 
-        PlayerPrefs.SetString("RatedTracks", str2);
+        PlayerPrefs.SetString("RatedTracks", ratedTracks);
     }
 
     public virtual void OnApplicationQuit()
     {
         SavePreferences();
-        string str;
         if (Application.platform == RuntimePlatform.OSXPlayer)
         {
             if (File.Exists("Motorbike.app/Contents/Data.zip"))
             {
-                str = Shell.shell(
+                Shell.shell(
                     "unzip",
                     "-od Motorbike.app/Contents Motorbike.app/Contents/Data.zip");
                 File.Delete("Motorbike.app/Contents/Data.zip");
@@ -523,12 +517,12 @@ public class GUINavegation : MonoBehaviour
 
         if (Application.platform == RuntimePlatform.WindowsPlayer)
         {
-            string text = Application.dataPath.Substring(
+            string extractTo = Application.dataPath.Substring(
                 0,
                 Extensions.get_length(Application.dataPath) - 9);
-            text = text.Replace("/", "\\");
-            string text2 = RuntimeServices.op_Addition(text, "\\Data\\Data.zip");
-            string text3 = RuntimeServices.op_Addition(text, "\\Data\\Temp");
+            extractTo = extractTo.Replace("/", "\\");
+            string pathToZipFile = RuntimeServices.op_Addition(extractTo, "\\Data\\Data.zip");
+            string extractTemp = RuntimeServices.op_Addition(extractTo, "\\Data\\Temp");
             string dataPath = Application.dataPath;
             if (File.Exists(RuntimeServices.op_Addition(dataPath, "/Data.zip")))
             {
@@ -539,13 +533,13 @@ public class GUINavegation : MonoBehaviour
 
                 StreamWriter streamWriter = File.CreateText("Data\\Update.vbs");
                 streamWriter.WriteLine(RuntimeServices.op_Addition(
-                        RuntimeServices.op_Addition("pathToZipFile = \"", text2),
+                        RuntimeServices.op_Addition("pathToZipFile = \"", pathToZipFile),
                         "\""));
                 streamWriter.WriteLine(RuntimeServices.op_Addition(
-                        RuntimeServices.op_Addition("extractTemp = \"", text3),
+                        RuntimeServices.op_Addition("extractTemp = \"", extractTemp),
                         "\""));
                 streamWriter.WriteLine(RuntimeServices.op_Addition(
-                        RuntimeServices.op_Addition("extractTo = \"", text),
+                        RuntimeServices.op_Addition("extractTo = \"", extractTo),
                         "\""));
                 streamWriter.WriteLine("Set oUnzipFSO = CreateObject(\"Scripting.FileSystemObject\")");
                 streamWriter.WriteLine("If oUnzipFSO.FolderExists(extractTemp) Then");
@@ -562,7 +556,7 @@ public class GUINavegation : MonoBehaviour
                 streamWriter.WriteLine("objTarget.CopyHere objSource, intOptions");
                 streamWriter.WriteLine("oUnzipFSO.DeleteFolder(extractTemp)");
                 streamWriter.Close();
-                str = Shell.shell("cscript.exe", "Data/Update.vbs");
+                Shell.shell("cscript.exe", "Data/Update.vbs");
                 File.Delete(RuntimeServices.op_Addition(dataPath, "/Data.zip"));
                 File.Delete(RuntimeServices.op_Addition(dataPath, "/Update.vbs"));
             }

@@ -316,12 +316,7 @@ public class GUIQuabetix : MonoBehaviour
 			endController = true;
 			GUISettingss.player1 = username;
 			GUISettingss.player2 = opponent;
-			bool h = usePRX;
-			if (h)
-			{
-				h = GUISettingss.proxyUse;
-			}
-			Network.useProxy = h;
+			Network.useProxy = usePRX && GUISettingss.proxyUse;
 			if (Network.useProxy)
 			{
 				Network.InitializeServer(4, serverPort, false);
@@ -677,26 +672,26 @@ public class GUIQuabetix : MonoBehaviour
 		string longsplit = hs_blab.text;
 		lastID = longsplit.Substring(0, longsplit.IndexOf("^"));
 		longsplit = longsplit.Substring(longsplit.IndexOf("^") + 1);
-		string date = longsplit.Substring(0, longsplit.IndexOf("^")) + "|";
+		string chatLines = longsplit.Substring(0, longsplit.IndexOf("^")) + "|";
 		longsplit = longsplit.Substring(longsplit.IndexOf("^") + 1) + "|";
-		UnityScript.Lang.Array friends2 = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array players = new UnityScript.Lang.Array();
 		while (longsplit.Length > 1)
 		{
 			if (longsplit.Substring(0, longsplit.IndexOf("*")).ToLower().IndexOf("quabetix") < 0)
 			{
-				friends2.Push(longsplit.Substring(0, longsplit.IndexOf("*")));
+				players.Push(longsplit.Substring(0, longsplit.IndexOf("*")));
 			}
 			longsplit = longsplit.Substring(longsplit.IndexOf("|") + 1);
 		}
 		bool foundit = false;
 		string friend;
-		if (friends2.length > 0)
+		if (players.length > 0)
 		{
-			friendslist = new string[friends2.length];
-			statuslist = new string[friends2.length];
-			for (int j = 0; j < friends2.length; j++)
+			friendslist = new string[players.length];
+			statuslist = new string[players.length];
+			for (int j = 0; j < players.length; j++)
 			{
-				friend = friends2[j] as string;
+				friend = players[j] as string;
 				statuslist[j] = friend.Substring(0, friend.IndexOf("#"));
 				friendslist[j] = friend.Substring(friend.IndexOf("#") + 1);
 				if (friendslist[j] == username)
@@ -741,14 +736,14 @@ public class GUIQuabetix : MonoBehaviour
 		{
 			disconncounter = 0;
 		}
-		while (date.Length > 1)
+		while (chatLines.Length > 1)
 		{
-			string time = date.Substring(0, date.IndexOf("*"));
-			date = date.Substring(date.IndexOf("*") + 1);
-			string user = date.Substring(date.IndexOf("#") + 1, date.IndexOf("*") - date.IndexOf("#") - 1);
-			date = date.Substring(date.IndexOf("*") + 1);
-			string message = date.Substring(0, date.IndexOf("|"));
-			date = date.Substring(date.IndexOf("|") + 1);
+			string time = chatLines.Substring(0, chatLines.IndexOf("*"));
+			chatLines = chatLines.Substring(chatLines.IndexOf("*") + 1);
+			string user = chatLines.Substring(chatLines.IndexOf("#") + 1, chatLines.IndexOf("*") - chatLines.IndexOf("#") - 1);
+			chatLines = chatLines.Substring(chatLines.IndexOf("*") + 1);
+			string message = chatLines.Substring(0, chatLines.IndexOf("|"));
+			chatLines = chatLines.Substring(chatLines.IndexOf("|") + 1);
 			string[] split = message.Split(" "[0]);
 			if (user == opponent && message.IndexOf("Stop Game from " + opponent + " to " + username) > -1)
 			{
@@ -955,8 +950,7 @@ public class GUIQuabetix : MonoBehaviour
 			yield return null;
 		}
 		bool hastoreturn = false;
-		ConnectionTesterStatus val = natCapable;
-		switch (val)
+		switch (natCapable)
 		{
 		case ConnectionTesterStatus.Error:
 			connectionError = "Problem determining NAT capabilities. Please try again.";
@@ -1008,8 +1002,7 @@ public class GUIQuabetix : MonoBehaviour
 			natCapableB = Network.TestConnection();
 			yield return null;
 		}
-		ConnectionTesterStatus val = natCapableB;
-		switch (val)
+		switch (natCapableB)
 		{
 		case ConnectionTesterStatus.Error:
 			connectionError = "Problem determining NAT capabilities. Please try again.";

@@ -238,14 +238,14 @@ public class GUISettingss : MonoBehaviour
 	private int searchIndex;
 	private bool isSearching = false;
 	private bool searchEnded = false;
-	private string pair;
+	private string recordTrackName;
 	private Thread searchThread;
 	private string trackRanking;
 	private string hash;
 	private WWW getrating;
 	[System.NonSerialized]
 	public static bool isOnReplay;
-	private string trackName2 = string.Empty;
+	private string displayTrackName = string.Empty;
 	private char firstChar;
 	private int char2Int;
 	private bool isButtonPressed = false;
@@ -354,7 +354,7 @@ public class GUISettingss : MonoBehaviour
 		// A new search starts only when the text has changed and no search is running. Any
 		// previous thread is aborted first. prevTrackSearch is captured before the thread starts,
 		// so the thread works from a fixed query.
-		if (trackType == 1 && !isSearching && !prevTrackSearch.Equals((string)trackSearch)) {
+		if (trackType == 1 && !isSearching && !prevTrackSearch.Equals(trackSearch)) {
 			isSearching = true;
 			prevTrackSearch = trackSearch;
 			if(searchThread != null)
@@ -951,7 +951,7 @@ public class GUISettingss : MonoBehaviour
 			
 			GUI.skin = skinrestPS3; 
 			
-			GUI.Label(new Rect(hoffset-310+offset, (maxheight)*.5f - 160, 170,40), trackName2);
+			GUI.Label(new Rect(hoffset-310+offset, (maxheight)*.5f - 160, 170,40), displayTrackName);
 			GUI.Label(new Rect(hoffset-140+offset, (maxheight)*.5f - 160, 130,40), trackAuthor);
 			if(rating > 0 && trackType == 1) {
 				GUI.skin = emptySkin;
@@ -1169,7 +1169,7 @@ public class GUISettingss : MonoBehaviour
 
 			GUI.skin = skinrest; 
 			
-			GUI.Label(new Rect(hoffset-160+offset, (maxheight)*.5f + 20 + 16, 320,20), trackName2);
+			GUI.Label(new Rect(hoffset-160+offset, (maxheight)*.5f + 20 + 16, 320,20), displayTrackName);
 			GUI.Label(new Rect(hoffset-160+offset, (maxheight)*.5f + 20 + 40, 200,20), trackAuthor);
 			if(rating > 0 && trackType == 1) { 
 				GUI.skin.label.alignment = TextAnchor.UpperRight;
@@ -1490,14 +1490,14 @@ public class GUISettingss : MonoBehaviour
 	public virtual void UpdateTempTrackImage() {
 		string legalTName = string.Empty;
 		
-		string[] auxstring = null;
+		string[] entryFields = null;
 
 		if(trackType == 3) {
 			// The long entries are "name|author" lines. An entry without a '|' makes index 1
 			// throw.
 			if(longPS3TrackList != null && longPS3TrackList.Length > listIndex) {
-				auxstring = longPS3TrackList[listIndex].Split('|');
-				trackAuthor = "by: " + auxstring[1].Trim();
+				entryFields = longPS3TrackList[listIndex].Split('|');
+				trackAuthor = "by: " + entryFields[1].Trim();
 			}
 			if(ps3TrackList != null && ps3TrackList.Length > listIndex)
 				trackName = ps3TrackList[listIndex];
@@ -1527,8 +1527,8 @@ public class GUISettingss : MonoBehaviour
 		} else {
 		
 			if(longOnlineTrackList != null && longOnlineTrackList.Length > listIndex) {
-				auxstring = longOnlineTrackList[listIndex].Split('|');
-				trackAuthor = "by: " + auxstring[1].Trim();
+				entryFields = longOnlineTrackList[listIndex].Split('|');
+				trackAuthor = "by: " + entryFields[1].Trim();
 			}
 			if(onlineTrackList != null && onlineTrackList.Length > listIndex)
 				trackName = onlineTrackList[listIndex];
@@ -1557,17 +1557,17 @@ public class GUISettingss : MonoBehaviour
 			}
 		
 		}
-		auxstring = null;
+		entryFields = null;
 	}
 
 	public virtual IEnumerator UpdateTrackImage() {
 		rating = -1;
 		string legalTName = string.Empty;
-		string[] auxstring;
+		string[] entryFields;
 		if(trackType == 1) {
 			if(longOnlineTrackList != null && longOnlineTrackList.Length > listIndex) {
-				auxstring = longOnlineTrackList[listIndex].Split('|');
-				trackAuthor = "by: " + auxstring[1].Trim();
+				entryFields = longOnlineTrackList[listIndex].Split('|');
+				trackAuthor = "by: " + entryFields[1].Trim();
 			}
 			if(onlineTrackList != null && onlineTrackList.Length > listIndex)
 				trackName = onlineTrackList[listIndex];
@@ -1635,7 +1635,7 @@ public class GUISettingss : MonoBehaviour
 						if(listIndex == 0) {
 							trackType = 0;
 							trackName = trackList[listIndex];
-							trackName2 = string.Copy(trackName);
+							displayTrackName = string.Copy(trackName);
 							legalTName = trackName.Replace(" ", "_");
 							
 							if(track == null)
@@ -1665,8 +1665,8 @@ public class GUISettingss : MonoBehaviour
 		} else {
 			if(trackType == 3) {
 				if(longPS3TrackList != null && longPS3TrackList.Length > listIndex) {
-					auxstring = longPS3TrackList[listIndex].Split('|');
-					trackAuthor = "by: " + auxstring[1].Trim();
+					entryFields = longPS3TrackList[listIndex].Split('|');
+					trackAuthor = "by: " + entryFields[1].Trim();
 				}
 				if(ps3TrackList != null && ps3TrackList.Length > listIndex)
 					trackName = ps3TrackList[listIndex];
@@ -1730,7 +1730,7 @@ public class GUISettingss : MonoBehaviour
 							if(listIndex == 0) {
 								trackType = 0;
 								trackName = trackList[listIndex];
-								trackName2 = string.Copy(trackName);
+								displayTrackName = string.Copy(trackName);
 								legalTName = trackName.Replace(" ", "_");
 								
 								if(track == null)
@@ -1761,7 +1761,7 @@ public class GUISettingss : MonoBehaviour
 				if(trackType == 0) {
 					trackName = trackList[listIndex];
 					legalTName = trackName.Replace(" ", "_");
-					trackName2 = string.Copy(trackName);
+					displayTrackName = string.Copy(trackName);
 
 					if(track == null)
 						track = new Track(legalTName, trackType);
@@ -1791,7 +1791,7 @@ public class GUISettingss : MonoBehaviour
 					if(listIndex > -1 && customTrackList.Length > 0) {
 						trackName = customTrackList[listIndex];
 						legalTName = trackName.Replace(" ", "_");
-						trackName2 = string.Copy(trackName);
+						displayTrackName = string.Copy(trackName);
 						
 						if(track == null)
 							track = new Track(legalTName, trackType);
@@ -1824,22 +1824,22 @@ public class GUISettingss : MonoBehaviour
 		// This only updates the displayed name, with bounds checks, so it is cheap enough to run
 		// on every fast-scroll frame.
 		if(trackType == 1 && onlineTrackList != null && onlineTrackList.Length > listIndex)
-			trackName2 = onlineTrackList[listIndex];
+			displayTrackName = onlineTrackList[listIndex];
 		if(trackType == 0 && trackList.Length > listIndex)
-			trackName2 = trackList[listIndex];
+			displayTrackName = trackList[listIndex];
 		if(trackType == 2 && customTrackList != null && customTrackList.Length > listIndex)
-			trackName2 = customTrackList[listIndex];
+			displayTrackName = customTrackList[listIndex];
 	}
 
 	public virtual bool IsTrackCompleted() {
-		pair = string.Empty;
+		recordTrackName = string.Empty;
 		i = 0;
 		// This is a linear scan over all completion records for each preview loaded.
 		while(i < trackTimeList.length) {
 			// Completion records are "trackName|..." strings. Only the part before the first '|'
 			// is compared, and it must match exactly, including spaces and case.
-			pair = (((string)trackTimeList[i]).Split('|'))[0];
-			if(pair.Equals(trackName))
+			recordTrackName = (((string)trackTimeList[i]).Split('|'))[0];
+			if(recordTrackName.Equals(trackName))
 				return true;
 			i++;
 		}
@@ -1847,11 +1847,11 @@ public class GUISettingss : MonoBehaviour
 	}
 	
 	public virtual void ResetCompletedTrack() {
-		pair = string.Empty;
+		recordTrackName = string.Empty;
 		i = 0;
 		while(i < trackTimeList.length) {
-			pair = (((string)trackTimeList[i]).Split('|'))[0];
-			if(pair.Equals(trackName)) {
+			recordTrackName = (((string)trackTimeList[i]).Split('|'))[0];
+			if(recordTrackName.Equals(trackName)) {
 				// Only the first matching record is removed, so a re-downloaded track shows as not
 				// completed again.
 				trackTimeList.RemoveAt(i);
@@ -1957,10 +1957,10 @@ public class GUISettingss : MonoBehaviour
 	}
 
 	public virtual void FixTrackName() {
-		trackName2 = string.Copy(trackName);
-		// Only the display copy trackName2 is changed. trackName keeps the real name, which is
+		displayTrackName = string.Copy(trackName);
+		// Only the display copy displayTrackName is changed. trackName keeps the real name, which is
 		// used for file lookups, completion checks and search matching.
-		firstChar = trackName2[0];
+		firstChar = displayTrackName[0];
 		// Subtracting 64 maps an uppercase first letter to its position in the alphabet ('A' is
 		// 65, so it becomes 1; 'C' becomes 3). For example, "C_Hills" is shown as "3_Hills".
 		// Digits and most punctuation fall at or below 64, give zero or less, and leave the name
@@ -1968,7 +1968,7 @@ public class GUISettingss : MonoBehaviour
 		// empty, or indexing character 0 throws.
 		char2Int = System.Convert.ToInt32(firstChar)-64;
 		if(char2Int > 0)
-			trackName2 = char2Int+trackName2.Substring(1);
+			displayTrackName = char2Int+displayTrackName.Substring(1);
 	}
 
 	/// <summary>
@@ -1980,7 +1980,7 @@ public class GUISettingss : MonoBehaviour
 
 		// An empty search keeps the full list. Otherwise, entries whose name or author (fields 0
 		// and 1 of the long list) contain the text, ignoring case, are kept in order.
-		if(!prevTrackSearch.Equals((string)string.Empty)) {
+		if(!prevTrackSearch.Equals(string.Empty)) {
 			resultsArray.Clear();
 			for(searchIndex = 0; searchIndex < onlineTrackList.Length; searchIndex++) {
 				// This assumes longOnlineTrackList lines up index for index with the full
