@@ -126,7 +126,7 @@ public class BirdControl : UnityEngine.MonoBehaviour
 		}
 		// Climbs at linearSpeed when below 75% of birdLimitY. Example: a limit of 400 means
 		// climbing below 300.
-		if (myTransform.position.y < (float)GUISettingss.birdLimitY * 0.75f)
+		if (myTransform.position.y < GUISettingss.birdLimitY * 0.75f)
 		{
 			float y = myTransform.position.y + UnityEngine.Time.deltaTime * linearSpeed;
 			UnityEngine.Vector3 vector = myTransform.position;

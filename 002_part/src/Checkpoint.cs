@@ -14,7 +14,7 @@ public class Checkpoint : MonoBehaviour
 	/// Seconds after recording start when this checkpoint was touched; a negative value means it
 	/// lights at once during playback.
 	/// </summary>
-	private float frame = -10.0f;
+	private float touchTime = -10.0f;
 	private bool isInGame;
 	private bool wasActivated;
 	/// <summary>
@@ -39,7 +39,7 @@ public class Checkpoint : MonoBehaviour
 		if (GUISettingss.isOnReplay)
 		{
 			if (state != 0)
-				if (Time.time - Recorder.Instance.StartTime < frame)
+				if (Time.time - Recorder.Instance.StartTime < touchTime)
 			{
 				state = 0;
 				obstacleRenderer.material.mainTexture = offTexture;
@@ -50,7 +50,7 @@ public class Checkpoint : MonoBehaviour
 			{
 				state = 0;
 				obstacleRenderer.material.mainTexture = offTexture;
-				frame = -1.0f;
+				touchTime = -1.0f;
 			}
 			
 			if (Recorder.Instance.IsPause)
@@ -60,7 +60,7 @@ public class Checkpoint : MonoBehaviour
 				if (Recorder.Instance.IsPlayback)
 			{
 				// Lights the checkpoint when playback reaches the recorded touch time.
-				if (Time.time - Recorder.Instance.StartTime >= frame)
+				if (Time.time - Recorder.Instance.StartTime >= touchTime)
 				{
 					state = 1;
 		            obstacleRenderer.material.mainTexture = onTexture;
@@ -99,7 +99,7 @@ public class Checkpoint : MonoBehaviour
 						state = 0;
 						if (state2 == 0)
 							obstacleRenderer.material.mainTexture = offTexture;
-						frame = -1.0f;
+						touchTime = -1.0f;
 					}
 				}
 			} else if (GUISettingss.gameMode == 2)
@@ -165,7 +165,7 @@ public class Checkpoint : MonoBehaviour
 				GUISettingss.checkpoints.Add(myTransform.name);
 				// The touch time is stored only in single-rider mode in the game scene, so only
 				// that path is timed for replay.
-				frame = Time.time - Recorder.Instance.StartTime;
+				touchTime = Time.time - Recorder.Instance.StartTime;
 			}
 		}
 	}

@@ -63,8 +63,6 @@ public class ClientSmoother : MonoBehaviour
 			pos1 = transform.position;
 			vel1 = (pos1 - pos2) / Time.deltaTime;
 			
-			Vector3 accel = (vel1 - vel2) / Time.deltaTime;
-			
 		}
 	}
 }

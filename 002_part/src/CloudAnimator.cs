@@ -23,9 +23,8 @@ public class CloudAnimator : UnityEngine.MonoBehaviour
 			return;
 		}
 		// Past -25000 the cloud wraps to +25000, so it loops over a 50000-unit span.
-		int num = 25000;
 		UnityEngine.Vector3 vector2 = this.transform.position;
-		vector2.x = (float)num;
+		vector2.x = 25000f;
 		this.transform.position = vector2;
 	}
 

@@ -16,19 +16,19 @@ public class ColliderSwitcher : MonoBehaviour
 		ChangeChildren(colliderOld.transform, false);
 		ChangeChildren(colliderNew.transform, false);
 
-		if (GUISettingss.trackType != 2)
+		if (GUISettingss.trackType != Track.CUSTOM_TYPE)
 		{
-			if (GUISettingss.trackType == 0)
+			if (GUISettingss.trackType == Track.ORIGINAL_TYPE)
 				ChangeChildren(colliderOld.transform, true);
 			else
 			{
 				// The leading number of the track name picks the set; if it does not parse, both
 				// sets stay off.
-				var AAA = GUISettingss.trackName.Split(' ');
+				var nameParts = GUISettingss.trackName.Split(' ');
 				try
 				{
-					var intAAA = int.Parse(AAA[0]);
-					if (intAAA < numLimitOnline)
+					var trackNumber = int.Parse(nameParts[0]);
+					if (trackNumber < numLimitOnline)
 						ChangeChildren(colliderOld.transform, true);
 					else
 						ChangeChildren(colliderNew.transform, true);

@@ -29,11 +29,11 @@ public class CubemapGenerator : UnityEngine.MonoBehaviour
 		if (!cam)
 		{
 			// The hidden, disabled camera renders only when RenderToCubemap is called.
-			UnityEngine.GameObject gameObject = new UnityEngine.GameObject("CubemapCamera", new System.Type[]{typeof(UnityEngine.Camera)});
-			gameObject.hideFlags = UnityEngine.HideFlags.NotEditable | UnityEngine.HideFlags.HideAndDontSave;
-			gameObject.transform.position = this.transform.position;
-			gameObject.transform.rotation = UnityEngine.Quaternion.identity;
-			cam = gameObject.camera;
+			UnityEngine.GameObject cameraObject = new UnityEngine.GameObject("CubemapCamera", new System.Type[]{typeof(UnityEngine.Camera)});
+			cameraObject.hideFlags = UnityEngine.HideFlags.NotEditable | UnityEngine.HideFlags.HideAndDontSave;
+			cameraObject.transform.position = this.transform.position;
+			cameraObject.transform.rotation = UnityEngine.Quaternion.identity;
+			cam = cameraObject.camera;
 			cam.renderingPath = UnityEngine.RenderingPath.VertexLit;
 			cam.clearFlags = UnityEngine.CameraClearFlags.Skybox;
 			cam.farClipPlane = 10000f;

@@ -8,7 +8,7 @@ public class Elevator : MonoBehaviour
 	public float waitTime;
 	
 	private int state;
-	private bool isWating;
+	private bool isWaiting;
 	private float timer;
 	private float offsetTime;
 	private float bounceSpeed;
@@ -57,14 +57,14 @@ public class Elevator : MonoBehaviour
 			SoftJointLimit newLimitLinear = myJoint.linearLimit;
 			// Limit 150 for normal size, 300 past scale 90; the anchor is reset so the joint
 			// starts from its original point.
-			newLimitLinear.limit = newLimitLinear.limit = 150;
+			newLimitLinear.limit = 150;
 			myJoint.linearLimit = newLimitLinear;
 			isBig=false;
 		}
 		else if(myTransform.parent.parent.localScale.x > 90 && !isBig){
 			myJoint.anchor = myAnchor;
 			SoftJointLimit newLimitLinear = myJoint.linearLimit;
-			newLimitLinear.limit = newLimitLinear.limit = 300;
+			newLimitLinear.limit = 300;
 			myJoint.linearLimit = newLimitLinear;	
 			isBig=true;		
 		}
@@ -74,18 +74,18 @@ public class Elevator : MonoBehaviour
 		if(isInGame && GUISettingss.multiplayer ||  GUISettingss.isPlayStarted){
 				// During a wait the push is multiplied by 100 so the car stays pinned at the end
 				// it just reached.
-				myRigidbody.AddForce(dirVect * force * (isWating? 100: 1), ForceMode.VelocityChange);
+				myRigidbody.AddForce(dirVect * force * (isWaiting? 100: 1), ForceMode.VelocityChange);
 		}else{
 			// Outside play the car snaps back to its start and the next cycle begins by rising.
 			myTransform.localPosition = origPos;
 			state = 2;
 			return;
 		}
-		if(isWating){
+		if(isWaiting){
 			timer = Time.time - offsetTime;
 			
 			if(timer > innerWaitTime){
-				isWating = false;
+				isWaiting = false;
 				myAudio.Play();
 			}		
 				
@@ -109,7 +109,7 @@ public class Elevator : MonoBehaviour
 				state = 2;
 				innerWaitTime = waitTime;
 				offsetTime = Time.time;
-				isWating = true;
+				isWaiting = true;
 			}
 		}
 		else if(state == 2){
@@ -121,7 +121,7 @@ public class Elevator : MonoBehaviour
 			if(myTransform.localPosition.y >= 5.9f){
 				myTransform.localPosition = new Vector3(myTransform.localPosition.x, 6, myTransform.localPosition.z);
 				if(myAudio.isPlaying)	myAudio.Stop();
-				isWating = true;
+				isWaiting = true;
 				myAudio.Stop();
 				// The top pause is twice as long as the bottom pause.
 				innerWaitTime = waitTime * 2;

@@ -9,7 +9,7 @@ public class FireworkControl : UnityEngine.MonoBehaviour
 
 	private UnityEngine.AudioSource myAudio;
 
-	private UnityEngine.ParticleEmitter bikeParticleEmitter;
+	private UnityEngine.ParticleEmitter fireworkEmitter;
 
 	private float timer;
 
@@ -26,7 +26,7 @@ public class FireworkControl : UnityEngine.MonoBehaviour
 	{
 		// Throws if the scene has no "Fireworks" object.
 		fireworkRecorder = (RecordedFirework)UnityEngine.GameObject.Find("Fireworks").GetComponent(typeof(RecordedFirework));
-		bikeParticleEmitter = (UnityEngine.ParticleEmitter)this.GetComponent(typeof(UnityEngine.ParticleEmitter));
+		fireworkEmitter = (UnityEngine.ParticleEmitter)this.GetComponent(typeof(UnityEngine.ParticleEmitter));
 		myAudio = this.audio;
 		if ((bool)myAudio)
 		{
@@ -36,7 +36,7 @@ public class FireworkControl : UnityEngine.MonoBehaviour
 		// recorded data decides when it spawns.
 		if (GUISettingss.isOnReplay)
 		{
-			bikeParticleEmitter.emit = true;
+			fireworkEmitter.emit = true;
 			if ((bool)myAudio)
 			{
 				myAudio.volume = GUISettingss.volumeFX;
@@ -60,7 +60,7 @@ public class FireworkControl : UnityEngine.MonoBehaviour
 			if (timer % 60f > timeLimit)
 			{
 				fireworkRecorder.RecordData((sbyte)myIndex, this.transform.position);
-				bikeParticleEmitter.emit = true;
+				fireworkEmitter.emit = true;
 				if ((bool)myAudio)
 				{
 					myAudio.volume = GUISettingss.volumeFX;

@@ -27,10 +27,10 @@ public class FollowOVRCamera : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			float y3 = OVRCamera.position.y + 0f;
-			UnityEngine.Vector3 vector3 = this.transform.position;
-			vector3.y = y3;
-			this.transform.position = vector3;
+			float y = OVRCamera.position.y + 0f;
+			UnityEngine.Vector3 vector2 = this.transform.position;
+			vector2.y = y;
+			this.transform.position = vector2;
 		}
 	}
 

@@ -15,12 +15,12 @@ public class GrassControl : UnityEngine.MonoBehaviour
 			// Setting every normal straight up lights the grass blades evenly, whatever their
 			// facing.
 			UnityEngine.Mesh mesh = meshFilter.mesh;
-			UnityEngine.Vector3[] array = mesh.normals;
-			for (int i = 0; i < array.Length; i++)
+			UnityEngine.Vector3[] normals = mesh.normals;
+			for (int i = 0; i < normals.Length; i++)
 			{
-				array[i] = new UnityEngine.Vector3(0f, 1f, 0f);
+				normals[i] = new UnityEngine.Vector3(0f, 1f, 0f);
 			}
-			mesh.normals = array;
+			mesh.normals = normals;
 		}
 		// Throws in Start if no object named "Main Camera" exists.
 		cam = UnityEngine.GameObject.Find("Main Camera").transform;

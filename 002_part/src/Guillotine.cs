@@ -11,7 +11,7 @@ public class Guillotine : MonoBehaviour
 	public AudioClip fallHitSound;
 	
 	private int state;
-	private bool isWating;
+	private bool isWaiting;
 	private float timer;
 	private float offsetTime;
 	private float bounceSpeed;
@@ -65,7 +65,7 @@ public class Guillotine : MonoBehaviour
 			
 			myJoint.anchor = myAnchor;
 			SoftJointLimit newLimitLinear = myJoint.linearLimit;
-			newLimitLinear.limit = newLimitLinear.limit = 80;
+			newLimitLinear.limit = 80;
 			myJoint.linearLimit = newLimitLinear;
 			
 			innerFallForce = fallForce;
@@ -75,7 +75,7 @@ public class Guillotine : MonoBehaviour
 		else if(myTransform.parent.parent.localScale.x > 90 && !isBig){
 			myJoint.anchor = myAnchor;
 			SoftJointLimit newLimitLinear = myJoint.linearLimit;
-			newLimitLinear.limit = newLimitLinear.limit = 150;
+			newLimitLinear.limit = 150;
 			myJoint.linearLimit = newLimitLinear;
 			
 			innerFallForce = fallForce * 3;
@@ -92,12 +92,12 @@ public class Guillotine : MonoBehaviour
 			state = 2;
 			return;
 		}
-		if(isWating){
+		if(isWaiting){
 			timer = Time.time - offsetTime;
 			
 			// Rising sound plays only after the bottom pause, when the blade starts upward.
 			if(timer % 60 > innerWaitTime){
-				isWating = false;
+				isWaiting = false;
 				if(state == 2){
 					myAudio.PlayOneShot(risingSound, GUISettingss.volumeFX);
 					if(isInGame && GUISettingss.isCameraReady)
@@ -125,7 +125,7 @@ public class Guillotine : MonoBehaviour
 				
 				innerWaitTime = waitTime * 3;
 				offsetTime = Time.time;
-				isWating = true;
+				isWaiting = true;
 			}
 		}
 		else if(state == 2){
@@ -133,7 +133,7 @@ public class Guillotine : MonoBehaviour
 			// Reaching -0.2 snaps it to 0 and starts a waitTime pause before the next fall.
 			if(myTransform.localPosition.y >= -0.2f){
 				myTransform.localPosition = new Vector3(myTransform.localPosition.x, 0, myTransform.localPosition.z);
-				isWating = true;
+				isWaiting = true;
 				
 				myAudio.Stop();
 				
@@ -152,7 +152,7 @@ public class Guillotine : MonoBehaviour
 		// and the long bottom pause.
 		if(state != 2){
 			state = 2;
-			isWating = true;
+			isWaiting = true;
 			
 			myAudio.PlayOneShot(fallHitSound, GUISettingss.volumeFX);
 				if(isInGame && GUISettingss.isCameraReady)

@@ -11,7 +11,7 @@ public class HandControl:UnityEngine.MonoBehaviour
     [System.NonSerialized]
     private UnityEngine.Transform tmpTransform = null;
     [System.NonSerialized]
-    private int i = (int)0;
+    private int i = 0;
     [System.NonSerialized]
     private bool hasReset = false;
     [System.NonSerialized]
@@ -44,10 +44,10 @@ public class HandControl:UnityEngine.MonoBehaviour
                 // capture and restore.
                 segments = handParts[i].Split(new char[] {'*'});
                 tmpTransform.localPosition = new UnityEngine.Vector3(UnityScript.Lang.UnityBuiltins.parseFloat(segments[0]), UnityScript.Lang.UnityBuiltins.parseFloat(segments[1]), UnityScript.Lang.UnityBuiltins.parseFloat(segments[2]));
-                UnityEngine.Vector3 _euler7 = new UnityEngine.Vector3(UnityScript.Lang.UnityBuiltins.parseFloat(segments[3]), UnityScript.Lang.UnityBuiltins.parseFloat(segments[4]), UnityScript.Lang.UnityBuiltins.parseFloat(segments[5]));
-                UnityEngine.Quaternion _tmp8 = tmpTransform.localRotation;
-                _tmp8.eulerAngles = _euler7;
-                tmpTransform.localRotation = _tmp8;
+                UnityEngine.Vector3 euler = new UnityEngine.Vector3(UnityScript.Lang.UnityBuiltins.parseFloat(segments[3]), UnityScript.Lang.UnityBuiltins.parseFloat(segments[4]), UnityScript.Lang.UnityBuiltins.parseFloat(segments[5]));
+                UnityEngine.Quaternion rotation = tmpTransform.localRotation;
+                rotation.eulerAngles = euler;
+                tmpTransform.localRotation = rotation;
                 i++;
             }
         }

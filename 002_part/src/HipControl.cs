@@ -7,7 +7,7 @@ public class HipControl:UnityEngine.MonoBehaviour
 {
     public float hipTorque;
     [System.NonSerialized]
-    private float rightLeft = (float)0;
+    private float rightLeft = 0f;
     [System.NonSerialized]
     private UnityEngine.Transform myTransform = null;
     [System.NonSerialized]
@@ -17,7 +17,7 @@ public class HipControl:UnityEngine.MonoBehaviour
     [System.NonSerialized]
     private bool isInGame = false;
     [System.NonSerialized]
-    private RiderAnimControl raiderAnim = null;
+    private RiderAnimControl riderAnim = null;
     public HipControl()
     {
     }
@@ -38,7 +38,7 @@ public class HipControl:UnityEngine.MonoBehaviour
             // Both lookups depend on this exact hierarchy. A renamed node breaks FixedUpdate with
             // a null reference.
             pilotHead = currentObj.Find("TORSO/HOMBROS/CABEZA").gameObject.GetComponent(typeof(PilotHead)) as PilotHead;
-            raiderAnim = currentObj.parent.gameObject.GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
+            riderAnim = currentObj.parent.gameObject.GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
         }
         currentObj = null;
         if (isInGame)
@@ -52,7 +52,7 @@ public class HipControl:UnityEngine.MonoBehaviour
         {
             return;
         }
-        if ((raiderAnim.playerNumber == 1 && GUISettingss.isPilotCrashed) || (raiderAnim.playerNumber == 2 && GUISettingss.isPilot2Crashed))
+        if ((riderAnim.playerNumber == 1 && GUISettingss.isPilotCrashed) || (riderAnim.playerNumber == 2 && GUISettingss.isPilot2Crashed))
         {
             // On a crash, modes below 2 move the part to layer 11 once. PilotCollision skips hits
             // between parts on the same layer.
@@ -71,11 +71,11 @@ public class HipControl:UnityEngine.MonoBehaviour
             // last lean.
             if (!GUINavegation.paused)
             {
-                if (raiderAnim.playerNumber == 1)
+                if (riderAnim.playerNumber == 1)
                 {
                     rightLeft = Moto2.balance1;
                 }
-                if (raiderAnim.playerNumber == 2)
+                if (riderAnim.playerNumber == 2)
                 {
                     rightLeft = Moto2.balance2;
                 }

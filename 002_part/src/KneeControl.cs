@@ -6,7 +6,7 @@ public class KneeControl:UnityEngine.MonoBehaviour
 {
     public float kneeTorque;
     [System.NonSerialized]
-    private float rightLeft = (float)0;
+    private float rightLeft = 0f;
     [System.NonSerialized]
     private UnityEngine.Rigidbody myRigidbody = null;
     [System.NonSerialized]
@@ -16,7 +16,7 @@ public class KneeControl:UnityEngine.MonoBehaviour
     [System.NonSerialized]
     private UnityEngine.Transform myTransform = null;
     [System.NonSerialized]
-    private RiderAnimControl raiderAnim = null;
+    private RiderAnimControl riderAnim = null;
     public KneeControl()
     {
     }
@@ -32,7 +32,7 @@ public class KneeControl:UnityEngine.MonoBehaviour
         if (currentObj != null)
         {
             pilotHead = currentObj.Find("TORSO/HOMBROS/CABEZA").gameObject.GetComponent(typeof(PilotHead)) as PilotHead;
-            raiderAnim = currentObj.parent.gameObject.GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
+            riderAnim = currentObj.parent.gameObject.GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
         }
         currentObj = null;
         myRigidbody = rigidbody;
@@ -48,7 +48,7 @@ public class KneeControl:UnityEngine.MonoBehaviour
         {
             return;
         }
-        if ((raiderAnim.playerNumber == 1 && GUISettingss.isPilotCrashed) || (raiderAnim.playerNumber == 2 && GUISettingss.isPilot2Crashed))
+        if ((riderAnim.playerNumber == 1 && GUISettingss.isPilotCrashed) || (riderAnim.playerNumber == 2 && GUISettingss.isPilot2Crashed))
         {
             if ((this.gameObject.layer != 11) && (GUISettingss.gameMode < 2))
             {
@@ -77,11 +77,11 @@ public class KneeControl:UnityEngine.MonoBehaviour
             // Paused frames reuse the last rightLeft, so the lean torque keeps going.
             if (!GUINavegation.paused)
             {
-                if (raiderAnim.playerNumber == 1)
+                if (riderAnim.playerNumber == 1)
                 {
                     rightLeft = Moto2.balance1;
                 }
-                if (raiderAnim.playerNumber == 2)
+                if (riderAnim.playerNumber == 2)
                 {
                     rightLeft = Moto2.balance2;
                 }

@@ -53,7 +53,7 @@ public class Lift : MonoBehaviour
 			// frames.
 			pushForce *= 0.5f;
 			SoftJointLimit newLimitLinear = myJoint.linearLimit;
-			newLimitLinear.limit = newLimitLinear.limit = 10;
+			newLimitLinear.limit = 10;
 			myJoint.linearLimit = newLimitLinear;
 			
 			isBig=false;
@@ -61,8 +61,7 @@ public class Lift : MonoBehaviour
 		else if(myTransform.parent.parent.localScale.x > 90 && !isBig){
 			myJoint.anchor = new Vector3(0, 1.025001f, 0);
 			SoftJointLimit newLimitLinear = myJoint.linearLimit;
-			float newLimit = 11.45f;
-			newLimitLinear.limit = newLimitLinear.limit = newLimit;
+			newLimitLinear.limit = 11.45f;
 			myJoint.linearLimit = newLimitLinear;
 			pushForce *= 2;
 			isBig = true;			

@@ -22,7 +22,7 @@ public class PilotCollision:UnityEngine.MonoBehaviour
     [System.NonSerialized]
     private bool imTorso = false;
     [System.NonSerialized]
-    private RiderAnimControl raiderAnim = null;
+    private RiderAnimControl riderAnim = null;
     public PilotCollision()
     {
     }
@@ -31,7 +31,7 @@ public class PilotCollision:UnityEngine.MonoBehaviour
         imTorso = this.name.Contains("TORSO");
         myTransform = transform;
         head = root.transform.Find("CADERA/TORSO/HOMBROS/CABEZA").gameObject;
-        raiderAnim = root.GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
+        riderAnim = root.GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
         animcontrol = (RiderAnimControl)root.GetComponent(typeof(RiderAnimControl));
         headsound = (RiderSound)head.GetComponent(typeof(RiderSound));
         // Doubled in Start, so the inspector value is half the real threshold. Start must run only
@@ -56,7 +56,7 @@ public class PilotCollision:UnityEngine.MonoBehaviour
                 animcontrol.isCrashed = true;
             }
         }
-        if ((raiderAnim.playerNumber == 1 && GUISettingss.isPilotCrashed) || (raiderAnim.playerNumber == 2 && GUISettingss.isPilot2Crashed))
+        if ((riderAnim.playerNumber == 1 && GUISettingss.isPilotCrashed) || (riderAnim.playerNumber == 2 && GUISettingss.isPilot2Crashed))
         {
             if ((gameObject.layer != 11) && (GUISettingss.gameMode < 2))
             {
@@ -127,8 +127,8 @@ public class PilotCollision:UnityEngine.MonoBehaviour
                 float otherMass = (collision.rigidbody == null) ? 0 : collision.rigidbody.mass;
                 // With mass 2, a speed of 6 gives a momentum of 12. It crashes only above the
                 // doubled maxMommentum.
-                float mommentum = UnityEngine.Mathf.Max(myMass, otherMass) * collision.relativeVelocity.magnitude;
-                if (!animcontrol.isCrashed && mommentum > maxMommentum)
+                float momentum = UnityEngine.Mathf.Max(myMass, otherMass) * collision.relativeVelocity.magnitude;
+                if (!animcontrol.isCrashed && momentum > maxMommentum)
                 {
                     animcontrol.wasPilotTouched = true;
                     animcontrol.isCrashed = true;

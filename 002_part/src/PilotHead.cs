@@ -5,12 +5,12 @@
 [System.Serializable]
 public class PilotHead:UnityEngine.MonoBehaviour
 {
-    public float rotSpeed = (float)2500;
+    public float rotSpeed = 2500f;
     public bool isParalized = false;
     [System.NonSerialized]
     private UnityEngine.CharacterJoint myJoint = null;
     [System.NonSerialized]
-    private float motorInput = (float)0;
+    private float motorInput = 0f;
     [System.NonSerialized]
     private UnityEngine.Rigidbody bike = null;
     [System.NonSerialized]
@@ -20,7 +20,7 @@ public class PilotHead:UnityEngine.MonoBehaviour
     [System.NonSerialized]
     private bool wasParalyzed = false;
     [System.NonSerialized]
-    private RiderAnimControl raiderAnim = null;
+    private RiderAnimControl riderAnim = null;
     public PilotHead()
     {
     }
@@ -32,7 +32,7 @@ public class PilotHead:UnityEngine.MonoBehaviour
         // Depends on the bike rigidbody sitting exactly five levels up and the rider control four
         // levels up.
         bike = transform.parent.parent.parent.parent.parent.rigidbody;
-        raiderAnim = transform.parent.parent.parent.parent.gameObject.GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
+        riderAnim = transform.parent.parent.parent.parent.gameObject.GetComponent(typeof(RiderAnimControl)) as RiderAnimControl;
         bikeWheel = bike.transform.Find("TRIAL/Manubrio/FrontWheel").rigidbody;
     }
     public void  Update()
@@ -63,7 +63,7 @@ public class PilotHead:UnityEngine.MonoBehaviour
             }
             // Stops swaying after a crash, before the camera is ready, or during replay. A null
             // myJoint would already have thrown above while paralysed.
-            if ((raiderAnim.playerNumber == 1 && GUISettingss.isPilotCrashed) || ((raiderAnim.playerNumber == 2 && GUISettingss.isPilot2Crashed) || myJoint == null || (raiderAnim.playerNumber == 1 && !GUISettingss.isCameraReady || (raiderAnim.playerNumber == 2 && !GUISettingss.isCameraReady2 || bike == null || bikeWheel == null || GUISettingss.isOnReplay))))
+            if ((riderAnim.playerNumber == 1 && GUISettingss.isPilotCrashed) || ((riderAnim.playerNumber == 2 && GUISettingss.isPilot2Crashed) || myJoint == null || (riderAnim.playerNumber == 1 && !GUISettingss.isCameraReady || (riderAnim.playerNumber == 2 && !GUISettingss.isCameraReady2 || bike == null || bikeWheel == null || GUISettingss.isOnReplay))))
             {
                 return;
             }

@@ -11,7 +11,7 @@ public class RiderSound : MonoBehaviour
 	[System.NonSerialized] public static float painTime;
 
 	private RecordedPilotSound recorder;
-	private int bounescounter;
+	private int boneCount;
 	private int maxBreakBones;
 	private AudioSource myAudio;
 	private bool hasCoughed;
@@ -44,7 +44,7 @@ public class RiderSound : MonoBehaviour
 		} 
 		
 		myAudio = audio;
-		bounescounter = 0;
+		boneCount = 0;
 		
 		boneTime = Time.time;
 		painTime = Time.time;
@@ -54,13 +54,13 @@ public class RiderSound : MonoBehaviour
 	{
 		// At most maxBreakBones (10) bone breaks play per Start; later hits are silent and
 		// unrecorded.
-		if (bounescounter < maxBreakBones) {
+		if (boneCount < maxBreakBones) {
 			boneTime = Time.time;
 			
 			myAudio.pitch = Random.Range(0.8f, 1f);
 			myAudio.PlayOneShot(boneSoundClip, GUISettingss.volumeFX);
 			if (isInGame) recorder.AddFrameData(painSounds.Length);
-			bounescounter++;
+			boneCount++;
 			
 			// A pain voice plays at most once every 6 seconds, measured from the static painTime
 			// shared by all riders.

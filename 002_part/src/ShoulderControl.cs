@@ -10,7 +10,7 @@ public class ShoulderControl : MonoBehaviour
 	private bool isInGame;
 	private Transform myTransform;
 	private PilotHead pilotHead;
-	private RiderAnimControl raiderAnim;
+	private RiderAnimControl riderAnim;
 
 	public virtual void Start()
 	{
@@ -29,7 +29,7 @@ public class ShoulderControl : MonoBehaviour
 			pilotHead = rider.Find("CABEZA").gameObject.GetComponent("PilotHead") as PilotHead;
 			// The anim control sits three levels above HOMBROS, and its playerNumber picks which
 			// input and crash flag apply.
-			raiderAnim = rider.parent.parent.parent.gameObject.GetComponent("RiderAnimControl") as RiderAnimControl;
+			riderAnim = rider.parent.parent.parent.gameObject.GetComponent("RiderAnimControl") as RiderAnimControl;
 		}
 		
 		rider = null;
@@ -42,7 +42,7 @@ public class ShoulderControl : MonoBehaviour
 		// No torque while kinematic or paralysed.
 		if (myRigidbody.isKinematic || pilotHead.isParalized) return;
 		
-		if ( ((raiderAnim.playerNumber == 1) && GUISettingss.isPilotCrashed) || ((raiderAnim.playerNumber == 2) && GUISettingss.isPilot2Crashed)) {
+		if ( ((riderAnim.playerNumber == 1) && GUISettingss.isPilotCrashed) || ((riderAnim.playerNumber == 2) && GUISettingss.isPilot2Crashed)) {
 			// Crashed riders switch to layer 11, the ragdoll layer, only in game modes below 2.
 			if (gameObject.layer != 11 && GUISettingss.gameMode < 2) gameObject.layer = 11; // ragdolls
 		}
@@ -52,8 +52,8 @@ public class ShoulderControl : MonoBehaviour
 			// While paused the last balance is kept, so torque keeps being applied with the old
 			// value.
 			if (!GUINavegation.paused){
-				if (raiderAnim.playerNumber == 1) rightLeft = Moto2.balance1;
-				if (raiderAnim.playerNumber == 2) rightLeft = Moto2.balance2;
+				if (riderAnim.playerNumber == 1) rightLeft = Moto2.balance1;
+				if (riderAnim.playerNumber == 2) rightLeft = Moto2.balance2;
 				rightLeft = Mathf.Clamp(rightLeft, -1f, 1f);
 			}
 			// Balance of +1 gives torque of -shoulderTorque about Z, leaning the shoulders

@@ -104,11 +104,11 @@ public class SoundController : MonoBehaviour
 			ContactPoint contactPoint = collision.contacts[0];
 			// Closing speed along the contact normal. Only speeds above 10 make a sound, with
 			// volume scaled by (speed - 10) * 0.02; for example, 35 gives half of volumeFX.
-			float num = Vector3.Dot(collision.relativeVelocity, contactPoint.normal.normalized);
-			if (num > 10)
+			float impactSpeed = Vector3.Dot(collision.relativeVelocity, contactPoint.normal.normalized);
+			if (impactSpeed > 10)
 			{
 				myAudio.pitch = UnityEngine.Random.Range(0.7f, 1.4f);
-				theVolume = GUISettingss.volumeFX * ((num - 10) * 0.02f);
+				theVolume = GUISettingss.volumeFX * ((impactSpeed - 10) * 0.02f);
 				myAudio.PlayOneShot(obstacleSound, theVolume);
 				if (isIngame)
 				{
@@ -177,15 +177,15 @@ public class SoundController : MonoBehaviour
 	/// Stores 0..1 as 0..100. Values above 1 are clamped, so a 1.4 pitch is replayed as 1.0. Values
 	/// under 0 are not clamped.
 	/// </summary>
-	public virtual byte FloatToByte(float thePitch)
+	public virtual byte FloatToByte(float value)
 	{
-		tempPitch = (!(thePitch <= 1)) ? 1f : thePitch;
+		tempPitch = (!(value <= 1)) ? 1f : value;
 		return (byte) (tempPitch * 100f);
 	}
 	
-	public virtual float ByteToFloat(byte thePitch)
+	public virtual float ByteToFloat(byte value)
 	{
-		tempPitch = thePitch;
+		tempPitch = value;
 		return tempPitch * 0.01f;
 	}
 }

@@ -34,21 +34,21 @@ public class SpikesControl : MonoBehaviour
 		{
 			return;
 		}
-		Transform transform = other.gameObject.transform;
+		Transform bike = other.gameObject.transform;
 		// Walks up the hierarchy to the "Moto" root. A name containing "2" marks player two;
-		// otherwise the bike is player one. If no such root is found, num stays 0 and nothing
+		// otherwise the bike is player one. If no such root is found, player stays 0 and nothing
 		// happens.
-		while (transform != null && !transform.name.Contains("Moto"))
+		while (bike != null && !bike.name.Contains("Moto"))
 		{
-			transform = transform.parent;
+			bike = bike.parent;
 		}
-		int num = 0;
-		if (transform != null)
+		int player = 0;
+		if (bike != null)
 		{
-			num = ((transform.name.Contains("2")) ? 2 : 1);
+			player = ((bike.name.Contains("2")) ? 2 : 1);
 		}
-		transform = null;
-		if (num == 1 && GUISettingss.isPilotCrashed == false)
+		bike = null;
+		if (player == 1 && GUISettingss.isPilotCrashed == false)
 		{
 			if (GUISettingss.isPilotCrashed == false && !Moto2.frontPopped && other.gameObject.name.Contains("Front"))
 			{
@@ -75,7 +75,7 @@ public class SpikesControl : MonoBehaviour
 		}
 		else
 		{
-			if (num == 2 && GUISettingss.isPilot2Crashed == false)
+			if (player == 2 && GUISettingss.isPilot2Crashed == false)
 			{
 				if (GUISettingss.isPilot2Crashed == false && !Moto2.frontPopped2 && other.gameObject.name.Contains("Front"))
 				{

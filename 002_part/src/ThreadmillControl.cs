@@ -152,13 +152,13 @@ public class ThreadmillControl : MonoBehaviour {
 			}
 		}
     }
-    public virtual byte FloatToByte (float thePitch) {				// Converting floats to bytes and viceversa to save space
-		tempPitch = (thePitch<=2.55f ? thePitch : 2.55f);
+    public virtual byte FloatToByte (float value) {				// Converting floats to bytes and viceversa to save space
+		tempPitch = (value<=2.55f ? value : 2.55f);
         // Stored in hundredths and truncated: 0.857 becomes 85, 1.4 becomes 140; a byte holds up to 2.55.
         return (byte)(tempPitch*100);
     }
-    public virtual float ByteToFloat (byte thePitch) {
-		tempPitch = thePitch;
+    public virtual float ByteToFloat (byte value) {
+		tempPitch = value;
         // Reverses FloatToByte, so 85 reads back as 0.85.
         return tempPitch*0.01f;
     }
