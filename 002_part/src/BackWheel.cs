@@ -15,17 +15,14 @@ public class BackWheel : UnityEngine.MonoBehaviour {
         }
         // Any "2" in the root name marks the second player; every other name counts as player 1.
         playerNumber = (trs.name.Contains("2") ? 2 : 1);
-        trs = null;
         // A rear tyre already flat at start is shown squashed by scaling x and y to 0.27.
         if ((playerNumber == 1 && Moto2.rearPopped) || (playerNumber == 2 && Moto2.rearPopped2)) {
             if (myCollider != null) {
-                float xScale = 0.27f;
                 UnityEngine.Vector3 scale = this.transform.localScale;
-                scale.x = xScale;
+                scale.x = 0.27f;
                 this.transform.localScale = scale;
-                float yScale = 0.27f;
                 scale = this.transform.localScale;
-                scale.y = yScale;
+                scale.y = 0.27f;
                 this.transform.localScale = scale;
             }
         }

@@ -25,7 +25,7 @@ public class CameraControl : MonoBehaviour
 	private Vector3 tempCamPos;
 	private Quaternion tempCamRot;
 	private float myZLim = -200; // LIMITE DE CAMARA FICTICIO
-	private float rotLimit;
+	private float swingAngle;
 	private float behindCam;
 	private float sideCam = 1;
 	private float fastCam;
@@ -166,13 +166,13 @@ public class CameraControl : MonoBehaviour
 				
 				//... ASIGNA LA POCISION Y LA ROTACION CACULADAS A LA CÁMARA
 				myTransform.position = tempCamPos;
-				// Reset to the stored rotation first, so RotateAround applies rotLimit from the
+				// Reset to the stored rotation first, so RotateAround applies swingAngle from the
 				// same base each frame instead of accumulating.
 				myTransform.rotation = tempCamRot;
 	
 				//... HACE UNA ROTACION LENTA DE LA CAMARA PARA QUE GIRE UN POCO COMO SI FUERE UN HELICOPTERO
-				rotLimit = Mathf.Lerp(rotLimit, 30 * behindCam * Mathf.Sign(moto.transform.rigidbody.velocity.x+10), (0.1f+fastCam*2)*Time.deltaTime);
-				myTransform.RotateAround(targetPos, Vector3.up, rotLimit);
+				swingAngle = Mathf.Lerp(swingAngle, 30 * behindCam * Mathf.Sign(moto.transform.rigidbody.velocity.x+10), (0.1f+fastCam*2)*Time.deltaTime);
+				myTransform.RotateAround(targetPos, Vector3.up, swingAngle);
 				
 				// ... BUSCA COLOCAR LA CÁMARA CORRECTAMENTE PARA QUE APUNTE AL TARGET
 				myTransform.LookAt(targetPos);
@@ -193,7 +193,7 @@ public class CameraControl : MonoBehaviour
 				// The follow mode starts smoothing from this last intro pose.
 				tempCamPos = myTransform.position;
 				tempCamRot = myTransform.rotation;
-				rotLimit = 0;
+				swingAngle = 0;
 			}
 		}
 	}

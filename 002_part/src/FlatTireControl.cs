@@ -56,7 +56,6 @@ public class FlatTireControl : UnityEngine.MonoBehaviour {
                 for (; !origin.name.Contains("Moto"); origin = origin.parent) {
                 }
                 playerNumber = (origin.name.Contains("2") ? 2 : 1);
-                origin = null;
             }
             // Only this player's own popped tyre is shown, not one the other player's flat set off.
             if ((playerNumber == 1 && !(isBackWheel ? Moto2.rearPopped : Moto2.frontPopped)) || (playerNumber == 2 && !(isBackWheel ? Moto2.rearPopped2 : Moto2.frontPopped2))) {

@@ -39,16 +39,14 @@ public class ForkFront : UnityEngine.MonoBehaviour {
             return;
         }
         if (!(((moto2.playerNumber == 1 && GUISettingss.isPilotCrashed) || (moto2.playerNumber == 2 && GUISettingss.isPilot2Crashed)))) {
-            float newy = frontWheel.localPosition.y;
             UnityEngine.Vector3 position = myTransform.localPosition;
-            position.y = newy;
+            position.y = frontWheel.localPosition.y;
             myTransform.localPosition = position;
             // The fork slides sideways in proportion to its vertical travel, for example 0.1 of
             // travel with xratio 0.5 shifts x by 0.05.
             float diffy = myTransform.localPosition.y - initpos.y;
-            float newx = initpos.x + diffy * xratio;
             position = myTransform.localPosition;
-            position.x = newx;
+            position.x = initpos.x + diffy * xratio;
             myTransform.localPosition = position;
         }
         else {

@@ -11,16 +11,13 @@ public class FrontWheel : UnityEngine.MonoBehaviour {
             for (; !trs.name.Contains("Moto"); trs = trs.parent) {
             }
             playerNumber = (trs.name.Contains("2") ? 2 : 1);
-            trs = null;
             if ((playerNumber == 1 && Moto2.frontPopped) || (playerNumber == 2 && Moto2.frontPopped2)) {
                 if (myCollider != null) {
-                    float xScale = 0.27f;
                     UnityEngine.Vector3 scale = this.transform.localScale;
-                    scale.x = xScale;
+                    scale.x = 0.27f;
                     this.transform.localScale = scale;
-                    float yScale = 0.27f;
                     scale = this.transform.localScale;
-                    scale.y = yScale;
+                    scale.y = 0.27f;
                     this.transform.localScale = scale;
                 }
             }

@@ -32,7 +32,7 @@ public class GameCamera : MonoBehaviour {
 	private Quaternion tempCamRot;
 	private float myZLim;
 	private float myZLim2;
-	private float rotLimit;
+	private float swingAngle;
 	private float behindCam;
 	private float sideCam=1;
 	private float fastCam;
@@ -534,9 +534,9 @@ public class GameCamera : MonoBehaviour {
 						// sign follows the rider's x velocity offset by 10, so a rider at rest
 						// counts as moving +x. While the player is turning the view, the easing
 						// rate rises from 0.1 to 2.1.
-						rotLimit = Mathf.Lerp(rotLimit, 30*behindCam*Mathf.Sign(moto.transform.rigidbody.velocity.x+10), (0.1f+fastCam*2f)*Time.deltaTime);
+						swingAngle = Mathf.Lerp(swingAngle, 30*behindCam*Mathf.Sign(moto.transform.rigidbody.velocity.x+10), (0.1f+fastCam*2f)*Time.deltaTime);
 											
-						myTransformTarget.RotateAround(targetPos,Vector3.up,rotLimit);
+						myTransformTarget.RotateAround(targetPos,Vector3.up,swingAngle);
 					
 						myTransformTarget.LookAt(targetPos);
 					
@@ -636,7 +636,7 @@ public class GameCamera : MonoBehaviour {
 					tempCamRot = myTransform.rotation;
 
 					// The swing resets so play starts without a side angle.
-					rotLimit = 0;
+					swingAngle = 0;
 					
 					if (!audio.isPlaying && !GUINavegation.paused)
 					{

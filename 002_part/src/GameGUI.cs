@@ -10,7 +10,7 @@ public class GameGUI : MonoBehaviour
 	[NonSerialized]
 	public static bool showEndButtons;
 
-	private bool displayFlag;
+	private bool winCounted;
 
 	public GUIStyle timerStyleHD;
 
@@ -82,7 +82,7 @@ public class GameGUI : MonoBehaviour
 
 	private GameObject rider;
 
-	private int iter;
+	private int trackTimeIndex;
 
 	private bool isTimeBeaten;
 
@@ -138,7 +138,7 @@ public class GameGUI : MonoBehaviour
 
 	public virtual IEnumerator Start()
 	{
-		displayFlag = false;
+		winCounted = false;
 		GUIQuabetix.msgstring = string.Empty;
 		showEndButtons = true;
 		GUISettingss.isEndReached = false;
@@ -195,16 +195,16 @@ public class GameGUI : MonoBehaviour
 		{
 			timer += Time.deltaTime * conversionFactor;
 		}
-		bool flag = false;
+		bool padButtonPressed = false;
 		if (InputManager.GetButton("A", 1) || InputManager.GetButton("B", 1) || InputManager.GetButton("X", 1) || InputManager.GetButton("Y", 1))
 		{
-			flag = true;
+			padButtonPressed = true;
 		}
 		if (InputManager.GetButton("A", 2) || InputManager.GetButton("B", 2) || InputManager.GetButton("X", 2) || InputManager.GetButton("Y", 2))
 		{
-			flag = true;
+			padButtonPressed = true;
 		}
-		if ((!isInstructionsGone && (Input.anyKeyDown || flag)) || GUISettingss.isTrackOfNewVersion)
+		if ((!isInstructionsGone && (Input.anyKeyDown || padButtonPressed)) || GUISettingss.isTrackOfNewVersion)
 		{
 			isInstructionsGone = true;
 		}
@@ -353,15 +353,15 @@ public class GameGUI : MonoBehaviour
 		timecheck = false;
 		GUISettingss.listIndex++;
 		supLimit = 0;
-		if (GUISettingss.trackType == 0)
+		if (GUISettingss.trackType == Track.ORIGINAL_TYPE)
 		{
 			supLimit = GUISettingss.trackList.Length;
 		}
-		else if (GUISettingss.trackType == 1)
+		else if (GUISettingss.trackType == Track.ONLINE_TYPE)
 		{
 			supLimit = GUISettingss.onlineTrackList.Length;
 		}
-		else if (GUISettingss.trackType == 3)
+		else if (GUISettingss.trackType == Track.PS3_TYPE)
 		{
 			supLimit = GUISettingss.ps3TrackList.Length;
 		}
@@ -373,15 +373,15 @@ public class GameGUI : MonoBehaviour
 		{
 			GUISettingss.listIndex = 0;
 		}
-		if (GUISettingss.trackType == 0)
+		if (GUISettingss.trackType == Track.ORIGINAL_TYPE)
 		{
 			GUISettingss.trackName = GUISettingss.trackList[GUISettingss.listIndex];
 		}
-		else if (GUISettingss.trackType == 1)
+		else if (GUISettingss.trackType == Track.ONLINE_TYPE)
 		{
 			GUISettingss.trackName = GUISettingss.onlineTrackList[GUISettingss.listIndex];
 		}
-		else if (GUISettingss.trackType == 3)
+		else if (GUISettingss.trackType == Track.PS3_TYPE)
 		{
 			GUISettingss.trackName = GUISettingss.ps3TrackList[GUISettingss.listIndex];
 		}
@@ -497,15 +497,15 @@ public class GameGUI : MonoBehaviour
 						timecheck = false;
 						GUISettingss.listIndex++;
 						supLimit = 0;
-						if (GUISettingss.trackType == 0)
+						if (GUISettingss.trackType == Track.ORIGINAL_TYPE)
 						{
 							supLimit = GUISettingss.trackList.Length;
 						}
-						else if (GUISettingss.trackType == 1)
+						else if (GUISettingss.trackType == Track.ONLINE_TYPE)
 						{
 							supLimit = GUISettingss.onlineTrackList.Length;
 						}
-						else if (GUISettingss.trackType == 3)
+						else if (GUISettingss.trackType == Track.PS3_TYPE)
 						{
 							supLimit = GUISettingss.ps3TrackList.Length;
 						}
@@ -517,15 +517,15 @@ public class GameGUI : MonoBehaviour
 						{
 							GUISettingss.listIndex = 0;
 						}
-						if (GUISettingss.trackType == 0)
+						if (GUISettingss.trackType == Track.ORIGINAL_TYPE)
 						{
 							GUISettingss.trackName = GUISettingss.trackList[GUISettingss.listIndex];
 						}
-						else if (GUISettingss.trackType == 1)
+						else if (GUISettingss.trackType == Track.ONLINE_TYPE)
 						{
 							GUISettingss.trackName = GUISettingss.onlineTrackList[GUISettingss.listIndex];
 						}
-						else if (GUISettingss.trackType == 3)
+						else if (GUISettingss.trackType == Track.PS3_TYPE)
 						{
 							GUISettingss.trackName = GUISettingss.ps3TrackList[GUISettingss.listIndex];
 						}
@@ -575,15 +575,15 @@ public class GameGUI : MonoBehaviour
 					timecheck = false;
 					GUISettingss.listIndex++;
 					supLimit = 0;
-					if (GUISettingss.trackType == 0)
+					if (GUISettingss.trackType == Track.ORIGINAL_TYPE)
 					{
 						supLimit = GUISettingss.trackList.Length;
 					}
-					else if (GUISettingss.trackType == 1)
+					else if (GUISettingss.trackType == Track.ONLINE_TYPE)
 					{
 						supLimit = GUISettingss.onlineTrackList.Length;
 					}
-					else if (GUISettingss.trackType == 3)
+					else if (GUISettingss.trackType == Track.PS3_TYPE)
 					{
 						supLimit = GUISettingss.ps3TrackList.Length;
 					}
@@ -595,15 +595,15 @@ public class GameGUI : MonoBehaviour
 					{
 						GUISettingss.listIndex = 0;
 					}
-					if (GUISettingss.trackType == 0)
+					if (GUISettingss.trackType == Track.ORIGINAL_TYPE)
 					{
 						GUISettingss.trackName = GUISettingss.trackList[GUISettingss.listIndex];
 					}
-					else if (GUISettingss.trackType == 1)
+					else if (GUISettingss.trackType == Track.ONLINE_TYPE)
 					{
 						GUISettingss.trackName = GUISettingss.onlineTrackList[GUISettingss.listIndex];
 					}
-					else if (GUISettingss.trackType == 3)
+					else if (GUISettingss.trackType == Track.PS3_TYPE)
 					{
 						GUISettingss.trackName = GUISettingss.ps3TrackList[GUISettingss.listIndex];
 					}
@@ -656,26 +656,26 @@ public class GameGUI : MonoBehaviour
 		}
 		else
 		{
-			int num = 0;
+			int yOffset = 0;
 			if (GUISettingss.ps3)
 			{
 				if (GUISettingss.gameMode == 2)
 				{
-					num = -68;
+					yOffset = -68;
 				}
 				if (GUINavegation.paused)
 				{
 					GUI.enabled = false;
 				}
 				GUI.skin = leftSkinPS3;
-				navRef = GUI.SelectionGrid(new Rect((float)maxwidth * 0.5f - 270f, (float)maxheight * 0.5f + 20f + (float)num, 180f, 96f), navRef, new string[1] { "Restart" }, 1);
+				navRef = GUI.SelectionGrid(new Rect((float)maxwidth * 0.5f - 270f, (float)maxheight * 0.5f + 20f + (float)yOffset, 180f, 96f), navRef, new string[1] { "Restart" }, 1);
 				GUI.skin = centralSkinPS3;
-				navRef = 1 + GUI.SelectionGrid(new Rect((float)maxwidth * 0.5f - 90f, (float)maxheight * 0.5f + 20f + (float)num, 180f, 96f), navRef - 1, new string[1] { "Replay" }, 1);
+				navRef = 1 + GUI.SelectionGrid(new Rect((float)maxwidth * 0.5f - 90f, (float)maxheight * 0.5f + 20f + (float)yOffset, 180f, 96f), navRef - 1, new string[1] { "Replay" }, 1);
 				GUI.skin = rightSkinPS3;
-				navRef = 2 + GUI.SelectionGrid(new Rect((float)maxwidth * 0.5f + 90f, (float)maxheight * 0.5f + 20f + (float)num, 180f, 96f), navRef - 2, new string[1] { "Next Track" }, 1);
+				navRef = 2 + GUI.SelectionGrid(new Rect((float)maxwidth * 0.5f + 90f, (float)maxheight * 0.5f + 20f + (float)yOffset, 180f, 96f), navRef - 2, new string[1] { "Next Track" }, 1);
 				GUI.enabled = true;
-				GUI.Label(new Rect((float)maxwidth * 0.5f - 198f, (float)maxheight * 0.5f - 138f + (float)num, 400f, 150f), DisplayMessage(), messageBlackPS3);
-				GUI.Label(new Rect((float)maxwidth * 0.5f - 200f, (float)maxheight * 0.5f - 140f + (float)num, 400f, 150f), DisplayMessage(), messageSTylePS3);
+				GUI.Label(new Rect((float)maxwidth * 0.5f - 198f, (float)maxheight * 0.5f - 138f + (float)yOffset, 400f, 150f), DisplayMessage(), messageBlackPS3);
+				GUI.Label(new Rect((float)maxwidth * 0.5f - 200f, (float)maxheight * 0.5f - 140f + (float)yOffset, 400f, 150f), DisplayMessage(), messageSTylePS3);
 				if (GUISettingss.gameMode == 0)
 				{
 					StartCoroutine_Auto(UpdateTrackTime());
@@ -685,23 +685,23 @@ public class GameGUI : MonoBehaviour
 			{
 				if (GUISettingss.gameMode == 2)
 				{
-					num = -35;
+					yOffset = -35;
 				}
-				if (GUISettingss.trackType == 1)
+				if (GUISettingss.trackType == Track.ONLINE_TYPE)
 				{
-					GUI.Box(new Rect((float)maxwidth * 0.5f - 300f, (float)maxheight * 0.5f - 190f + (float)num, 600f, 350f), string.Empty);
+					GUI.Box(new Rect((float)maxwidth * 0.5f - 300f, (float)maxheight * 0.5f - 190f + (float)yOffset, 600f, 350f), string.Empty);
 				}
-				if (GUISettingss.trackType == 0)
+				if (GUISettingss.trackType == Track.ORIGINAL_TYPE)
 				{
-					GUI.Box(new Rect((float)maxwidth * 0.5f - 300f, (float)maxheight * 0.5f - 190f + (float)num, 600f, 300f), string.Empty);
+					GUI.Box(new Rect((float)maxwidth * 0.5f - 300f, (float)maxheight * 0.5f - 190f + (float)yOffset, 600f, 300f), string.Empty);
 				}
-				if (GUISettingss.trackType == 2)
+				if (GUISettingss.trackType == Track.CUSTOM_TYPE)
 				{
-					GUI.Box(new Rect((float)maxwidth * 0.5f - 300f, (float)maxheight * 0.5f - 190f + (float)num, 600f, 300f), string.Empty);
+					GUI.Box(new Rect((float)maxwidth * 0.5f - 300f, (float)maxheight * 0.5f - 190f + (float)yOffset, 600f, 300f), string.Empty);
 				}
-				if (GUISettingss.trackType == 3)
+				if (GUISettingss.trackType == Track.PS3_TYPE)
 				{
-					GUI.Box(new Rect((float)maxwidth * 0.5f - 300f, (float)maxheight * 0.5f - 190f + (float)num, 600f, 300f), string.Empty);
+					GUI.Box(new Rect((float)maxwidth * 0.5f - 300f, (float)maxheight * 0.5f - 190f + (float)yOffset, 600f, 300f), string.Empty);
 				}
 				if (showEndButtons)
 				{
@@ -715,31 +715,31 @@ public class GameGUI : MonoBehaviour
 				{
 					StartCoroutine_Auto(UpdateTrackTime());
 				}
-				if ((bool)GUIQuabetix.loggedin)
+				if (GUIQuabetix.loggedin)
 				{
-					if (showEndButtons && (bool)GUIQuabetix.endController)
+					if (showEndButtons && GUIQuabetix.endController)
 					{
 						GUI.skin = leftSkin;
-						if (GUI.Button(new Rect((float)maxwidth * 0.5f - 120f, (float)maxheight * 0.5f - 20f + (float)num, 120f, 60f), "Same Track"))
+						if (GUI.Button(new Rect((float)maxwidth * 0.5f - 120f, (float)maxheight * 0.5f - 20f + (float)yOffset, 120f, 60f), "Same Track"))
 						{
 							GUIQuabetix.restartGame = true;
 							showEndButtons = false;
 							GUIQuabetix.msgstring = "Exchanging track information\n\nPlease wait?";
 						}
 						GUI.skin = rightSkin;
-						if (GUI.Button(new Rect((float)maxwidth * 0.5f + 0f, (float)maxheight * 0.5f - 20f + (float)num, 120f, 60f), "Next Track"))
+						if (GUI.Button(new Rect((float)maxwidth * 0.5f + 0f, (float)maxheight * 0.5f - 20f + (float)yOffset, 120f, 60f), "Next Track"))
 						{
 							GUISettingss.listIndex++;
 							supLimit = 0;
-							if (GUISettingss.trackType == 0)
+							if (GUISettingss.trackType == Track.ORIGINAL_TYPE)
 							{
 								supLimit = GUISettingss.trackList.Length;
 							}
-							else if (GUISettingss.trackType == 1)
+							else if (GUISettingss.trackType == Track.ONLINE_TYPE)
 							{
 								supLimit = GUISettingss.onlineTrackList.Length;
 							}
-							else if (GUISettingss.trackType == 3)
+							else if (GUISettingss.trackType == Track.PS3_TYPE)
 							{
 								supLimit = GUISettingss.ps3TrackList.Length;
 							}
@@ -760,7 +760,7 @@ public class GameGUI : MonoBehaviour
 				else
 				{
 					GUI.skin = leftSkin;
-					if (GUI.Button(new Rect((float)maxwidth * 0.5f - 240f, (float)maxheight * 0.5f - 20f + (float)num, 120f, 60f), "Restart"))
+					if (GUI.Button(new Rect((float)maxwidth * 0.5f - 240f, (float)maxheight * 0.5f - 20f + (float)yOffset, 120f, 60f), "Restart"))
 					{
 						timecheck = false;
 						videoSaved = false;
@@ -778,7 +778,7 @@ public class GameGUI : MonoBehaviour
 						isTimeBeaten = false;
 					}
 					GUI.skin = centralSkin;
-					if (GUI.Button(new Rect((float)maxwidth * 0.5f - 120f, (float)maxheight * 0.5f - 20f + (float)num, 120f, 60f), "Replay"))
+					if (GUI.Button(new Rect((float)maxwidth * 0.5f - 120f, (float)maxheight * 0.5f - 20f + (float)yOffset, 120f, 60f), "Replay"))
 					{
 						videoSaved = false;
 						startCounting = false;
@@ -787,7 +787,7 @@ public class GameGUI : MonoBehaviour
 						GUISettingss.isOnReplay = true;
 						StartCoroutine_Auto(StopPlay(true));
 					}
-					if (GUI.Button(new Rect((float)maxwidth * 0.5f - 0f, (float)maxheight * 0.5f - 20f + (float)num, 120f, 60f), "Save Video"))
+					if (GUI.Button(new Rect((float)maxwidth * 0.5f - 0f, (float)maxheight * 0.5f - 20f + (float)yOffset, 120f, 60f), "Save Video"))
 					{
 						videoSaved = false;
 						VideoControl.saveVideo = true;
@@ -798,20 +798,20 @@ public class GameGUI : MonoBehaviour
 						StartCoroutine_Auto(StopPlay(false));
 					}
 					GUI.skin = rightSkin;
-					if (GUI.Button(new Rect((float)maxwidth * 0.5f + 120f, (float)maxheight * 0.5f - 20f + (float)num, 120f, 60f), "Next Track"))
+					if (GUI.Button(new Rect((float)maxwidth * 0.5f + 120f, (float)maxheight * 0.5f - 20f + (float)yOffset, 120f, 60f), "Next Track"))
 					{
 						timecheck = false;
 						GUISettingss.listIndex++;
 						supLimit = 0;
-						if (GUISettingss.trackType == 0)
+						if (GUISettingss.trackType == Track.ORIGINAL_TYPE)
 						{
 							supLimit = GUISettingss.trackList.Length;
 						}
-						else if (GUISettingss.trackType == 1)
+						else if (GUISettingss.trackType == Track.ONLINE_TYPE)
 						{
 							supLimit = GUISettingss.onlineTrackList.Length;
 						}
-						else if (GUISettingss.trackType == 3)
+						else if (GUISettingss.trackType == Track.PS3_TYPE)
 						{
 							supLimit = GUISettingss.ps3TrackList.Length;
 						}
@@ -823,15 +823,15 @@ public class GameGUI : MonoBehaviour
 						{
 							GUISettingss.listIndex = 0;
 						}
-						if (GUISettingss.trackType == 0)
+						if (GUISettingss.trackType == Track.ORIGINAL_TYPE)
 						{
 							GUISettingss.trackName = GUISettingss.trackList[GUISettingss.listIndex];
 						}
-						else if (GUISettingss.trackType == 1)
+						else if (GUISettingss.trackType == Track.ONLINE_TYPE)
 						{
 							GUISettingss.trackName = GUISettingss.onlineTrackList[GUISettingss.listIndex];
 						}
-						else if (GUISettingss.trackType == 3)
+						else if (GUISettingss.trackType == Track.PS3_TYPE)
 						{
 							GUISettingss.trackName = GUISettingss.ps3TrackList[GUISettingss.listIndex];
 						}
@@ -844,7 +844,7 @@ public class GameGUI : MonoBehaviour
 					}
 				}
 			}
-			if (!(rating <= -1f) && GUISettingss.trackType == 1 && GUISettingss.gameMode < 2 && !GUISettingss.ps3)
+			if (!(rating <= -1f) && GUISettingss.trackType == Track.ONLINE_TYPE && GUISettingss.gameMode < 2 && !GUISettingss.ps3)
 			{
 				if (!rated)
 				{
@@ -890,7 +890,7 @@ public class GameGUI : MonoBehaviour
 		GUI.Label(new Rect(20f, 50f, 360f, 200f), "The track " + GUISettingss.trackName + " requires a new version of Motorbike, please Update to the newest version");
 		if (GUI.Button(new Rect(150f, 120f, 100f, 60f), "Ok"))
 		{
-			if ((bool)GUIQuabetix.loggedin)
+			if (GUIQuabetix.loggedin)
 			{
 				StartCoroutine_Auto(GUIQuabetix.instance.Logout());
 			}
@@ -909,35 +909,35 @@ public class GameGUI : MonoBehaviour
 
 	public virtual string DisplayMessage()
 	{
-		if ((bool)GUIQuabetix.loggedin)
+		if (GUIQuabetix.loggedin)
 		{
-			string text = null;
+			string prompt = null;
 			GUIQuabetix.receivedHash = string.Empty;
-			if ((bool)GUIQuabetix.endController)
+			if (GUIQuabetix.endController)
 			{
-				text = "Please select a track to play.";
+				prompt = "Please select a track to play.";
 			}
 			else
 			{
-				text = "Please wait for " + GUIQuabetix.opponent + "\n\nto decide which track to play.";
+				prompt = "Please wait for " + GUIQuabetix.opponent + "\n\nto decide which track to play.";
 			}
 			if (EndSensor.winner == 1)
 			{
-				if (!displayFlag)
+				if (!winCounted)
 				{
-					displayFlag = true;
+					winCounted = true;
 					GUIQuabetix.wins1++;
 				}
-				return "You are the Winner\n\n" + text;
+				return "You are the Winner\n\n" + prompt;
 			}
 			if (EndSensor.winner == 2)
 			{
-				if (!displayFlag)
+				if (!winCounted)
 				{
-					displayFlag = true;
+					winCounted = true;
 					GUIQuabetix.wins2++;
 				}
-				return GUIQuabetix.opponent + " is the Winner\n\n" + text;
+				return GUIQuabetix.opponent + " is the Winner\n\n" + prompt;
 			}
 			return null;
 		}
@@ -965,18 +965,18 @@ public class GameGUI : MonoBehaviour
 
 	public virtual float GetTrackTime()
 	{
-		string text = string.Empty;
-		iter = GUISettingss.trackTimeList.length;
+		string entryName = string.Empty;
+		trackTimeIndex = GUISettingss.trackTimeList.length;
 		for (int i = 0; i < GUISettingss.trackTimeList.length; i++)
 		{
-			text = ((string)GUISettingss.trackTimeList[i]).Split("|"[0])[0];
-			if (text.Equals(GUISettingss.trackName))
+			entryName = ((string)GUISettingss.trackTimeList[i]).Split("|"[0])[0];
+			if (entryName.Equals(GUISettingss.trackName))
 			{
-				iter = i;
+				trackTimeIndex = i;
 				break;
 			}
 		}
-		return (iter >= GUISettingss.trackTimeList.length) ? 6000f : UnityBuiltins.parseFloat(((string)GUISettingss.trackTimeList[iter]).Split("|"[0])[1]);
+		return (trackTimeIndex >= GUISettingss.trackTimeList.length) ? 6000f : UnityBuiltins.parseFloat(((string)GUISettingss.trackTimeList[trackTimeIndex]).Split("|"[0])[1]);
 	}
 
 	public virtual IEnumerator UpdateTrackTime()
@@ -986,14 +986,14 @@ public class GameGUI : MonoBehaviour
 			yield break;
 		}
 		timecheck = true;
-		if ((double)timer < (double)bestTime)
+		if (timer < bestTime)
 		{
 			bestTime = timer;
-			if (iter == GUISettingss.trackTimeList.length) GUISettingss.trackTimeList.Push(string.Empty); // a track's first time
-			GUISettingss.trackTimeList[iter] = GUISettingss.trackName + "|" + timer.ToString();
+			if (trackTimeIndex == GUISettingss.trackTimeList.length) GUISettingss.trackTimeList.Push(string.Empty); // a track's first time
+			GUISettingss.trackTimeList[trackTimeIndex] = GUISettingss.trackName + "|" + timer.ToString();
 			isTimeBeaten = true;
 		}
-		if (GUISettingss.trackType != 2)
+		if (GUISettingss.trackType != Track.CUSTOM_TYPE)
 		{
 			string hash = Md5.Md5Sum(timer.ToString() + "HASH_SALT_PLACEHOLDER");
 			WWW gettime = new WWW("http://www.trackserver.example/Motorbike/GetTime.php?Track=" + WWW.EscapeURL(GUISettingss.trackName.Replace(" ", "_")) + "&Time=" + timer + "&Hash=" + hash);
@@ -1015,11 +1015,11 @@ public class GameGUI : MonoBehaviour
 		{
 			for (int i = 1; i < 6; i++)
 			{
-				if ((double)rating > (double)((float)i - 0.25f))
+				if (rating > i - 0.25f)
 				{
 					stars[i - 1] = fullstarY;
 				}
-				else if ((double)rating > (double)((float)i - 0.75f))
+				else if (rating > i - 0.75f)
 				{
 					stars[i - 1] = halfstarY;
 				}
@@ -1032,11 +1032,11 @@ public class GameGUI : MonoBehaviour
 		}
 		for (int j = 1; j < 6; j++)
 		{
-			if ((double)rating > (double)((float)j - 0.25f))
+			if (rating > j - 0.25f)
 			{
 				stars[j - 1] = fullstar;
 			}
-			else if ((double)rating > (double)((float)j - 0.75f))
+			else if (rating > j - 0.75f)
 			{
 				stars[j - 1] = halfstar;
 			}
@@ -1049,9 +1049,9 @@ public class GameGUI : MonoBehaviour
 
 	public virtual IEnumerator GetRating()
 	{
-		string Track = GUISettingss.trackName.Replace(" ", "_");
-		string hash = Md5.Md5Sum(Track + "HASH_SALT_PLACEHOLDER");
-		WWW getrating = new WWW("http://www.trackserver.example/Motorbike/GetRating.php?Track=" + Track + "&Hash=" + hash);
+		string track = GUISettingss.trackName.Replace(" ", "_");
+		string hash = Md5.Md5Sum(track + "HASH_SALT_PLACEHOLDER");
+		WWW getrating = new WWW("http://www.trackserver.example/Motorbike/GetRating.php?Track=" + track + "&Hash=" + hash);
 		yield return getrating;
 		rating = ((!(getrating.error != null)) ? UnityBuiltins.parseFloat(getrating.text) : (-1f));
 		RatingToStars();
@@ -1059,9 +1059,9 @@ public class GameGUI : MonoBehaviour
 
 	public virtual IEnumerator SetRating(int myRating)
 	{
-		string Track = GUISettingss.trackName.Replace(" ", "_");
-		string hash = Md5.Md5Sum(Track + "HASH_SALT_PLACEHOLDER");
-		WWW getrating = new WWW("http://www.trackserver.example/Motorbike/SetRating.php?Track=" + Track + "&Rating=" + myRating + "&Hash=" + hash);
+		string track = GUISettingss.trackName.Replace(" ", "_");
+		string hash = Md5.Md5Sum(track + "HASH_SALT_PLACEHOLDER");
+		WWW getrating = new WWW("http://www.trackserver.example/Motorbike/SetRating.php?Track=" + track + "&Rating=" + myRating + "&Hash=" + hash);
 		yield return getrating;
 		if (getrating.error != null)
 		{

@@ -13,29 +13,28 @@ public class GhostDuplicator : UnityEngine.MonoBehaviour {
         Begin();
     }
     public virtual void Begin() {
-        string name = string.Empty;
+        string path = string.Empty;
         UnityEngine.Transform root = this.transform;
         // Builds the path from this object up to, but not including, the "Moto" root, for example
         // "Body/Fork".
         for (; !root.name.Contains("Moto"); root = root.parent) {
-            name = (root.name + (!name.Equals(string.Empty) ? ("/" + name) : name));
+            path = (root.name + (!path.Equals(string.Empty) ? ("/" + path) : path));
         }
         myID = (root.name.Contains("2") ? 2 : 1);
-        root = null;
         if (myID == 1) {
             // The same path is looked up under the static bike copy for player 1 or 2.
-            name = ("Moto_Static(Clone)/" + name);
+            path = ("Moto_Static(Clone)/" + path);
         }
         else {
-            name = ("Moto_Static(Clone)2/" + name);
+            path = ("Moto_Static(Clone)2/" + path);
         }
         if (!isReal) {
             // A ghost drops the last character of the path to find the matching object on the
             // static copy.
-            name = name.Substring(0, name.Length - 1);
+            path = path.Substring(0, path.Length - 1);
         }
-        if (UnityEngine.GameObject.Find(name) != null) {
-            myTarget = UnityEngine.GameObject.Find(name).transform;
+        if (UnityEngine.GameObject.Find(path) != null) {
+            myTarget = UnityEngine.GameObject.Find(path).transform;
             myRoot = myTarget.root;
         }
         // Begin runs even when no target is found; LateUpdate then does nothing but the replay

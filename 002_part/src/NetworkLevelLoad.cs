@@ -76,8 +76,8 @@ public class NetworkLevelLoad : UnityEngine.MonoBehaviour {
         GUIQuabetix.receivedHash = hash;
     }
     [UnityEngine.RPC()]
-    public virtual void SendTrack(byte[] rtrack) {
-        GUISettingss.track.LoadTrackStream(rtrack);
+    public virtual void SendTrack(byte[] trackData) {
+        GUISettingss.track.LoadTrackStream(trackData);
         GUIQuabetix.trackReceived = true;
     }
     [UnityEngine.RPC()]
@@ -88,13 +88,13 @@ public class NetworkLevelLoad : UnityEngine.MonoBehaviour {
         // The index comes from the remote peer, so a list shorter than expected is caught here
         // instead of throwing out of the RPC.
         try {
-            if (GUISettingss.trackType == 0) {
+            if (GUISettingss.trackType == Track.ORIGINAL_TYPE) {
                 selectedName = GUISettingss.trackList[trackindex];
             }
-            else if (GUISettingss.trackType == 1) {
+            else if (GUISettingss.trackType == Track.ONLINE_TYPE) {
                 selectedName = GUISettingss.onlineTrackList[trackindex];
             }
-            else if (GUISettingss.trackType == 3) {
+            else if (GUISettingss.trackType == Track.PS3_TYPE) {
                 selectedName = GUISettingss.ps3TrackList[trackindex];
             }
             else {
@@ -160,12 +160,12 @@ public class NetworkLevelLoad : UnityEngine.MonoBehaviour {
             // The state is set to FINISHED before the request is awaited, so a second disconnect
             // callback in the meantime skips this block.
             GUINavegation.gamestate = "FINISHED";
-            UnityEngine.WWW hs_out = new UnityEngine.WWW(((GUIQuabetix.servername + "logout.php?name=") + GUIQuabetix.userid));
+            UnityEngine.WWW logoutRequest = new UnityEngine.WWW(((GUIQuabetix.servername + "logout.php?name=") + GUIQuabetix.userid));
             // A failed logout request is only logged; the local state above has already been
             // reset.
-            yield return hs_out;
-            if (!string.IsNullOrEmpty(hs_out.error)) {
-                UnityEngine.Debug.Log(("Error: " + hs_out.error));
+            yield return logoutRequest;
+            if (!string.IsNullOrEmpty(logoutRequest.error)) {
+                UnityEngine.Debug.Log(("Error: " + logoutRequest.error));
             }
         }
         GUIQuabetix.connectedtoserver = false;

@@ -198,7 +198,7 @@ public class RiderAnimControl : UnityEngine.MonoBehaviour
 	public virtual IEnumerator DetachFromBike()
 	{
 		GameObject newBike = null;
-		GameObject myTempBike;
+		GameObject bikeBody;
 		int index = 0;
 		Component[] joints = myJoints;
 		for (int count = joints.Length; index < count; index++)
@@ -239,11 +239,11 @@ public class RiderAnimControl : UnityEngine.MonoBehaviour
 			{
 				newBike.name = RuntimeServices.op_Addition(newBike.name, "2");
 			}
-			myTempBike = GameObject.Find(RuntimeServices.op_Addition(newBike.name, "/TRIAL"));
-			if ((bool)myTempBike)
+			bikeBody = GameObject.Find(RuntimeServices.op_Addition(newBike.name, "/TRIAL"));
+			if ((bool)bikeBody)
 			{
 				// bikeStyle is indexed by playerNumber - 1, so the index is 0 or 1.
-				myTempBike.SendMessage("ChangeStyle", GUISettingss.bikeStyle[playerNumber - 1]);
+				bikeBody.SendMessage("ChangeStyle", GUISettingss.bikeStyle[playerNumber - 1]);
 			}
 		}
 		if (GUISettingss.gameMode == 2)
@@ -258,10 +258,10 @@ public class RiderAnimControl : UnityEngine.MonoBehaviour
 			{
 				SetLayerRecursively(newGhostBike, 18);
 			}
-			myTempBike = GameObject.Find(RuntimeServices.op_Addition(newGhostBike.name, "/TRIAL"));
-			if ((bool)myTempBike)
+			bikeBody = GameObject.Find(RuntimeServices.op_Addition(newGhostBike.name, "/TRIAL"));
+			if ((bool)bikeBody)
 			{
-				myTempBike.SendMessage("ChangeStyle", GUISettingss.bikeStyle[playerNumber - 1]);
+				bikeBody.SendMessage("ChangeStyle", GUISettingss.bikeStyle[playerNumber - 1]);
 			}
 		}
 		if (isInGame)
