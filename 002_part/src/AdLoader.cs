@@ -5,7 +5,7 @@ public class AdLoader : UnityEngine.MonoBehaviour
 {
 	private string adurl;
 
-	private string addDirectory;
+	private string adsDirectory;
 
 	private string separator;
 
@@ -21,18 +21,18 @@ public class AdLoader : UnityEngine.MonoBehaviour
 		{
 			// Removing the 7 characters of "/Assets" gives the project root, so the editor cache
 			// lives beside Assets.
-			addDirectory = UnityEngine.Application.dataPath.Substring(0, UnityEngine.Application.dataPath.Length - 7) + "/Ads";
-			if (!System.IO.Directory.Exists(addDirectory))
+			adsDirectory = UnityEngine.Application.dataPath.Substring(0, UnityEngine.Application.dataPath.Length - 7) + "/Ads";
+			if (!System.IO.Directory.Exists(adsDirectory))
 			{
-				System.IO.Directory.CreateDirectory(addDirectory);
+				System.IO.Directory.CreateDirectory(adsDirectory);
 			}
 		}
 		if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.WindowsEditor)
 		{
-			addDirectory = UnityEngine.Application.dataPath + "/Ads";
-			if (!System.IO.Directory.Exists(addDirectory))
+			adsDirectory = UnityEngine.Application.dataPath + "/Ads";
+			if (!System.IO.Directory.Exists(adsDirectory))
 			{
-				System.IO.Directory.CreateDirectory(addDirectory);
+				System.IO.Directory.CreateDirectory(adsDirectory);
 			}
 		}
 		// WWW file URLs and the paths built below always use forward slashes, whatever the
@@ -42,45 +42,45 @@ public class AdLoader : UnityEngine.MonoBehaviour
 		{
 			if (GUIAbout.macappstore)
 			{
-				addDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Ads";
-				if (!System.IO.Directory.Exists(addDirectory))
+				adsDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Ads";
+				if (!System.IO.Directory.Exists(adsDirectory))
 				{
-					System.IO.Directory.CreateDirectory(addDirectory);
+					System.IO.Directory.CreateDirectory(adsDirectory);
 				}
 			}
 			else
 			{
-				addDirectory = UnityEngine.Application.dataPath + "/Ads";
-				if (!System.IO.Directory.Exists(addDirectory))
+				adsDirectory = UnityEngine.Application.dataPath + "/Ads";
+				if (!System.IO.Directory.Exists(adsDirectory))
 				{
-					System.IO.Directory.CreateDirectory(addDirectory);
+					System.IO.Directory.CreateDirectory(adsDirectory);
 				}
 			}
 		}
 		if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.IPhonePlayer)
 		{
-			addDirectory = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "Documents") + "/Motorbike/Ads";
-			if (!System.IO.Directory.Exists(addDirectory))
+			adsDirectory = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), "Documents") + "/Motorbike/Ads";
+			if (!System.IO.Directory.Exists(adsDirectory))
 			{
-				System.IO.Directory.CreateDirectory(addDirectory);
+				System.IO.Directory.CreateDirectory(adsDirectory);
 			}
 		}
 		if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.WindowsPlayer)
 		{
-			addDirectory = UnityEngine.Application.dataPath + "/Ads";
-			if (!System.IO.Directory.Exists(addDirectory))
+			adsDirectory = UnityEngine.Application.dataPath + "/Ads";
+			if (!System.IO.Directory.Exists(adsDirectory))
 			{
-				System.IO.Directory.CreateDirectory(addDirectory);
+				System.IO.Directory.CreateDirectory(adsDirectory);
 				// Only a newly created Windows folder is marked hidden.
-				System.IO.File.SetAttributes(addDirectory, System.IO.File.GetAttributes(addDirectory) | System.IO.FileAttributes.Hidden);
+				System.IO.File.SetAttributes(adsDirectory, System.IO.File.GetAttributes(adsDirectory) | System.IO.FileAttributes.Hidden);
 			}
 		}
 		if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.LinuxPlayer)
 		{
-			addDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Ads";
-			if (!System.IO.Directory.Exists(addDirectory))
+			adsDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) + "/Library/Application Support/quabeTix Games/Motorbike/Ads";
+			if (!System.IO.Directory.Exists(adsDirectory))
 			{
-				System.IO.Directory.CreateDirectory(addDirectory);
+				System.IO.Directory.CreateDirectory(adsDirectory);
 			}
 		}
 		// No ad is loaded when ps3 is set, so adurl stays null.
@@ -117,7 +117,7 @@ public class AdLoader : UnityEngine.MonoBehaviour
 		}
 		if (UnityEngine.Application.platform != UnityEngine.RuntimePlatform.OSXDashboardPlayer)
 		{
-			System.IO.File.WriteAllBytes(addDirectory + separator + "ads.txt", www.bytes);
+			System.IO.File.WriteAllBytes(adsDirectory + separator + "ads.txt", www.bytes);
 		}
 		string adsText = www.text;
 		// Empty lines are dropped, so a trailing newline cannot be picked. A list with no lines
@@ -139,9 +139,9 @@ public class AdLoader : UnityEngine.MonoBehaviour
 		}
 		adurl = parts[1];
 		// An image that is already cached is read from disk instead of downloaded again.
-		if (System.IO.File.Exists(addDirectory + separator + imageName))
+		if (System.IO.File.Exists(adsDirectory + separator + imageName))
 		{
-			UnityEngine.WWW localImage = new UnityEngine.WWW("file://" + addDirectory + separator + imageName);
+			UnityEngine.WWW localImage = new UnityEngine.WWW("file://" + adsDirectory + separator + imageName);
 			yield return localImage;
 			if (!string.IsNullOrEmpty(localImage.error))
 			{
@@ -159,7 +159,7 @@ public class AdLoader : UnityEngine.MonoBehaviour
 				StartCoroutine(LoadLocalImage());
 				yield break;
 			}
-			System.IO.File.WriteAllBytes(addDirectory + separator + imageName, remoteImage.bytes);
+			System.IO.File.WriteAllBytes(adsDirectory + separator + imageName, remoteImage.bytes);
 			this.renderer.materials[1].mainTexture = remoteImage.texture;
 		}
 		yield return null;
@@ -180,21 +180,21 @@ public class AdLoader : UnityEngine.MonoBehaviour
 
 	public virtual System.Collections.IEnumerator LoadLocalImage()
 	{
-		string[] files = System.IO.Directory.GetFiles(addDirectory, "*.jpg");
+		string[] files = System.IO.Directory.GetFiles(adsDirectory, "*.jpg");
 		if (files.Length < 1)
 		{
 			yield break;
 		}
-		// Reduces full paths to bare names so they can be joined to addDirectory again.
+		// Reduces full paths to bare names so they can be joined to adsDirectory again.
 		for (int i = 0; i < files.Length; i++)
 		{
 			files[i] = files[i].Replace("\\", "/");
 			files[i] = files[i].Substring(files[i].LastIndexOf("/") + 1);
 		}
 		string imageName = files[UnityEngine.Random.Range(0, files.Length)];
-		if (System.IO.File.Exists(addDirectory + separator + imageName))
+		if (System.IO.File.Exists(adsDirectory + separator + imageName))
 		{
-			UnityEngine.WWW localImage = new UnityEngine.WWW("file://" + addDirectory + separator + imageName);
+			UnityEngine.WWW localImage = new UnityEngine.WWW("file://" + adsDirectory + separator + imageName);
 			yield return localImage;
 			if (!string.IsNullOrEmpty(localImage.error))
 			{

@@ -74,7 +74,7 @@ public class LineTracer : MonoBehaviour {
 			((TerrainControl)GameObject.Find("Terrains").GetComponent(typeof(TerrainControl))).ActivateTerrain(1000);	
 		}
 		
-		((MeshRenderer)(GetComponent(typeof(MeshRenderer))) as MeshRenderer).enabled = !GUISettingss.isTerrainLoaded;
+		((MeshRenderer)GetComponent(typeof(MeshRenderer))).enabled = !GUISettingss.isTerrainLoaded;
 
 		if(GUISettingss.isSaving || GUISettingss.isLoading || GUISettingss.isHelping || GUISettingss.isTrackOfNewVersion) return;
 		if(GUISettingss.isLineEdit && GUISettingss.lineEnded == false)//for drawing the track
@@ -94,8 +94,8 @@ public class LineTracer : MonoBehaviour {
 				{
 					// tempPoints holds raw positions parallel to points; its last entry is the
 					// anchor for the next run of fill points.
-					Vector3 tempv3 = (Vector3)tempPoints[tempPoints.length-1];
-					deltaV3 = tempVect - tempv3;
+					Vector3 lastRawPoint = (Vector3)tempPoints[tempPoints.length-1];
+					deltaV3 = tempVect - lastRawPoint;
 					// Divides by the x step; zero gives infinity or NaN, but IsValidPoint only
 					// passes points whose x is not left of the last point, so x only grows.
 					slope = deltaV3.y / deltaV3.x;
@@ -113,8 +113,8 @@ public class LineTracer : MonoBehaviour {
 							tempPoint  = new LineSection();
 							// Each fill point steps from the previous fill point, so tempPoints
 							// and points grow together and keep the same index.
-							tempv3 = (Vector3)tempPoints[tempPoints.length-1];
-							tempPoint.point = tempv3 + smoothingVector3;
+							lastRawPoint = (Vector3)tempPoints[tempPoints.length-1];
+							tempPoint.point = lastRawPoint + smoothingVector3;
 							tempPoint.upDir = Vector3.up;
 							tempPoints.Push(tempPoint.point + Vector3.zero);
 							points.Push(tempPoint);
@@ -131,16 +131,16 @@ public class LineTracer : MonoBehaviour {
 					PencilControl.navRef = 4;
 					float angleOfEnd = Vector3.Angle(endPoint.transform.position - ((LineSection)points[points.length-1]).point, Vector3.up);
 			
-					Vector3 vect3dd = endPoint.transform.position;
+					Vector3 endPosition = endPoint.transform.position;
 					// Limits the closing segment to the same angle rule IsValidPoint applies while
 					// drawing, by moving the end point in y.
 					if(angleOfEnd < minAngle)
-						vect3dd.y = ((LineSection)points[points.length-1]).point.y + (vect3dd.x - ((LineSection)points[points.length-1]).point.x) / Mathf.Tan(Mathf.Deg2Rad* minAngle);
+						endPosition.y = ((LineSection)points[points.length-1]).point.y + (endPosition.x - ((LineSection)points[points.length-1]).point.x) / Mathf.Tan(Mathf.Deg2Rad* minAngle);
 					else if(angleOfEnd > (180-minAngle))
-						vect3dd.y = ((LineSection)points[points.length-1]).point.y - (vect3dd.x - ((LineSection)points[points.length-1]).point.x) / Mathf.Tan(Mathf.Deg2Rad* minAngle);
-					endPoint.transform.position = vect3dd;
-					Vector3 tempv3 = (Vector3)tempPoints[tempPoints.length-1];
-					deltaV3 = endPoint.transform.position- tempv3;
+						endPosition.y = ((LineSection)points[points.length-1]).point.y - (endPosition.x - ((LineSection)points[points.length-1]).point.x) / Mathf.Tan(Mathf.Deg2Rad* minAngle);
+					endPoint.transform.position = endPosition;
+					Vector3 lastRawPoint = (Vector3)tempPoints[tempPoints.length-1];
+					deltaV3 = endPoint.transform.position- lastRawPoint;
 					slope = deltaV3.y / deltaV3.x;
 					smoothingVector3 = new Vector3(minSmoothDistance, minSmoothDistance * slope);
 				
@@ -151,8 +151,8 @@ public class LineTracer : MonoBehaviour {
 						for(i=0;i<distCounter;i++)
 						{
 							tempPoint  = new LineSection();
-							tempv3 = (Vector3)tempPoints[tempPoints.length-1];
-							tempPoint.point = tempv3 + smoothingVector3;
+							lastRawPoint = (Vector3)tempPoints[tempPoints.length-1];
+							tempPoint.point = lastRawPoint + smoothingVector3;
 							tempPoint.upDir = Vector3.up;
 							tempPoints.Push(tempPoint.point + Vector3.zero);
 							points.Push(tempPoint);
@@ -190,7 +190,6 @@ public class LineTracer : MonoBehaviour {
 		colors = new Color[points.length * 2];
 		uv = new Vector2[points.length * 2];
 		
-		LineSection p = (LineSection)points[0];
 		LineSection p1 = (LineSection)points[0];
 		Vector3 dir;
 		Matrix4x4 trans = transform.worldToLocalMatrix;
@@ -200,11 +199,10 @@ public class LineTracer : MonoBehaviour {
 		
 		for (i=0;i<points.length;i++) 
 		{
-			p = p1;
 			p1 = (LineSection)points[i];
-			dir = ((LineSection)p1).upDir;
-			vertices[i * 2 + 0] = trans.MultiplyPoint(((LineSection)p1).point);
-			vertices[i * 2 + 1] = trans.MultiplyPoint(((LineSection)p1).point + dir * height);
+			dir = p1.upDir;
+			vertices[i * 2 + 0] = trans.MultiplyPoint(p1.point);
+			vertices[i * 2 + 1] = trans.MultiplyPoint(p1.point + dir * height);
 			
 			uv[i * 2 + 0] = new Vector2(vertices[i*2+0].x, 0);
 			uv[i * 2 + 1] = new Vector2(vertices[i*2+1].x, 1);

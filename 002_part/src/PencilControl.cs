@@ -256,8 +256,8 @@ public class PencilControl : MonoBehaviour {
 		glovePos.x = moveLocal;
 		openGlove.localPosition = glovePos;
 		
-		Quaternion quatty = openGlove.rotation;
-		quatty.eulerAngles = rotate;
-		openGlove.rotation = quatty;
+		Quaternion gloveRotation = openGlove.rotation;
+		gloveRotation.eulerAngles = rotate;
+		openGlove.rotation = gloveRotation;
 	}
 }

@@ -58,12 +58,12 @@ public class PlayIntroSound : MonoBehaviour
         GUISettingss.trackName = PlayerPrefs.GetString("Track", "01 - Basics_Bumps");
         GUISettingss.trackType = PlayerPrefs.GetInt("TrackType", 0);
         GUISettingss.selectedTerrain = PlayerPrefs.GetInt("Terrain", 0);
-        GUISettingss.showInstructions = (PlayerPrefs.GetInt("ShowInstructions", 1) != 1 ? false : true);
-        GUISettingss.fastRender = (PlayerPrefs.GetInt("FastRender", 1) != 1 ? false : true);
-        GUISettingss.nightMode = (PlayerPrefs.GetInt("NightMode", 0) != 1 ? false : true);
-        GUISettingss.fasterRender = (PlayerPrefs.GetInt("FasterRender", 1) != 1 ? false : true);
-        GUISettingss.showNavBar = (PlayerPrefs.GetInt("NavigationBar", 1) != 1 ? false : true);
-        GUISettingss.showSetBar = (PlayerPrefs.GetInt("SettingsBar", 1) != 1 ? false : true);
+        GUISettingss.showInstructions = PlayerPrefs.GetInt("ShowInstructions", 1) == 1;
+        GUISettingss.fastRender = PlayerPrefs.GetInt("FastRender", 1) == 1;
+        GUISettingss.nightMode = PlayerPrefs.GetInt("NightMode", 0) == 1;
+        GUISettingss.fasterRender = PlayerPrefs.GetInt("FasterRender", 1) == 1;
+        GUISettingss.showNavBar = PlayerPrefs.GetInt("NavigationBar", 1) == 1;
+        GUISettingss.showSetBar = PlayerPrefs.GetInt("SettingsBar", 1) == 1;
         GUISettingss.gameMode = PlayerPrefs.GetInt("GameMode", 0);
         if (GUISettingss.gameMode == 0)
         {
@@ -81,8 +81,8 @@ public class PlayIntroSound : MonoBehaviour
         GUISettingss.riderStyle[1] = PlayerPrefs.GetInt("RiderStyle2", 0);
         GUISettingss.bikeStyle[0] = PlayerPrefs.GetInt("BikeStyle1", 0);
         GUISettingss.bikeStyle[1] = PlayerPrefs.GetInt("BikeStyle2", 0);
-        GUISettingss.trackTimeList = new Array((IEnumerable)PlayerPrefs.GetString("TrackTimes").Split((Char)"»"[0]));
-        GUISettingss.ratedTracks = (Array)(System.Array)PlayerPrefs.GetString("RatedTracks", String.Empty).Split((Char)"\n"[0]);
+        GUISettingss.trackTimeList = new Array((IEnumerable)PlayerPrefs.GetString("TrackTimes").Split("»"[0]));
+        GUISettingss.ratedTracks = (Array)PlayerPrefs.GetString("RatedTracks", String.Empty).Split("\n"[0]);
         GUIQuabetix.username = PlayerPrefs.GetString("Username", "Username");
         GUIQuabetix.password = PlayerPrefs.GetString("Password", "Password");
         theemail = PlayerPrefs.GetString("Email", String.Empty);
@@ -406,16 +406,16 @@ public class PlayIntroSound : MonoBehaviour
     public virtual void OnGUI()
     {
         GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0f, new Vector3(0f, 1f, 0f)), new Vector3(1f * Screen.width / GUISettingss.widthLimit, 1f * (Screen.width) / GUISettingss.widthLimit, 1f));
-        int a = GUISettingss.widthLimit;
-        int h = (GUISettingss.widthLimit * Screen.height / Screen.width);
-        GUI.Box(new Rect(a / 2 - 300, h / 2 - 200, 600, 400), MyVideoTexture, GUIStyle.none);
+        int width = GUISettingss.widthLimit;
+        int height = (GUISettingss.widthLimit * Screen.height / Screen.width);
+        GUI.Box(new Rect(width / 2 - 300, height / 2 - 200, 600, 400), MyVideoTexture, GUIStyle.none);
         GUI.skin = skinrest;
         GUI.skin.label.alignment = TextAnchor.UpperCenter;
-        GUI.Label(new Rect(a / 2 - 200, h / 2 + 200, 400, 50), messageString);
+        GUI.Label(new Rect(width / 2 - 200, height / 2 + 200, 400, 50), messageString);
         if (ps3)
         {
             GUI.skin = skinPS3;
-            GUI.Label(new Rect(a * 0.5f - 200, h - 80, 400, 50), "Put on your Oculus Rift goggles");
+            GUI.Label(new Rect(width * 0.5f - 200, height - 80, 400, 50), "Put on your Oculus Rift goggles");
         }
         GUI.skin.label.alignment = TextAnchor.UpperLeft;
     }

@@ -17,7 +17,7 @@ public class PointControl : MonoBehaviour {
 		mainCamera = Camera.main;
 		myTransform = transform;
 		closedGlove = myTransform.Find("Glove_Closed");
-		myCollider = (BoxCollider)(GetComponent(typeof(BoxCollider))) as BoxCollider;
+		myCollider = (BoxCollider)GetComponent(typeof(BoxCollider));
 		origSize = myCollider.size;
 	}
 	

@@ -31,11 +31,11 @@ public class Splash : MonoBehaviour
             }
             else
             {
-                var trackFile = System.IO.Directory.GetFiles(track.GetDirectoryPath(), "*.trk");
+                var trackFiles = System.IO.Directory.GetFiles(track.GetDirectoryPath(), "*.trk");
 
                 // The folder is wiped only when it holds fewer .trk files than there are bundled
                 // tracks. Wiping it also deletes any extra files the user placed there.
-                if (trackFile.Length < tracks.Length)
+                if (trackFiles.Length < tracks.Length)
                 {
                     System.IO.Directory.Delete(track.GetDirectoryPath(), true);
                     System.IO.Directory.CreateDirectory(track.GetDirectoryPath());
@@ -43,14 +43,13 @@ public class Splash : MonoBehaviour
             }
 
             {
-            	var trackAsset = tracks;
-            	for( var i = 0; i < trackAsset.Length; i++ )
+            	for( var i = 0; i < tracks.Length; i++ )
             	{
                     // Only missing files are written. An existing file with the same name is kept
                     // even if its content differs from the bundled asset.
-                    if(!System.IO.File.Exists(track.GetDirectoryPath() + "/" + trackAsset[i].name + ".trk"))
+                    if(!System.IO.File.Exists(track.GetDirectoryPath() + "/" + tracks[i].name + ".trk"))
                     {
-                        System.IO.File.WriteAllBytes(track.GetDirectoryPath() + "/" + trackAsset[i].name + ".trk", trackAsset[i].bytes);
+                        System.IO.File.WriteAllBytes(track.GetDirectoryPath() + "/" + tracks[i].name + ".trk", tracks[i].bytes);
                         // The one-second pause applies to each file written, so copying 10 missing
                         // tracks adds about 10 seconds.
                         yield return new WaitForSeconds(1f);
@@ -94,11 +93,11 @@ public class Splash : MonoBehaviour
         for (var i = 0; (i < customTracks.Length); i++)
             GUISettingss.customTrackList[i] = customTracks[i].Replace("_", " ");
 
-        var str = TrackRepository.Instance.GetTrackList();
-        GUISettingss.trackList = new System.String[str.Length];
+        var originalTracks = TrackRepository.Instance.GetTrackList();
+        GUISettingss.trackList = new System.String[originalTracks.Length];
         // тут переделываем для массива из строк чтоб удобнее было читать
-        for (var i = 0; (i < str.Length); i++)
-            GUISettingss.trackList[i] = str[i].Replace("_", " ");
+        for (var i = 0; (i < originalTracks.Length); i++)
+            GUISettingss.trackList[i] = originalTracks[i].Replace("_", " ");
         // The kept track's place in its list, as GUISettingss.GetIndexFromName finds it (no match keeps 0).
         var keptList = GUISettingss.trackType == 0 ? GUISettingss.trackList : GUISettingss.trackType == 1 ? GUISettingss.onlineTrackList : GUISettingss.trackType == 3 ? GUISettingss.ps3TrackList : GUISettingss.customTrackList;
         GUISettingss.listIndex = Math.Max(0, System.Array.IndexOf(keptList, GUISettingss.trackName));

@@ -114,10 +114,9 @@ public class TeslaCoil : MonoBehaviour
 			GameObject go = (GameObject) UnityEngine.Object.Instantiate(gameObject, myTransform.position, myTransform.rotation);
 			go.name = "Spark2";
 			go.transform.parent = myTransform.parent;
-			go = null;
 		}
 		// Anything not named "Spark2" serves bike one.
-		myID = ((!(gameObject.name == "Spark2")) ? 1 : 2);
+		myID = gameObject.name == "Spark2" ? 2 : 1;
 	}
 	
 	public virtual void Update()
@@ -230,12 +229,11 @@ public class TeslaCoil : MonoBehaviour
 	{
 		if (moto == null)
 		{
-			GameObject gameObject = GameObject.Find("Moto(Clone)/COM");
-			if (gameObject != null)
+			GameObject com = GameObject.Find("Moto(Clone)/COM");
+			if (com != null)
 			{
-				moto = gameObject.transform;
+				moto = com.transform;
 			}
-			gameObject = null;
 		}
 		else
 		{
@@ -251,9 +249,9 @@ public class TeslaCoil : MonoBehaviour
 			{
 				if (state == 1 && !wasDone)
 				{
-					Vector3 vector = Vector3.zero;
-					Vector3 vector2 = Vector3.zero;
-					int num = 0;
+					Vector3 point = Vector3.zero;
+					Vector3 offset = Vector3.zero;
+					int i = 0;
 					// Once started, the bolt stays attached until shotTime ends, even if the bike
 					// moves out of maxDistance.
 					if (hasStarted || Vector3.Distance(myTransform.position, moto.position) <= maxDistance)
@@ -272,16 +270,16 @@ public class TeslaCoil : MonoBehaviour
 						timex = Time.time * speed * 10.136515f;
 						timey = Time.time * speed * 11.21688f;
 						timez = Time.time * speed * 12.5564f;
-						for (; num < particles.Length; num++)
+						for (; i < particles.Length; i++)
 						{
-							vector = Vector3.Lerp(transform.position, moto.position, invZigs * UnityBuiltins.parseFloat(num));
-							vector2 = new Vector3(noise.Noise(timex + vector.x, timex + vector.y, timex + vector.z), noise.Noise(timey + vector.x, timey + vector.y, timey + vector.z), noise.Noise(timez + vector.x, timez + vector.y, timez + vector.z));
+							point = Vector3.Lerp(transform.position, moto.position, invZigs * UnityBuiltins.parseFloat(i));
+							offset = new Vector3(noise.Noise(timex + point.x, timex + point.y, timex + point.z), noise.Noise(timey + point.x, timey + point.y, timey + point.z), noise.Noise(timez + point.x, timez + point.y, timez + point.z));
 							// Offset grows with i * invZigs, so the bolt is pinned at the coil and
 							// wobbles most at the bike end.
-							vector += vector2 * scale * (UnityBuiltins.parseFloat(num) * invZigs);
-							particles[num].position = vector;
-							particles[num].color = Color.white;
-							particles[num].energy = 1f;
+							point += offset * scale * (UnityBuiltins.parseFloat(i) * invZigs);
+							particles[i].position = point;
+							particles[i].color = Color.white;
+							particles[i].energy = 1f;
 						}
 						myEmiter.particles = particles;
 						if (myEmiter.particleCount >= 2 && endLight != null)
@@ -326,23 +324,21 @@ public class TeslaCoil : MonoBehaviour
 	{
 		if (moto == null)
 		{
-			GameObject gameObject = GameObject.Find("Moto(Clone)/COM");
-			if (gameObject != null)
+			GameObject com = GameObject.Find("Moto(Clone)/COM");
+			if (com != null)
 			{
-				moto = gameObject.transform;
+				moto = com.transform;
 			}
-			gameObject = null;
 		}
 		else
 		{
 			if (moto2 == null)
 			{
-				GameObject gameObject2 = GameObject.Find("Moto2/COM");
-				if (gameObject2 != null)
+				GameObject com2 = GameObject.Find("Moto2/COM");
+				if (com2 != null)
 				{
-					moto2 = gameObject2.transform;
+					moto2 = com2.transform;
 				}
-				gameObject2 = null;
 			}
 			else
 			{
@@ -358,9 +354,9 @@ public class TeslaCoil : MonoBehaviour
 				{
 					if (state == 1 && !wasDone)
 					{
-						Vector3 vector = Vector3.zero;
-						Vector3 vector2 = Vector3.zero;
-						int num = 0;
+						Vector3 point = Vector3.zero;
+						Vector3 offset = Vector3.zero;
+						int i = 0;
 						// Bike one is the default target. Bike two is considered only when it is
 						// strictly closer and no shot at bike one is in progress; a shot at either
 						// bike runs to its end.
@@ -376,14 +372,14 @@ public class TeslaCoil : MonoBehaviour
 							timex = Time.time * speed * 10.136515f;
 							timey = Time.time * speed * 11.21688f;
 							timez = Time.time * speed * 12.5564f;
-							for (; num < particles.Length; num++)
+							for (; i < particles.Length; i++)
 							{
-								vector = Vector3.Lerp(transform.position, moto.position, invZigs * UnityBuiltins.parseFloat(num));
-								vector2 = new Vector3(noise.Noise(timex + vector.x, timex + vector.y, timex + vector.z), noise.Noise(timey + vector.x, timey + vector.y, timey + vector.z), noise.Noise(timez + vector.x, timez + vector.y, timez + vector.z));
-								vector += vector2 * scale * (UnityBuiltins.parseFloat(num) * invZigs);
-								particles[num].position = vector;
-								particles[num].color = Color.white;
-								particles[num].energy = 1f;
+								point = Vector3.Lerp(transform.position, moto.position, invZigs * UnityBuiltins.parseFloat(i));
+								offset = new Vector3(noise.Noise(timex + point.x, timex + point.y, timex + point.z), noise.Noise(timey + point.x, timey + point.y, timey + point.z), noise.Noise(timez + point.x, timez + point.y, timez + point.z));
+								point += offset * scale * (UnityBuiltins.parseFloat(i) * invZigs);
+								particles[i].position = point;
+								particles[i].color = Color.white;
+								particles[i].energy = 1f;
 							}
 							myEmiter.particles = particles;
 							if (myEmiter.particleCount >= 2 && endLight != null)
@@ -421,14 +417,14 @@ public class TeslaCoil : MonoBehaviour
 									timex = Time.time * speed * 10.136515f;
 									timey = Time.time * speed * 11.21688f;
 									timez = Time.time * speed * 12.5564f;
-									for (; num < particles.Length; num++)
+									for (; i < particles.Length; i++)
 									{
-										vector = Vector3.Lerp(transform.position, moto2.position, invZigs * UnityBuiltins.parseFloat(num));
-										vector2 = new Vector3(noise.Noise(timex + vector.x, timex + vector.y, timex + vector.z), noise.Noise(timey + vector.x, timey + vector.y, timey + vector.z), noise.Noise(timez + vector.x, timez + vector.y, timez + vector.z));
-										vector += vector2 * scale * (UnityBuiltins.parseFloat(num) * invZigs);
-										particles[num].position = vector;
-										particles[num].color = Color.white;
-										particles[num].energy = 1f;
+										point = Vector3.Lerp(transform.position, moto2.position, invZigs * UnityBuiltins.parseFloat(i));
+										offset = new Vector3(noise.Noise(timex + point.x, timex + point.y, timex + point.z), noise.Noise(timey + point.x, timey + point.y, timey + point.z), noise.Noise(timez + point.x, timez + point.y, timez + point.z));
+										point += offset * scale * (UnityBuiltins.parseFloat(i) * invZigs);
+										particles[i].position = point;
+										particles[i].color = Color.white;
+										particles[i].energy = 1f;
 									}
 									myEmiter.particles = particles;
 									if (myEmiter.particleCount >= 2 && endLight != null)
@@ -476,12 +472,11 @@ public class TeslaCoil : MonoBehaviour
 		{
 			// Each coil locks onto its own bike: the original onto "Moto(Clone)" and the "Spark2"
 			// clone onto "Moto2".
-			GameObject gameObject = GameObject.Find((myID != 1) ? "Moto2/COM" : "Moto(Clone)/COM");
-			if (gameObject != null)
+			GameObject com = GameObject.Find((myID != 1) ? "Moto2/COM" : "Moto(Clone)/COM");
+			if (com != null)
 			{
-				moto = gameObject.transform;
+				moto = com.transform;
 			}
-			gameObject = null;
 		}
 		else
 		{
@@ -497,9 +492,9 @@ public class TeslaCoil : MonoBehaviour
 			{
 				if (state == 1 && !wasDone)
 				{
-					Vector3 vector = Vector3.zero;
-					Vector3 vector2 = Vector3.zero;
-					int num = 0;
+					Vector3 point = Vector3.zero;
+					Vector3 offset = Vector3.zero;
+					int i = 0;
 					// An ongoing shot keeps firing regardless of distance. The distance check only
 					// decides when a new shot starts.
 					if (myID == 1 && hasStarted || myID == 2 && hasStarted2 || Vector3.Distance(myTransform.position, moto.position) <= maxDistance)
@@ -527,14 +522,14 @@ public class TeslaCoil : MonoBehaviour
 						timex = Time.time * speed * 10.136515f;
 						timey = Time.time * speed * 11.21688f;
 						timez = Time.time * speed * 12.5564f;
-						for (; num < particles.Length; num++)
+						for (; i < particles.Length; i++)
 						{
-							vector = Vector3.Lerp(transform.position, moto.position, invZigs * UnityBuiltins.parseFloat(num));
-							vector2 = new Vector3(noise.Noise(timex + vector.x, timex + vector.y, timex + vector.z), noise.Noise(timey + vector.x, timey + vector.y, timey + vector.z), noise.Noise(timez + vector.x, timez + vector.y, timez + vector.z));
-							vector += vector2 * scale * (UnityBuiltins.parseFloat(num) * invZigs);
-							particles[num].position = vector;
-							particles[num].color = Color.white;
-							particles[num].energy = 1f;
+							point = Vector3.Lerp(transform.position, moto.position, invZigs * UnityBuiltins.parseFloat(i));
+							offset = new Vector3(noise.Noise(timex + point.x, timex + point.y, timex + point.z), noise.Noise(timey + point.x, timey + point.y, timey + point.z), noise.Noise(timez + point.x, timez + point.y, timez + point.z));
+							point += offset * scale * (UnityBuiltins.parseFloat(i) * invZigs);
+							particles[i].position = point;
+							particles[i].color = Color.white;
+							particles[i].energy = 1f;
 						}
 						myEmiter.particles = particles;
 						if (myEmiter.particleCount >= 2 && endLight != null)

@@ -79,9 +79,7 @@ public class TrackDownloader : MonoBehaviour
 		
 		yield return new WaitForSeconds (12f);
 
-		var isPS3 = GUISettingss.ps3;
-		
-		if (isPS3) StartCoroutine	(GetPS3TracksOnline());
+		if (GUISettingss.ps3) StartCoroutine	(GetPS3TracksOnline());
 
 	}
 

@@ -10,7 +10,7 @@ public class VideoControl : MonoBehaviour
         movieStarted = false;
         saveVideo = false;
         // This is kept so StopCapture can restore the user's vsync setting.
-        tempVsync = QualitySettings.vSyncCount;
+        savedVsyncCount = QualitySettings.vSyncCount;
 
         if (Application.platform == RuntimePlatform.WindowsPlayer)
             filePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory) + "\\Motorbike.avi";
@@ -62,7 +62,7 @@ public class VideoControl : MonoBehaviour
         }
     }
 
-    private int tempVsync;
+    private int savedVsyncCount;
 
     private String filePath;
     private int countNR;
@@ -82,7 +82,7 @@ public class VideoControl : MonoBehaviour
         saveVideo = false;
 
         quabeTixCapture.SaveVideo();
-        QualitySettings.vSyncCount = tempVsync;
+        QualitySettings.vSyncCount = savedVsyncCount;
         Time.timeScale = 6f;
     }
 
