@@ -24,7 +24,7 @@ public class BridgeBuilder : MonoBehaviour
 	private Transform myTransform;
 	
 	private Vector3 dirVect = new Vector3();
-	private Vector3 dirVect2 = new Vector3();
+	private Vector3 plankStep = new Vector3();
 	private float bridgeWidth = 0.3f;
 	private float maxBreakDistence;
 	private float pAngle;
@@ -119,13 +119,13 @@ public class BridgeBuilder : MonoBehaviour
 			
 		// Step between plank positions; with a 160 span and 3 segments each step is about 53.3
 		// units.
-		dirVect2 = dirVect / bridgeDetail;
+		plankStep = dirVect / bridgeDetail;
 		
 		// Creates bridgeDetail + 1 planks, so there is one more plank than segments.
 		for (i = 0; i < (bridgeDetail+1); i++)
 		{
 			joints[i] = Instantiate(refPlank, Vector3.zero, Quaternion.identity) as GameObject;
-			(joints[i] as GameObject).transform.position = pointA.position + dirVect2 * i + new Vector3(0, 0.025f, 0);
+			(joints[i] as GameObject).transform.position = pointA.position + plankStep * i + new Vector3(0, 0.025f, 0);
 			(joints[i] as GameObject).transform.parent = pointA;
 			(joints[i] as GameObject).transform.LookAt(pointB);
 			

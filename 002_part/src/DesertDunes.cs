@@ -31,7 +31,7 @@ public class DesertDunes: MonoBehaviour {
 	public float scaleX = 		0.02f;
 	public float scaleY = 		0.1f;
 	
-	private GameObject collider2;				//inside mesh gameobject
+	private GameObject flatInside;				//inside mesh gameobject
 	private Array plantsArr;					//array of decoration gameobjects
 	
 	private Vector3[] innerArray;				//bezier smoothed array - for local calculations|
@@ -44,8 +44,8 @@ public class DesertDunes: MonoBehaviour {
 	private int arrayLength;					//overall array size
 	private int arrayWidth;						//overall size of line width
 	
-	private int origVal1;						//original basec-Offset for deactivation revert
-	private int origVal2;						//original offset for deactivation revert
+	private int origBaseSideOffset;				//original basec-Offset for deactivation revert
+	private int origSideOffset;					//original offset for deactivation revert
 	private float TerrainAmplitude;
 	private int sideDownOffset;					//offset for model downstream
 	
@@ -73,8 +73,8 @@ public class DesertDunes: MonoBehaviour {
 		if(extensionFactor < 1) extensionFactor = 1;
 		
 		//old values presearvation
-		origVal1 = baseSideOffset;
-		origVal2 = sideOffset;
+		origBaseSideOffset = baseSideOffset;
+		origSideOffset = sideOffset;
 		
 		origBaseOffset = baseSideOffset+1;
 		
@@ -132,8 +132,8 @@ public class DesertDunes: MonoBehaviour {
 		{
 			if(hasChanged)
 			{
-				sideOffset = origVal2;
-				baseSideOffset = origVal1;
+				sideOffset = origSideOffset;
+				baseSideOffset = origBaseSideOffset;
 			}
 			hasChanged = false;
 			
@@ -153,7 +153,7 @@ public class DesertDunes: MonoBehaviour {
 			
 			if(plantsArr != null) plantsArr.Clear();
 			
-			Destroy(collider2);
+			Destroy(flatInside);
 		}
 		//terrain initialization in case not active
 		else
@@ -179,7 +179,7 @@ public class DesertDunes: MonoBehaviour {
 		sideDownOffset = sideOffset -15;
 		
 		// Setting this flag tells DeactivateTerrain to put back the unscaled offsets kept in
-		// origVal1 and origVal2.
+		// origBaseSideOffset and origSideOffset.
 		hasChanged =true;
 		
 		innerArray = Smoother.SmoothArray(GUISettingss.currentTrackPoints,this.lineSmoothFactor);
@@ -424,16 +424,16 @@ public class DesertDunes: MonoBehaviour {
 		// smoothing) on the negative z side.
 		float zz = -mountainWidthFactor*GUISettingss.lineWidth*origBaseOffset;
 		
-		float angle1 = 0;
-		float angle2 = 0;
-		float angleOut1 = 0;
-		float angleOut2 = 0;
+		float slope1 = 0;
+		float slope2 = 0;
+		float slopeOut1 = 0;
+		float slopeOut2 = 0;
 		
 		// The size assumes arrayLength > 2*sideDownOffset and arrayWidth > baseSideOffset+7;
 		// otherwise the length is zero or negative and the allocation throws.
 		canPlant = new bool[(arrayLength-2*sideDownOffset)*(arrayWidth-baseSideOffset-7)];
 		
-		float xbusdj = (arrayLength-2*sideDownOffset);
+		float rowCount = (arrayLength-2*sideDownOffset);
 		
 		
 		//filling the mesh and checking on angles for decoration planting
@@ -449,19 +449,19 @@ public class DesertDunes: MonoBehaviour {
 					myMeshVertices[z*arrayLength+x] = new Vector3(xx+(x*w), float.Parse(((mountainData[x] as Array)[z]).ToString()),zz+((z + baseSideOffset - origBaseOffset -1) * GUISettingss.lineWidth * mountainWidthFactor * (1f/(lineSmoothFactor+1f))));
 					if(z >= baseSideOffset+6 && z < arrayWidth-1 && x >= sideDownOffset && x < arrayLength-sideDownOffset)
 					{
-						angle1 = Mathf.Abs((float.Parse(((mountainData[x] as Array)[z]).ToString())-float.Parse(((mountainData[x-1] as Array)[z]).ToString()))/w);
-						angle2 = Mathf.Abs((float.Parse(((mountainData[x+1] as Array)[z]).ToString())-float.Parse(((mountainData[x] as Array)[z]).ToString()))/w);
-						angleOut1 = Mathf.Abs((float.Parse(((mountainData[x] as Array)[z]).ToString())-float.Parse(((mountainData[x] as Array)[z-1]).ToString()))/lW);
-						angleOut2 = Mathf.Abs((float.Parse(((mountainData[x] as Array)[z+1]).ToString())-float.Parse(((mountainData[x] as Array)[z]).ToString()))/lW);
+						slope1 = Mathf.Abs((float.Parse(((mountainData[x] as Array)[z]).ToString())-float.Parse(((mountainData[x-1] as Array)[z]).ToString()))/w);
+						slope2 = Mathf.Abs((float.Parse(((mountainData[x+1] as Array)[z]).ToString())-float.Parse(((mountainData[x] as Array)[z]).ToString()))/w);
+						slopeOut1 = Mathf.Abs((float.Parse(((mountainData[x] as Array)[z]).ToString())-float.Parse(((mountainData[x] as Array)[z-1]).ToString()))/lW);
+						slopeOut2 = Mathf.Abs((float.Parse(((mountainData[x] as Array)[z+1]).ToString())-float.Parse(((mountainData[x] as Array)[z]).ToString()))/lW);
 						
-						angle1 = Mathf.Max(Mathf.Max(Mathf.Max(angle1,angle2),angleOut1),angleOut2);
+						slope1 = Mathf.Max(Mathf.Max(Mathf.Max(slope1,slope2),slopeOut1),slopeOut2);
 						
 						
 						// canPlant holds one flag per hill cell from column baseSideOffset+6 and
 						// row sideDownOffset on, at
 						// (z-baseSideOffset-6)*rowCount+(x-sideDownOffset); GenerateDecorations
 						// rebuilds this index and must stay in step.
-						canPlant[(int)((z-baseSideOffset-6)*xbusdj+(x-sideDownOffset))] = angle1 < this.maxSlope;
+						canPlant[(int)((z-baseSideOffset-6)*rowCount+(x-sideDownOffset))] = slope1 < this.maxSlope;
 					}
 				}
 				else if( z < baseSideOffset)
@@ -533,7 +533,7 @@ public class DesertDunes: MonoBehaviour {
 		int xi=0;
 		int resultX = 0;
 		int resultZ = 0;
-		int dep = 0;
+		int decorationIndex = 0;
 		int treeRatio = 5;
 		int maxOffset = 10;
 		
@@ -542,10 +542,10 @@ public class DesertDunes: MonoBehaviour {
 		
 		// This is the grid step for the decoration scan, with about six rows along and six columns
 		// across the plantable area.
-		int passX =  (int)(((float)(arrayLength-2.0f*sideDownOffset)/(float)decoX));
+		int passX =  (int)(((arrayLength-2.0f*sideDownOffset)/(float)decoX));
 		int passZ =  (int)(((float)(arrayWidth-7-baseSideOffset)/(float)decoZ));
 		
-		float xbusdj = (arrayLength-2*sideDownOffset);
+		float rowCount = (arrayLength-2*sideDownOffset);
 		
 		int obCounter=0, l;
 		for(zi=sideDownOffset; zi<arrayLength-sideDownOffset; zi += passX)
@@ -555,13 +555,13 @@ public class DesertDunes: MonoBehaviour {
 			for(xi=baseSideOffset+6; xi<arrayWidth-1; xi+=passZ)
 			{
 				l++;
-				dep =	Random.Range(0,decorations.Length);
+				decorationIndex =	Random.Range(0,decorations.Length);
 				// Rows shift at random by up to maxOffset, and odd columns get an extra third of
 				// maxOffset, so the grid does not look regular.
 				resultZ = zi+Random.Range((zi-maxOffset)<=0 ? 0:-maxOffset,maxOffset)+ (xi%2 != 0 ? maxOffset/3 : 0);
 				resultX = xi+Random.Range((xi-1)<=0 ? 0:-1,1);
 				
-				var boos =((int)((resultX-baseSideOffset-6)*xbusdj+(resultZ- sideDownOffset)));
+				var cellIndex =((int)((resultX-baseSideOffset-6)*rowCount+(resultZ- sideDownOffset)));
 				
 				//style code for level loading screen
 				if(l > 4 && obCounter > 2 && obCounter < 6)
@@ -573,12 +573,12 @@ public class DesertDunes: MonoBehaviour {
 				
 				// The bounds check guards canPlant against the random shifts, which can push the
 				// index out of range.
-				if(boos > 0 && boos < canPlant.Length)
+				if(cellIndex > 0 && cellIndex < canPlant.Length)
 				{
-					if(canPlant[(int)((resultX-baseSideOffset-6)*xbusdj+(resultZ- sideDownOffset))]
+					if(canPlant[(int)((resultX-baseSideOffset-6)*rowCount+(resultZ- sideDownOffset))]
 					   && Random.Range(1,10) < treeRatio)
 					{
-						tin = Instantiate(decorations[dep]) as Transform;
+						tin = Instantiate(decorations[decorationIndex]) as Transform;
 						tin.parent = t;
 						tin.localPosition = myMeshVertices[resultX*arrayLength+resultZ];
 						tin.localScale = Vector3.one*Random.Range(30f,50f);
@@ -614,11 +614,11 @@ public class DesertDunes: MonoBehaviour {
  */
 	public virtual void GenerateCollider()
 	{
-		Vector3 mpoint1 = new Vector3();
-		Vector3 mpoint2 = new Vector3();
-		Vector3 mangle = new Vector3();
-		float mm;
-		float mw;
+		Vector3 prevPoint = new Vector3();
+		Vector3 currPoint = new Vector3();
+		Vector3 dx = new Vector3();
+		float angle;
+		float width;
 		
 		myColliderObj = (new GameObject("ColliderContainer")).transform;
 		myColliderObj.parent = this.transform.parent;
@@ -630,24 +630,24 @@ public class DesertDunes: MonoBehaviour {
 		for(int i=myColliderOffset-1; i<arrayLength-myColliderOffset+1; i++)
 		{
 			//load the points for finding the distance between them
-			mpoint1 = myMeshVertices[baseSideOffset*arrayLength+i];
-			mpoint2 = myMeshVertices[baseSideOffset*arrayLength+i+1];
-			mangle = (mpoint2-mpoint1);
-			mw = mangle.magnitude;
+			prevPoint = myMeshVertices[baseSideOffset*arrayLength+i];
+			currPoint = myMeshVertices[baseSideOffset*arrayLength+i+1];
+			dx = (currPoint-prevPoint);
+			width = dx.magnitude;
 			// The z component is set after the length is taken, so the depth does not change the
 			// box width and only shifts the centre point.
-			mangle.z = 200;
+			dx.z = 200;
 			// This constant converts radians to degrees, so the box rolls around z to match the
 			// slope of the segment.
-			mm = 57.29578f * Mathf.Atan2(mangle.y,mangle.x);
-			mangle = mpoint1 + (mangle*0.5f);
+			angle = 57.29578f * Mathf.Atan2(dx.y,dx.x);
+			dx = prevPoint + (dx*0.5f);
 			//create the collieders
-			intCubeCol = (GameObject)Instantiate(cubeCol,mangle,Quaternion.Euler(0,0,mm));
+			intCubeCol = (GameObject)Instantiate(cubeCol,dx,Quaternion.Euler(0,0,angle));
 			// Moving the box 12.5 units along its local up axis lowers it beneath the surface.
 			intCubeCol.transform.position = intCubeCol.transform.position - intCubeCol.transform.up*12.5f;
 			intCubeCol.transform.parent = myColliderObj.transform;
 			Vector3 colScale = intCubeCol.transform.localScale;
-			colScale.x = mw;
+			colScale.x = width;
 			intCubeCol.transform.localScale = colScale;
 			(intCubeCol.GetComponent(typeof(BoxCollider)) as BoxCollider).material = physMaterial;
 		}
@@ -667,8 +667,8 @@ public class DesertDunes: MonoBehaviour {
 		float fractalM = 6.28f;
 		float fractalH = 0.58f;
 		float fractalO = 8.319f;
-		float fractaSc = 1.04f;
-		float fractalScpl = 0.09f;
+		float fractalOffset = 1.04f;
+		float fractalScale = 0.09f;
 		
 		perlin = new Perlin ();
 		fractal = new FractalNoise (fractalH,fractalM,fractalO,perlin);
@@ -723,7 +723,7 @@ public class DesertDunes: MonoBehaviour {
 							// Time.deltaTime is the same during this one loop, so the noise shift
 							// is the same for the whole texture.
 							mo = Time.deltaTime;
-							t=fractal.HybridMultifractal(x*fractalScpl+mo*0.6f,z*fractalScpl+mo*0.6f,fractaSc)*0.3f;
+							t=fractal.HybridMultifractal(x*fractalScale+mo*0.6f,z*fractalScale+mo*0.6f,fractalOffset)*0.3f;
 							col = new Color(1.0f,1.0f,1.0f,t);
 							blendTexture.SetPixel(x,z,col);
 						}
@@ -758,7 +758,7 @@ public class DesertDunes: MonoBehaviour {
 		// Each cell is 10x20 texels. The alpha is zero only for the two columns at baseSideOffset.
 		trackTexture = new Texture2D((arrayLength)*10,(arrayWidth+2)*20);
 		
-		float alp = 0;
+		float alpha = 0;
 		int i=0;
 		int j=0;
 		int x=0,z=0;
@@ -770,16 +770,16 @@ public class DesertDunes: MonoBehaviour {
 		{
 			for(j=0;j<arrayWidth+2;j++)
 			{	
-				alp = 1.0f;
+				alpha = 1.0f;
 				if(j == baseSideOffset || j ==baseSideOffset+1)
 				{
-					alp = 0;	
+					alpha = 0;	
 				}
 				for(x=bz;x<bz+10;x++)
 				{
 					for(z=bzz;z<bzz+20;z++)
 					{
-						trackTexture.SetPixel(x,z,new Color(1.0f,1.0f,1.0f,alp));
+						trackTexture.SetPixel(x,z,new Color(1.0f,1.0f,1.0f,alpha));
 					}
 				}
 				bzz+=20;
@@ -796,10 +796,10 @@ public class DesertDunes: MonoBehaviour {
  */	
 	public virtual void GenerateFlat()
 	{
-		collider2 = new GameObject();
-		collider2.name = "FlatInside";
-		collider2.transform.parent = transform;
-		collider2.transform.localPosition = Vector3.zero;
+		flatInside = new GameObject();
+		flatInside.name = "FlatInside";
+		flatInside.transform.parent = transform;
+		flatInside.transform.localPosition = Vector3.zero;
 		
 		
 		Mesh inMesh = new Mesh();
@@ -863,8 +863,8 @@ public class DesertDunes: MonoBehaviour {
 		//Some pre-settings
 		inMesh.RecalculateNormals();
 		inMesh.RecalculateBounds();
-		(collider2.AddComponent(typeof(MeshFilter)) as MeshFilter).mesh = inMesh;
-		MeshRenderer mRend = (collider2.AddComponent(typeof(MeshRenderer)) as MeshRenderer);
+		(flatInside.AddComponent(typeof(MeshFilter)) as MeshFilter).mesh = inMesh;
+		MeshRenderer mRend = (flatInside.AddComponent(typeof(MeshRenderer)) as MeshRenderer);
 		mRend.material = insideMaterial;
 		mRend.castShadows = false;
 		mRend.receiveShadows = false;

@@ -32,11 +32,11 @@ public class MountainChain : MonoBehaviour
     public Transform pond;
     float[,] pondDepth;
     ArrayList plantsArr = new ArrayList();
-    GameObject collider2;
+    GameObject flatInside;
     Vector3[] innerArray;
     private float origBaseOffset;
-    private float origVal1;
-    private float origVal2;
+    private float origBaseSideOffset;
+    private float origSideOffset;
     private GameObject intCubeCol;
     private ArrayList mountainData;
     private bool isActive;
@@ -61,8 +61,8 @@ public class MountainChain : MonoBehaviour
     {
         plantsArr=new ArrayList();
         origBaseOffset=baseSideOffset+1;
-        origVal1=baseSideOffset;
-        origVal2=sideOffset;
+        origBaseSideOffset=baseSideOffset;
+        origSideOffset=sideOffset;
         if(!GetComponent(typeof(MeshFilter)))
          gameObject.AddComponent(typeof(MeshFilter));  
         if(!GetComponent(typeof(MeshRenderer)))
@@ -98,8 +98,8 @@ public class MountainChain : MonoBehaviour
         isActive=false;
         if(hasChanged)
         {
-            sideOffset=(int) origVal2;
-            baseSideOffset=(int) origVal1;
+            sideOffset=(int) origSideOffset;
+            baseSideOffset=(int) origBaseSideOffset;
         }
         ((MeshFilter) GetComponent(typeof(MeshFilter))).mesh.Clear();
         if(myColliderObj!=null)
@@ -110,15 +110,16 @@ public class MountainChain : MonoBehaviour
         }
         if(plantsArr!=null)
          plantsArr.Clear();
-        Destroy(collider2);
+        Destroy(flatInside);
     }
     
     public virtual void  Create2DArray()
     {
         ArrayList s=new ArrayList();
-        // Start stores the unscaled values in origVal1 and origVal2, and DeactivateTerrain puts
-        // them back. Without that, each ActivateTerrain call would scale these offsets again. With
-        // sideOffset 5 and lineSmoothFactor 2, for example, this gives 5+4*2=13.
+        // Start stores the unscaled values in origBaseSideOffset and origSideOffset, and
+        // DeactivateTerrain puts them back. Without that, each ActivateTerrain call would scale
+        // these offsets again. With sideOffset 5 and lineSmoothFactor 2, for example, this gives
+        // 5+4*2=13.
         sideOffset=sideOffset+((sideOffset-1)*lineSmoothFactor);
         baseSideOffset=baseSideOffset+((baseSideOffset-1)*lineSmoothFactor);
         // This replaces the sideOffset-10 set in Start with a value based on the scaled
@@ -130,7 +131,7 @@ public class MountainChain : MonoBehaviour
         // and after it, and those rows repeat the first and last track heights.
         innerArray=Smoother.SmoothArray(GUISettingss.currentTrackPoints,lineSmoothFactor);
         arrayLength=innerArray.Length+(sideOffset*2);
-        arrayWidth=((int) (baseSideOffset*2))*extensionFactor+3;
+        arrayWidth=(baseSideOffset*2)*extensionFactor+3;
         int i=0;
         int k=0;
         for(i=0; i<arrayLength; i++)
@@ -199,7 +200,7 @@ public class MountainChain : MonoBehaviour
         float zval;
         // Columns from startPoint onward form the far noise field. Columns below it are bridged to
         // the track by the parabolas further down.
-        float startPoint=2*(int) (baseSideOffset) + 3;
+        float startPoint=2*baseSideOffset + 3;
         for(i=0; i<arrayLength; i++)
         {
             for(k=(int) (startPoint); k<(arrayWidth)+3; k++)
@@ -220,7 +221,7 @@ public class MountainChain : MonoBehaviour
         }
         //**repetitive loop to smooth down mountain structure until lowest base
         pondHeight=pondHeight-100;
-        for(i=(int) (sideDownOffset); i<arrayLength-sideDownOffset; i++)
+        for(i=sideDownOffset; i<arrayLength-sideDownOffset; i++)
         
         {
             for(k=0; k<startPoint; k++)
@@ -311,7 +312,7 @@ public class MountainChain : MonoBehaviour
                 smoothed2[i]=total;
             }
         }
-        for(i=(int) (sideDownOffset); i<arrayLength-sideDownOffset; i++)
+        for(i=sideDownOffset; i<arrayLength-sideDownOffset; i++)
         
         {
             for(k=0; k<arrayWidth+3; k++)
@@ -396,13 +397,13 @@ public class MountainChain : MonoBehaviour
         // origBaseOffset is baseSideOffset+1, taken before scaling. It sets the z origin so the
         // track band lands at a fixed offset.
         float zPosOffset=-mountainWidthFactor * GUISettingss.lineWidth * origBaseOffset;
-        float val=0;
-        float val2=0;
-        float val3=0;
-        float val4=0;
+        float slope1=0;
+        float slope2=0;
+        float slopeOut1=0;
+        float slopeOut2=0;
         //Cells that can contain decorations
         canPlant=new bool[((arrayLength - (2 * sideDownOffset)) * (arrayWidth - baseSideOffset - 7))];
-        float colpos=(arrayLength - (2 * sideDownOffset));
+        float rowCount=(arrayLength - (2 * sideDownOffset));
         int i=0;
         int k=0;
         for(i=0; i<arrayLength; i++)
@@ -419,17 +420,17 @@ public class MountainChain : MonoBehaviour
                     // excludes the outer rows and the last column.
                     if(k>=baseSideOffset+6 && k<(arrayWidth-1) && i>=sideDownOffset && i<arrayLength-sideDownOffset)
                     {
-                        val=Mathf.Abs((float.Parse(((ArrayList) mountainData[i])[k].ToString()) - float.Parse(((ArrayList) mountainData[i-1])[k].ToString())) / xPosOffset);
-                        val2=Mathf.Abs((float.Parse(((ArrayList) mountainData[i+1])[k].ToString()) - float.Parse(((ArrayList) mountainData[i])[k].ToString())) / xPosOffset);
-                        val3=Mathf.Abs((float.Parse(((ArrayList) mountainData[i])[k].ToString()) - float.Parse(((ArrayList) mountainData[i])[k-1].ToString())) / addOffset);
-                        val4=Mathf.Abs((float.Parse(((ArrayList) mountainData[i])[k+1].ToString()) - float.Parse(((ArrayList) mountainData[i])[k].ToString())) / addOffset);
+                        slope1=Mathf.Abs((float.Parse(((ArrayList) mountainData[i])[k].ToString()) - float.Parse(((ArrayList) mountainData[i-1])[k].ToString())) / xPosOffset);
+                        slope2=Mathf.Abs((float.Parse(((ArrayList) mountainData[i+1])[k].ToString()) - float.Parse(((ArrayList) mountainData[i])[k].ToString())) / xPosOffset);
+                        slopeOut1=Mathf.Abs((float.Parse(((ArrayList) mountainData[i])[k].ToString()) - float.Parse(((ArrayList) mountainData[i])[k-1].ToString())) / addOffset);
+                        slopeOut2=Mathf.Abs((float.Parse(((ArrayList) mountainData[i])[k+1].ToString()) - float.Parse(((ArrayList) mountainData[i])[k].ToString())) / addOffset);
                         // A cell can be planted only when its steepest slope to its four
                         // neighbours is below maxSlope. High ground more than 300 above the pond
                         // is also excluded.
-                        val=Mathf.Max(Mathf.Max(Mathf.Max(val,val2),val3),val4);
-                        canPlant[(int) ((k - baseSideOffset - 6) * colpos + (i - sideDownOffset))]=val<maxSlope;
+                        slope1=Mathf.Max(Mathf.Max(Mathf.Max(slope1,slope2),slopeOut1),slopeOut2);
+                        canPlant[(int) ((k - baseSideOffset - 6) * rowCount + (i - sideDownOffset))]=slope1<maxSlope;
                         if(float.Parse(((ArrayList) mountainData[i])[k].ToString())>pondHeight+300)
-                         canPlant[(int) ((k - baseSideOffset - 6) * colpos + (i - sideDownOffset))]=false;
+                         canPlant[(int) ((k - baseSideOffset - 6) * rowCount + (i - sideDownOffset))]=false;
                     }
                 }
                 else if(k<baseSideOffset)
@@ -507,13 +508,12 @@ public class MountainChain : MonoBehaviour
         gameObject.AddComponent("MeshCollider");
         tpond=Instantiate(pond) as Transform;
         tpond.name="Pond";
-        float tval=pondHeight;
-        Vector3 num=tpond.position;
-        num.y=tval;
-        tpond.position=num;
+        Vector3 vec=tpond.position;
+        vec.y=pondHeight;
+        tpond.position=vec;
         Mesh msh=((MeshFilter) tpond.GetComponent(typeof(MeshFilter))).mesh;
         Vector3[] meshVertices=msh.vertices;
-        bool flag=false;
+        bool rimHitsGround=false;
         for(int mt=0; mt<meshVertices.Length; mt++)
         {
             // The pond mesh is scaled by 900 around its position. Vertices within 50 units of the
@@ -522,10 +522,10 @@ public class MountainChain : MonoBehaviour
             if(Vector3.Distance(meshVertices[mt],tpond.position)>(900-50))
             {
                 if(Physics.Raycast(meshVertices[mt],-Vector3.up))
-                 flag=true;
+                 rimHitsGround=true;
             }
         }
-        if(flag)
+        if(rimHitsGround)
          Destroy(tpond.gameObject);
         Destroy(GetComponent("MeshCollider"));
         Transform objParent=treesParent;
@@ -534,11 +534,11 @@ public class MountainChain : MonoBehaviour
         //direzione positiva piu' o meno offset
         int k=0;
         int j=0;
-        int num1=0;
-        int num2=0;
-        int val=0;
+        int row=0;
+        int column=0;
+        int decorationIndex=0;
         float angle=0;
-        int chCoutn=0;
+        int cellIndex=0;
         int probPlant=8;
         int zOff=10;
         int collumns=10;
@@ -546,7 +546,7 @@ public class MountainChain : MonoBehaviour
         int ii=0;
         int jj=0;
         int decCount=0;
-        float totalCount=this.arrayLength-(this.sideDownOffset*2);
+        float rowCount=this.arrayLength-(this.sideDownOffset*2);
         // The planting area is divided into a coarse grid of about 10 by 10 cells, with steps of at
         // least 1 where the area is smaller than 10 in either direction.
         ii=Mathf.Max((this.arrayLength-(this.sideDownOffset*2))/collumns,1);
@@ -556,39 +556,39 @@ public class MountainChain : MonoBehaviour
         {
             decCount2++;
             decCount=0;
-            for(j=(int) (this.baseSideOffset+6); j<this.arrayWidth-1; j=j+jj)
+            for(j=this.baseSideOffset+6; j<this.arrayWidth-1; j=j+jj)
             {
                 decCount++;
-                val=UnityEngine.Random.Range(0,this.decorations.Length);
+                decorationIndex=UnityEngine.Random.Range(0,this.decorations.Length);
                 // Each pick is jittered along the track. Odd columns are shifted by zOff/3 so the
                 // rows do not line up.
-                num1=k+UnityEngine.Random.Range(k-zOff<=0 ? 0 : -zOff,zOff) + (j%2!=0?zOff/3:0);
-                num2=j+UnityEngine.Random.Range(j-1<=0 ? 0 : -1,1);
+                row=k+UnityEngine.Random.Range(k-zOff<=0 ? 0 : -zOff,zOff) + (j%2!=0?zOff/3:0);
+                column=j+UnityEngine.Random.Range(j-1<=0 ? 0 : -1,1);
                 //Fake filling holes in array
-                chCoutn=(int) (((num2-this.baseSideOffset-6)*totalCount + (num1-this.sideDownOffset)));
+                cellIndex=(int) (((column-this.baseSideOffset-6)*rowCount + (row-this.sideDownOffset)));
                 // Cells in the first four columns are skipped for the middle rows 5 to 7, which
                 // leaves a clearing. Columns beyond the eighth are always skipped.
                 if(decCount<5 && decCount2>4
                         && decCount2<8)
                 {
-                    continue;;
+                    continue;
                 }
                 if(decCount > 8)
                 {
-                    continue;;
+                    continue;
                 }
                 // The jittered index can fall outside canPlant, so it is checked before use. Index
                 // 0 is excluded as well.
-                if(chCoutn>0 && chCoutn<canPlant.Length)
+                if(cellIndex>0 && cellIndex<canPlant.Length)
                 
                 {
-                    if(this.canPlant[(int) ((num2 - this.baseSideOffset - 6) * totalCount + (num1 - this.sideDownOffset))]
+                    if(this.canPlant[(int) ((column - this.baseSideOffset - 6) * rowCount + (row - this.sideDownOffset))]
                             &&
                             UnityEngine.Random.Range(1,10)<probPlant)
                     {
-                        tobj=Instantiate(this.decorations[val]) as Transform;
+                        tobj=Instantiate(this.decorations[decorationIndex]) as Transform;
                         tobj.parent=objParent;
-                        tobj.localPosition=this.myMeshVertices[num2*this.arrayLength+num1];
+                        tobj.localPosition=this.myMeshVertices[column*this.arrayLength+row];
                         tobj.localScale=Vector3.one*UnityEngine.Random.Range(45f,65f);
                         tobj.localRotation=Quaternion.Euler(0.0f,(float) UnityEngine.Random.Range(0,360),0.0f);
                         plantsArr.Add(tobj);
@@ -597,7 +597,7 @@ public class MountainChain : MonoBehaviour
                     {
                         tobj=Instantiate(this.rock) as Transform;
                         tobj.parent=objParent;
-                        tobj.localPosition=this.myMeshVertices[num2*this.arrayLength+num1];
+                        tobj.localPosition=this.myMeshVertices[column*this.arrayLength+row];
                         tobj.localScale=Vector3.one*UnityEngine.Random.Range(100f,200f);
                         tobj.localRotation=Quaternion.Euler(UnityEngine.Random.Range(0,360),UnityEngine.Random.Range(0,360),0.0f);
                         plantsArr.Add(tobj);
@@ -608,41 +608,41 @@ public class MountainChain : MonoBehaviour
         objParent=grassParent;
         k=0;
         j=0;
-        num1=0;
-        num2=0;
-        val=0;
-        num1=this.sideDownOffset-8;
-        while(num1<this.arrayLength-this.sideDownOffset+8)
+        row=0;
+        column=0;
+        decorationIndex=0;
+        row=this.sideDownOffset-8;
+        while(row<this.arrayLength-this.sideDownOffset+8)
         {
-            num2=7;
-            while(num2<9)
+            column=7;
+            while(column<9)
             {
                 for(j=0; j<6; j++)
                 {
                     // Grass is added only where neighbouring vertices along the track are within
-                    // 30 units, which avoids steep or stretched spots. num1 starts 8 rows before
+                    // 30 units, which avoids steep or stretched spots. row starts 8 rows before
                     // sideDownOffset, so sideDownOffset must be at least 9.
-                    if(Vector3.Distance(myMeshVertices[num2*this.arrayLength+num1],myMeshVertices[num2*this.arrayLength+num1-1])<=30)
+                    if(Vector3.Distance(myMeshVertices[column*this.arrayLength+row],myMeshVertices[column*this.arrayLength+row-1])<=30)
                     {
                         tobj=Instantiate(foliage[0]) as Transform;
                         tobj.parent=objParent;
-                        tobj.localPosition=Vector3.Lerp(myMeshVertices[num2*this.arrayLength+num1],myMeshVertices[(num2+1)*this.arrayLength+num1],j/6.0f);
-                        if(num2==7)
+                        tobj.localPosition=Vector3.Lerp(myMeshVertices[column*this.arrayLength+row],myMeshVertices[(column+1)*this.arrayLength+row],j/6.0f);
+                        if(column==7)
                          tobj.Translate(new Vector3(0,-10+(2*j),0));
                         // Each blade is tilted around z to follow the surface normal in the x/y
                         // plane.
-                        angle=Mathf.Rad2Deg * Mathf.Atan2(myMeshNormals[num2*this.arrayLength + num1].y,myMeshNormals[num2*this.arrayLength + num1].x) - 90;
-                        num=tobj.localEulerAngles;
-                        num.z=angle;
-                        tobj.localEulerAngles=num;
+                        angle=Mathf.Rad2Deg * Mathf.Atan2(myMeshNormals[column*this.arrayLength + row].y,myMeshNormals[column*this.arrayLength + row].x) - 90;
+                        vec=tobj.localEulerAngles;
+                        vec.z=angle;
+                        tobj.localEulerAngles=vec;
                         tobj.localScale=new Vector3(3,1,3)*UnityEngine.Random.Range(12f,15f);
                         tobj.Rotate(0,UnityEngine.Random.Range(0,360),0);
                         plantsArr.Add(tobj);
                     }
                 }
-                num2++;
+                column++;
             }
-            num1++;
+            row++;
         }
         canPlant=null;
         tobj=null;
@@ -665,37 +665,37 @@ public class MountainChain : MonoBehaviour
         objParent=grassParent2;
         k=0;
         j=0;
-        num1=0;
-        num2=0;
-        val=0;
-        num1=this.sideDownOffset-8;
+        row=0;
+        column=0;
+        decorationIndex=0;
+        row=this.sideDownOffset-8;
         //Vertical lines Spawner
-        while(num1<this.arrayLength-this.sideDownOffset+8)
+        while(row<this.arrayLength-this.sideDownOffset+8)
         {
-            num2=11;
-            while(num2<13)
+            column=11;
+            while(column<13)
             {
                 for(j=0; j<6; j++)
                 {
-                    if(Vector3.Distance(myMeshVertices[num2*this.arrayLength+num1],myMeshVertices[num2*this.arrayLength+num1-1])<=30)
+                    if(Vector3.Distance(myMeshVertices[column*this.arrayLength+row],myMeshVertices[column*this.arrayLength+row-1])<=30)
                     {
                         tobj=Instantiate(foliage[1]) as Transform;
                         tobj.parent=objParent;
-                        tobj.localPosition=Vector3.Lerp(myMeshVertices[num2*this.arrayLength+num1],myMeshVertices[(num2+1)*this.arrayLength+num1],j/6.0f);
-                        if(num2==12)
+                        tobj.localPosition=Vector3.Lerp(myMeshVertices[column*this.arrayLength+row],myMeshVertices[(column+1)*this.arrayLength+row],j/6.0f);
+                        if(column==12)
                          tobj.Translate(new Vector3(0,-(1.5f*j),0));
-                        angle=Mathf.Rad2Deg * Mathf.Atan2(myMeshNormals[num2*this.arrayLength + num1].y,myMeshNormals[num2*this.arrayLength + num1].x) - 90;
-                        num=tobj.localEulerAngles;
-                        num.z=angle;
-                        tobj.localEulerAngles=num;
+                        angle=Mathf.Rad2Deg * Mathf.Atan2(myMeshNormals[column*this.arrayLength + row].y,myMeshNormals[column*this.arrayLength + row].x) - 90;
+                        vec=tobj.localEulerAngles;
+                        vec.z=angle;
+                        tobj.localEulerAngles=vec;
                         tobj.localScale=new Vector3(3,1,3)*UnityEngine.Random.Range(12f,15f);
                         tobj.Rotate(0,UnityEngine.Random.Range(0,360),0);
                         plantsArr.Add(tobj);
                     }
                 }
-                num2++;
+                column++;
             }
-            num1++;
+            row++;
         }
         canPlant=null;
         tobj=null;
@@ -715,26 +715,26 @@ public class MountainChain : MonoBehaviour
     
     public virtual void  GenerateCollider()
     {
-        Vector3 vect1=new Vector3();
-        Vector3 vect2=new Vector3();
-        Vector3 vect3=new Vector3();
-        float rotVal=0;
+        Vector3 prevPoint=new Vector3();
+        Vector3 currPoint=new Vector3();
+        Vector3 dx=new Vector3();
+        float angle=0;
         float newDist=0;
         myColliderObj=new GameObject("ColliderContainer").transform;
         myColliderObj.parent=this.transform.parent;
         myColliderObj.position=Vector3.zero;
         for(int i=myColliderOffset-1; i<arrayLength-myColliderOffset+1; i++)
         {
-            vect1=myMeshVertices[baseSideOffset*arrayLength+i];
-            vect2=myMeshVertices[baseSideOffset*arrayLength+i+1];
-            vect3=vect2-vect1;
-            newDist=vect3.magnitude;
+            prevPoint=myMeshVertices[baseSideOffset*arrayLength+i];
+            currPoint=myMeshVertices[baseSideOffset*arrayLength+i+1];
+            dx=currPoint-prevPoint;
+            newDist=dx.magnitude;
             // A fixed z of 200 pushes the half-step midpoint 100 units across the track. The angle
             // uses x and y only.
-            vect3.z=200.0f;
-            rotVal=Mathf.Rad2Deg * Mathf.Atan2(vect3.y,vect3.x);
-            vect3=vect1+vect3*0.5f;
-            intCubeCol=(GameObject) Instantiate(cubeCol,vect3,Quaternion.Euler(0,0,rotVal));
+            dx.z=200.0f;
+            angle=Mathf.Rad2Deg * Mathf.Atan2(dx.y,dx.x);
+            dx=prevPoint+dx*0.5f;
+            intCubeCol=(GameObject) Instantiate(cubeCol,dx,Quaternion.Euler(0,0,angle));
             // Each box is moved 12.5 units down along its own up axis, which puts its top surface
             // at the track line.
             intCubeCol.transform.position=intCubeCol.transform.position-intCubeCol.transform.up*12.5f;
@@ -841,7 +841,7 @@ public class MountainChain : MonoBehaviour
     public virtual void  CreateTrackmap()
     {
         trackTexture=new Texture2D(arrayLength*10,(arrayWidth+2)*20);
-        float maxVal=0;
+        float alpha=0;
         int i=0;
         int j=0;
         int d1=0;
@@ -852,15 +852,15 @@ public class MountainChain : MonoBehaviour
         {
             for(j=0; j<(arrayWidth+2); j++)
             {
-                maxVal=1;
+                alpha=1;
                 // Only columns baseSideOffset and baseSideOffset+1 have alpha 0. That marks the
                 // track in _TrackMap.
                 if(j==baseSideOffset || j==baseSideOffset+1)
-                 maxVal=0;
+                 alpha=0;
                 
                 for(d1=p1; d1 <= p1 + 9; d1++)
                 {for(d2=p2; d2 <= p2 + 19; d2++)
-                 trackTexture.SetPixel(d1,d2,new Color(1,1,1,maxVal));}
+                 trackTexture.SetPixel(d1,d2,new Color(1,1,1,alpha));}
 
                 p2=p2+20;
             }
@@ -875,10 +875,10 @@ public class MountainChain : MonoBehaviour
     
     public virtual void  GenerateFlat()
     {
-        collider2=new GameObject();
-        collider2.name="FlatInside";
-        collider2.transform.parent=this.transform;
-        collider2.transform.localPosition=Vector3.zero;
+        flatInside=new GameObject();
+        flatInside.name="FlatInside";
+        flatInside.transform.parent=this.transform;
+        flatInside.transform.localPosition=Vector3.zero;
         Mesh mesh=new Mesh();
         Vector3[] vertices=new Vector3[(arrayLength) * (2)];
         int[] triangles=new int[(arrayLength-1) * (1) * 6];
@@ -940,8 +940,8 @@ public class MountainChain : MonoBehaviour
         mesh.uv=uv;
         mesh.RecalculateNormals();
         mesh.RecalculateBounds();
-        ((MeshFilter) collider2.AddComponent(typeof(MeshFilter))).mesh=mesh;
-        MeshRenderer ren=((MeshRenderer) collider2.AddComponent(typeof(MeshRenderer)));
+        ((MeshFilter) flatInside.AddComponent(typeof(MeshFilter))).mesh=mesh;
+        MeshRenderer ren=((MeshRenderer) flatInside.AddComponent(typeof(MeshRenderer)));
         ren.material=insideMaterial;
         ren.castShadows=false;
         ren.receiveShadows=false;

@@ -32,13 +32,13 @@ public class MountainPath : MonoBehaviour {
 	public Transform waterfall;
     public Transform retainer;
 	
-	private GameObject collider2;
+	private GameObject flatInside;
 
 	private List<Transform> plantsArr;
 	private Vector3[] innerArray;
 	
-	private float origVal1;
-	private float origVal2;
+	private float origBaseSideOffset;
+	private float origSideOffset;
 	
 	private GameObject intCubeCol = null;
 	private List<List<float>> mountainData;
@@ -69,8 +69,8 @@ public class MountainPath : MonoBehaviour {
 		
 	public void Start(){
 		plantsArr = new List<Transform>();
-		origVal1 = baseSideOffset;
-		origVal2 = sideOffset;
+		origBaseSideOffset = baseSideOffset;
+		origSideOffset = sideOffset;
 		
 		if (!GetComponent(typeof(MeshFilter))) gameObject.AddComponent(typeof(MeshFilter));
 		if (!GetComponent("MeshRenderer")) gameObject.AddComponent("MeshRenderer");
@@ -106,8 +106,8 @@ public class MountainPath : MonoBehaviour {
 		if (hasChanged){
 			// Restoring these lets the next ActivateTerrain rescale from the inspector values
 			// rather than from the already grown ones.
-			sideOffset = (int)origVal2;
-			baseSideOffset = (int)origVal1;
+			sideOffset = (int)origSideOffset;
+			baseSideOffset = (int)origBaseSideOffset;
 		}
 		
 		GetComponent<MeshFilter>().mesh.Clear();
@@ -120,7 +120,7 @@ public class MountainPath : MonoBehaviour {
 		if (plantsArr != null) foreach (Transform i in plantsArr) Destroy(i.gameObject);
 		if (plantsArr != null) plantsArr.Clear();
 		
-		Destroy(collider2);
+		Destroy(flatInside);
 	}
 
 	public void Create2DArray(){
@@ -582,10 +582,10 @@ public class MountainPath : MonoBehaviour {
 	}
 	
 	public void GenerateFlat(){
-		collider2 = new GameObject();
-		collider2.name = "FlatInside";
-		collider2.transform.parent = transform;
-		collider2.transform.localPosition = Vector3.zero;
+		flatInside = new GameObject();
+		flatInside.name = "FlatInside";
+		flatInside.transform.parent = transform;
+		flatInside.transform.localPosition = Vector3.zero;
 		
 		Mesh myMesh = new Mesh();
         Vector3[] vertices = new Vector3[arrayLength * 2];
@@ -636,9 +636,9 @@ public class MountainPath : MonoBehaviour {
 		myMesh.RecalculateNormals();
 		myMesh.RecalculateBounds();
 		
-		MeshFilter mf = collider2.AddComponent(typeof(MeshFilter)) as MeshFilter;
+		MeshFilter mf = flatInside.AddComponent(typeof(MeshFilter)) as MeshFilter;
         mf.mesh = myMesh;
-        MeshRenderer mr = collider2.AddComponent(typeof(MeshRenderer)) as MeshRenderer;
+        MeshRenderer mr = flatInside.AddComponent(typeof(MeshRenderer)) as MeshRenderer;
       	mr.material = insideMaterial;
         mr.castShadows = false;
         mr.receiveShadows = false; 

@@ -15,12 +15,12 @@ public class SkyGroundControl : MonoBehaviour {
 		if(index == 3)skyCone.SetActive(false);
 		else skyCone.SetActive(true);
 		
-		int temp = 0;
-		if(Application.loadedLevelName == "Game" && GUISettingss.nightMode == true) temp = 4;
+		int nightOffset = 0;
+		if(Application.loadedLevelName == "Game" && GUISettingss.nightMode == true) nightOffset = 4;
 		// Night materials sit 4 entries after their day ones, so skyboxes and clouds need index+5
 		// entries in that case.
-		RenderSettings.skybox = skyboxes[index+temp]; //first for day, second for night
-		skyCone.renderer.material = clouds[index+temp]; //first for day, second for night
+		RenderSettings.skybox = skyboxes[index+nightOffset]; //first for day, second for night
+		skyCone.renderer.material = clouds[index+nightOffset]; //first for day, second for night
 		for(int i = 0; i < grounds.Length; i++)grounds[i].SetActive(false);
 		grounds[index].SetActive(true);
 		currentIndex = index;

@@ -103,9 +103,9 @@ public class TerrainControl : MonoBehaviour
 	        		        	
 	        	// Splits the track's x span into numOfPosts+1 equal gaps so the lamps sit between
 	        	// the ends, never on them. A span of 1000 with 4 posts gives a gap of 200.
-	        	float Limit = ((GUISettingss.currentTrackPoints[GUISettingss.currentTrackPoints.Length - 1].x - GUISettingss.currentTrackPoints[0].x)/(float)(numOfPosts+1));
+	        	float postSpacing = ((GUISettingss.currentTrackPoints[GUISettingss.currentTrackPoints.Length - 1].x - GUISettingss.currentTrackPoints[0].x)/(float)(numOfPosts+1));
 	        	
-	        	Vector3 position = new Vector3(Limit + GUISettingss.currentTrackPoints[0].x, 0, 150);
+	        	Vector3 position = new Vector3(postSpacing + GUISettingss.currentTrackPoints[0].x, 0, 150);
 
 	        	// The track point index moves in matching steps, so each lamp takes its height
 	        	// from a point near its x. With 100 points and 4 posts the step is 20, giving
@@ -120,7 +120,7 @@ public class TerrainControl : MonoBehaviour
 	                light = Instantiate(lightPost, position, Quaternion.identity) as Transform;
 	                (light.Find("Farol")).gameObject.renderer.material = obstaclesMaterials[index];
 	                (light.Find("Column")).gameObject.renderer.material = postMaterials[index];
-	                position.x += Limit;
+	                position.x += postSpacing;
 	                hgPt += incPt;
 	            }
 	        }

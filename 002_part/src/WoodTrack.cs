@@ -193,8 +193,8 @@ public class WoodTrack : MonoBehaviour {
 			
 			for(int x = 0; x < arrayWidth; x++){
 				
-				if(x < 2 || x == 4) MeshVertices[x*arrayLength+y] = new Vector3((float)(currentX+y*xIncrement), UnityBuiltins.parseFloat(((UnityScript.Lang.Array)mountainData[y])[x].ToString()) ,(float)inZ);
-				else MeshVertices[x*arrayLength+y] = new Vector3((float)(currentX+y*xIncrement), UnityBuiltins.parseFloat(((UnityScript.Lang.Array)mountainData[y])[x].ToString()) ,(float)(inZ+GUISettingss.lineWidth*2));
+				if(x < 2 || x == 4) MeshVertices[x*arrayLength+y] = new Vector3(currentX+y*xIncrement, UnityBuiltins.parseFloat(((UnityScript.Lang.Array)mountainData[y])[x].ToString()) ,inZ);
+				else MeshVertices[x*arrayLength+y] = new Vector3(currentX+y*xIncrement, UnityBuiltins.parseFloat(((UnityScript.Lang.Array)mountainData[y])[x].ToString()) ,inZ+GUISettingss.lineWidth*2);
 				
 			}
 		}
@@ -231,7 +231,7 @@ public class WoodTrack : MonoBehaviour {
 		float tV = 1.0f/(arrayWidth-1);
 		for(int x = 0; x < arrayLength; x++){
 			for(int y = 0; y < arrayWidth; y++){
-				theUVs[y*arrayLength+x] = new Vector2((float)(x*tU),(float)(y*tV));
+				theUVs[y*arrayLength+x] = new Vector2(x*tU,y*tV);
 			}
 		}
 
@@ -294,7 +294,7 @@ public class WoodTrack : MonoBehaviour {
 	public virtual void GenerateCollider (){	
 		Vector3 nPos = new Vector3();
 		Vector3 nOPos = new Vector3();
-		Vector3 nRot = new Vector3();
+		Vector3 dx = new Vector3();
 		float nRotAngle = 0;
 		float nLength = 0;
 		myColliderObj = new GameObject("ColliderContainer").transform;
@@ -305,15 +305,15 @@ public class WoodTrack : MonoBehaviour {
 			nOPos = MeshVertices[arrayLength+x];
 			nPos = MeshVertices[arrayLength+x+1];
 			
-			nRot = nPos - nOPos;
-			nLength = nRot.magnitude;
+			dx = nPos - nOPos;
+			nLength = dx.magnitude;
 		    // The z of 200 is set after the length is taken, so only the box center moves 100
 		    // along z.
-		    nRot.z = 200;
-			nRotAngle = Mathf.Atan2(nRot.y, nRot.x) * Mathf.Rad2Deg;
-			nRot = nOPos + nRot * 0.5F;
+		    dx.z = 200;
+			nRotAngle = Mathf.Atan2(dx.y, dx.x) * Mathf.Rad2Deg;
+			dx = nOPos + dx * 0.5F;
 			
-			intCubeCol = (GameObject)Instantiate(cubeCol, nRot, Quaternion.Euler(0, 0, nRotAngle));
+			intCubeCol = (GameObject)Instantiate(cubeCol, dx, Quaternion.Euler(0, 0, nRotAngle));
 			// Lowers the box 12.5 along its own up so its top lines up with the track surface.
 			intCubeCol.transform.position -= intCubeCol.transform.up * 12.5f;
 	        intCubeCol.transform.parent = myColliderObj.transform;
@@ -417,7 +417,7 @@ public class WoodTrack : MonoBehaviour {
 	/// they are not drawn twice.
 	/// </summary>
 	public virtual void MergeMeshes (){
-		Component[] theMeshes = ((GameObject)supports.gameObject).GetComponentsInChildren(typeof(MeshFilter));
+		Component[] theMeshes = supports.gameObject.GetComponentsInChildren(typeof(MeshFilter));
 		UnityScript.Lang.Array combineList = new UnityScript.Lang.Array();
         CombineInstance tempIns = new CombineInstance();
 		foreach(MeshFilter t in theMeshes){
@@ -443,12 +443,12 @@ public class WoodTrack : MonoBehaviour {
 		Vector3[] normals = theMesh.normals;
 		Vector2[] texcoords = theMesh.uv;
 		int[] triangles = theMesh.triangles;
-		int tringleCount = (int)(triangles.Length / 3);
+		int triangleCount = triangles.Length / 3;
 		Vector4[] tangents = new Vector4[theVertexCount];
 		Vector3[] tan1 = new Vector3[theVertexCount];
 		Vector3[] tan2 = new Vector3[theVertexCount];
 		int tri = 0;
-		for (int i = 0; i < (tringleCount); i++) {
+		for (int i = 0; i < (triangleCount); i++) {
 			int i1 = triangles[tri];
 			int i2 = triangles[(tri + 1)];
 			int i3 = triangles[(tri + 2)];
